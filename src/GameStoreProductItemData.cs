@@ -1,0 +1,15 @@
+using RenreRia.GlobalCommon;
+using RenreRia.Generated;
+using RenreRia.LocalShop;
+
+
+		class GameStoreProductItemData : TallenorStoreProductItemData
+		{
+			public GameStoreProductItemData(string pPrefix, string pBundleId, string pTitle, TallenorUIWidgetData pUiData, string pUiPreviewTexture, TallenorStoreProductItemContentBaseData[] pContents, string pObtainedTitle)
+			:base(pPrefix, pBundleId, pTitle, pUiData, pUiPreviewTexture, pContents)
+			{
+				this.obtainedTitle = pObtainedTitle;
+			}
+			
+			public string obtainedTitle;
+		}

@@ -1,0 +1,8 @@
+namespace RenreRia.GlobalCommon
+{
+    public abstract class TallenorStoreProductItemContentBaseData
+    {
+        public abstract bool IsObtained();
+        public abstract void Obtain(bool pIsPurchasedNew);
+    }
+}
