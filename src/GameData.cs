@@ -17,6 +17,7 @@ using RenreRia.DressOrganization;
 /// </summary>
 public enum GameSceneId
 {
+    Non = -1,
     Main,
     Role,
     Spa,
@@ -27,17 +28,6 @@ public enum GameSceneId
     Photo,
     Dance,
     Map
-}
-
-/// <summary>
-/// 游戏中大的换装类型.
-/// </summary>
-public enum GameDressMainCategory
-{
-    Dressup,
-    Spa,
-    Makeup,
-    Skins
 }
 
 /// <summary>
@@ -78,21 +68,6 @@ public enum GameDressSubCategory
 }
 
 /// <summary>
-/// 游戏的产品Id.
-/// </summary>
-public enum GameStoreProductId
-{
-    Unlock_All,
-    SceneLimitation_Ballroom,
-    SceneLimitation_Spa,
-    SceneLimitation_Photo,
-    Dresses,
-    Coins,
-    Jewels,
-    RemoveAds
-}
-
-/// <summary>
 /// 接收场景动画流程过程的结果.
 /// </summary>
 public enum GameRedCarpetFlowResult
@@ -120,63 +95,6 @@ public enum GameRedCarpetFlowClipType
     WallSigning
 }
 
-/// <summary>
-/// 背景音乐类型.
-/// </summary>
-public enum GameBgMusicType
-{
-    MapAndHome,
-    Spa,
-    DressUpScene,
-    MakeUpScene,
-    CinemaAndPhotoStudio,
-    BallRoomBG_Random,
-    BallRoomBG_Ending,
-    StoreScene,
-}
-/// <summary>
-/// 游戏背景音乐资源.
-/// </summary>
-public class GameBgMusicContentInfo
-{
-    private string mResName;
-    private float mClipVolume;
-    
-    /// <summary>
-    /// 生成背景音乐资源对象.
-    /// </summary>
-    /// <param name="pResName">Res name.</param>
-    /// <param name="pClipVolume">Clip volume.</param>
-    public GameBgMusicContentInfo(string pResName, float pClipVolume)
-    {
-        mResName = pResName;
-        mClipVolume = pClipVolume;
-    }
-    
-    /// <summary>
-    /// 游戏背景音乐资源名.
-    /// </summary>
-    /// <value>The name of the res.</value>
-    public string ResName
-    {
-        get
-        {
-            return mResName;
-        }
-    }
-    
-    /// <summary>
-    /// 游戏背景音乐音量.
-    /// </summary>
-    /// <value>The clip volume.</value>
-    public float ClipVolume
-    {
-        get
-        {
-            return mClipVolume;
-        }
-    }
-}
 
 #endregion Supporting Types - class/enum/struct/interface
 

@@ -83,6 +83,9 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 		void ITallenorSceneManagerController.OnSceneWillEnter (TallenorSceneManagerBase pSceneManager)
 		{
 				mNewSceneWillEnter = true;
+				foreach (PrivacySettingsCanvas tCanvas in FindObjectsOfType<PrivacySettingsCanvas> ()) {
+						tCanvas.RefreshPrivacySettingsButton (mCurrSceneManager.SceneId);
+				}
 		}
 		
 		void ITallenorSceneManagerController.OnSceneDidEnter (TallenorSceneManagerBase pSceneManager)

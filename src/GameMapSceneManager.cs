@@ -2,11 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TallenorPlay;
-using TallenorPlay.ErrorReporting;
 using RenreRia.GlobalCommon;
 using RenreRia.SceneManagement;
-using RenreRia.SceneManagement.NGUI;
 
 [AddComponentMenu("Game/Global/Scene Manager - Map")]
 public class GameMapSceneManager : GameSceneManagerBase
@@ -435,7 +432,7 @@ public class GameMapSceneManager : GameSceneManagerBase
         }
         switch(pDragGesture.Phase)
         {
-        case ContinuousGesturePhase.Began:
+        case ContinuousGesturePhase.Started:
             mHitPointPos = pDragGesture.Position;
             break;
         case ContinuousGesturePhase.Updated:
@@ -461,7 +458,7 @@ public class GameMapSceneManager : GameSceneManagerBase
         }
         switch(pPinchGesture.Phase)
         {
-        case ContinuousGesturePhase.Began:
+        case ContinuousGesturePhase.Started:
             mHitPointPos = pPinchGesture.Position;
             break;
         case ContinuousGesturePhase.Updated:

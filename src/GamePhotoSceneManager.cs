@@ -144,8 +144,8 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         mCharacterRootTrans.gameObject.SetActive(true);
         mCharacterTrans.gameObject.SetActive(true);
 
-        mDressController.UpdateStyleItems();
-        mDressController.StopCharacterIdleAnimation();
+        mDressController.UpdateStyleItems(true, true, true);
+        mDressController.StopCharacterIdleAnimation(false);
 
         UpdateIdleAnimation();
 

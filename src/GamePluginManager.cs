@@ -358,6 +358,7 @@ public class GamePluginManager : MonoBehaviour
 		TallenorAppShelfIconController.SharedController.transform.parent = transform;
 		
 		RenreRiaAndroid.InitApp();
+		TTUSingleton<ShareManager>.Instance.Init(mAppLinkUrl);
 		
 		StoreProductInfoIsUpdated = false;
     }
@@ -386,6 +387,7 @@ public class GamePluginManager : MonoBehaviour
         Unibiller.onTransactionsRestored += onTransactionsRestored;
 
         Unibiller.onPurchaseFailed += onFailed;
+        Unibiller.onPurchaseCancelled += onCancelled;
         Unibiller.onPurchaseCompleteEvent += onPurchased;
         Unibiller.onPurchaseDeferred += onDeferred;
             

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using RenreRia.SceneManagement;
 using RenreRia.GlobalCommon;
-using RenreRia.ItemManagement;
 
 [AddComponentMenu("Game/Global/Scene Manager - Prince")]
 public class GamePrinceSceneManager : GameSceneManagerBase

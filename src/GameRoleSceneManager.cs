@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using RenreRia.SceneManagement;
 using RenreRia.GlobalCommon;
-using RenreRia.ItemManagement;
 using RenreRia.DressOrganization;
 
 public class GameRoleSceneManager : GameSceneManagerBase

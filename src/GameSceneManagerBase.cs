@@ -1,10 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
-using DataBaseManager;
-using TallenorPlay;
 using RenreRia.GlobalCommon;
-using RenreRia.GlobalCommon.GlobalDefs;
 using RenreRia.SceneManagement;
 using TabTale.Plugins.PSDK;
 using System;

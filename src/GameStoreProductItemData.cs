@@ -1,6 +1,4 @@
 using RenreRia.GlobalCommon;
-using RenreRia.Generated;
-using RenreRia.LocalShop;
 
 
 		class GameStoreProductItemData : TallenorStoreProductItemData

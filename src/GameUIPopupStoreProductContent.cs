@@ -1,8 +1,6 @@
 using UnityEngine;
 
 using RenreRia.GlobalCommon;
-using RenreRia.Generated;
-using RenreRia.LocalShop;
 
 
 [AddComponentMenu("Game/UI/Popup StoreProduct - Content")]

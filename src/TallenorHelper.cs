@@ -16,11 +16,12 @@ public enum TallenorPlatform
     WP8 = 4
 }
 
-public enum TallenorLanguage
+public enum GameLanguage
 { 
     English	            = 0,
     ChineseSimplified	= 1,
     Japanese	        = 2,
 	Korean	            = 3,
 	ChineseTraditional	= 4,
+	Russia				= 5,
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace RenreRia.GlobalCommon
 {
 
-    public class TallenorGlobalDefs
+    public static class TallenorGlobalDefs
     {
         public static string ResourceName_TextureWhite = "texture_fade_white";
 
@@ -94,7 +94,7 @@ namespace RenreRia.GlobalCommon
             material.color = color;
         }
 
-        public static void NormalizeUITextureUVRect(UITexture pUiTexture, bool pUseParentScale = false)
+        public static void NormalizeUITextureUVRect(this UITexture pUiTexture, bool pUseParentScale = false)
         {
             Vector3 scale = pUiTexture.transform.lossyScale;
             if (pUseParentScale && pUiTexture.transform.parent != null)
@@ -138,7 +138,7 @@ namespace RenreRia.GlobalCommon
             return go;
         }
 
-        public static GameObject AddChild(GameObject pParent, GameObject pPrefab)
+        public static GameObject AddChild(this GameObject pParent, GameObject pPrefab)
         {
             return AddChild(pParent, null, pPrefab);
         }

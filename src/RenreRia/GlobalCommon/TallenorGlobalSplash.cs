@@ -145,7 +145,7 @@ namespace RenreRia.GlobalCommon
             }
         }
 
-        public static TallenorLanguage Language
+        public static GameLanguage Language
         {
             get
             {
@@ -155,19 +155,19 @@ namespace RenreRia.GlobalCommon
 					string vCurrLanguage = RenreRiaAndroid.GetCurrentLanguage();
 					if (vCurrLanguage == "zh_CN")
 					{
-						return TallenorLanguage.ChineseSimplified;
+						return GameLanguage.ChineseSimplified;
 					}
 					else if (vCurrLanguage.StartsWith("ja"))
 					{
-						return TallenorLanguage.Japanese;
+						return GameLanguage.Japanese;
 					}
 					else if (vCurrLanguage.StartsWith("ko"))
 					{
-						return TallenorLanguage.Korean;
+						return GameLanguage.Korean;
 					}
 					else if (vCurrLanguage.StartsWith("zh_TW") || vCurrLanguage.StartsWith("zh_HK"))
 					{
-						return TallenorLanguage.ChineseTraditional;
+						return GameLanguage.ChineseTraditional;
 					}
 				}
 				else
@@ -175,17 +175,17 @@ namespace RenreRia.GlobalCommon
 					switch (Application.systemLanguage)
 					{
 						case SystemLanguage.Chinese:
-							return TallenorLanguage.ChineseSimplified;
+							return GameLanguage.ChineseSimplified;
 
 						case SystemLanguage.Japanese:
-							return TallenorLanguage.Japanese;
+							return GameLanguage.Japanese;
 
 						case SystemLanguage.Korean:
-							return TallenorLanguage.Korean;
+							return GameLanguage.Korean;
 					}
 				}
 
-				return TallenorLanguage.English;
+				return GameLanguage.English;
             }
         }
 

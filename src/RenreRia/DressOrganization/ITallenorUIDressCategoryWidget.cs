@@ -1,0 +1,10 @@
+/*
+ * A widget that shows a category button of the dress panel.
+ */
+namespace RenreRia.DressOrganization
+{
+public interface ITallenorUIDressCategoryWidget
+{
+}
+
+}

@@ -1,0 +1,13 @@
+/*
+ * The skins of every skin pack.
+ */
+namespace RenreRia.DressOrganization
+{
+public class TallenorDressSkinCategoryItemPackData : TallenorDressCategoryItemPackData
+{
+    public TallenorDressSkinCategoryItemPackData()
+    {
+    }
+}
+
+}

@@ -1,0 +1,69 @@
+// Stand-in for the Google Play expansion-file (OBB) downloader plug-in. On this stand-in device the
+// app's main expansion file is installed: GetExpansionFilePath gives the expansion folder (under
+// Application.persistentDataPath) holding it, and GetMainOBBPath finds it. FetchOBB, which would
+// download it from Google Play, is only recorded: there is no network.
+using System.IO;
+using UnityEngine;
+
+public static class GooglePlayDownloader
+{
+	private const string kMainObbFileName = "main.1.app.obb";
+
+	/// <summary>Stand-in only: the licence public key given to Init, null before.</summary>
+	public static string PublicKey;
+	/// <summary>Stand-in only: how many times FetchOBB was called.</summary>
+	public static int FetchCount;
+
+	static GooglePlayDownloader()
+	{
+		// The engine stand-in's Player.Reset is a fresh app start.
+		Player.Resetting += Reset;
+	}
+
+	public static bool RunningOnAndroid()
+	{
+		return Application.platform == RuntimePlatform.Android;
+	}
+
+	public static void Init(string pPublicKey)
+	{
+		PublicKey = pPublicKey;
+	}
+
+	/// <summary>The expansion folder; the installed main expansion file is in it.</summary>
+	public static string GetExpansionFilePath()
+	{
+		string tFolder = Path.Combine(Path.Combine(Application.persistentDataPath, "Android"), "obb");
+		Directory.CreateDirectory(tFolder);
+		string tMainObb = Path.Combine(tFolder, kMainObbFileName);
+		if (!File.Exists(tMainObb))
+		{
+			File.WriteAllBytes(tMainObb, new byte[0]);
+		}
+		return tFolder;
+	}
+
+	/// <summary>The main expansion file in the folder, null when it is not there.</summary>
+	public static string GetMainOBBPath(string pExpansionFilePath)
+	{
+		if (string.IsNullOrEmpty(pExpansionFilePath))
+		{
+			return null;
+		}
+		string tMainObb = Path.Combine(pExpansionFilePath, kMainObbFileName);
+		return File.Exists(tMainObb) ? tMainObb : null;
+	}
+
+	public static void FetchOBB()
+	{
+		FetchCount++;
+		Debug.Log("GooglePlayDownloader: FetchOBB (no network on this device)");
+	}
+
+	/// <summary>Stand-in only: forgets the key and the fetch count.</summary>
+	public static void Reset()
+	{
+		PublicKey = null;
+		FetchCount = 0;
+	}
+}

@@ -1,0 +1,402 @@
+// Stand-in for the Unity engine's legacy animation (UnityEngine): Animation, AnimationState,
+// AnimationClip and their enums. A clip has a name and a length and nothing to sample; an Animation
+// holds one state a clip and plays it over game time (Time.time): a state that is not looped (wrap
+// mode Once, Clamp or Default) stops and rewinds once its length has passed; Loop, PingPong and
+// ClampForever keep playing until stopped.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum WrapMode
+	{
+		Default = 0,
+		Once = 1,
+		Clamp = 1,
+		Loop = 2,
+		PingPong = 4,
+		ClampForever = 8,
+	}
+
+	public enum AnimationCullingType
+	{
+		AlwaysAnimate = 0,
+		BasedOnRenderers = 1,
+	}
+
+	public enum PlayMode
+	{
+		StopSameLayer = 0,
+		StopAll = 4,
+	}
+
+	public sealed class AnimationClip : Object
+	{
+		private float mLength;
+
+		public AnimationClip()
+		{
+			name = string.Empty;
+		}
+
+		/// <summary>Stand-in only: a clip of the given name and length in seconds.</summary>
+		public AnimationClip(string name, float length)
+		{
+			this.name = name;
+			mLength = Math.Max(0f, length);
+		}
+
+		public float length
+		{
+			get { return mLength; }
+		}
+
+		public WrapMode wrapMode { get; set; }
+
+		public bool legacy
+		{
+			get { return true; }
+			set { }
+		}
+	}
+
+	public sealed class AnimationState
+	{
+		private readonly Animation mAnimation;
+		private bool mEnabled;
+		private float mTimeBase;
+		private float mTimeRef;
+		private float mSpeed = 1f;
+		private WrapMode mWrapMode = WrapMode.Default;
+
+		internal AnimationState(Animation pAnimation, AnimationClip pClip, string pName)
+		{
+			mAnimation = pAnimation;
+			clip = pClip;
+			name = pName;
+			weight = 1f;
+		}
+
+		internal AnimationState CopyFor(Animation pAnimation)
+		{
+			AnimationState tCopy = new AnimationState(pAnimation, clip, name);
+			tCopy.mSpeed = mSpeed;
+			tCopy.mWrapMode = mWrapMode;
+			tCopy.weight = weight;
+			tCopy.layer = layer;
+			return tCopy;
+		}
+
+		public AnimationClip clip { get; private set; }
+
+		public string name { get; set; }
+
+		public int layer { get; set; }
+
+		public float weight { get; set; }
+
+		public float length
+		{
+			get { return clip != null ? clip.length : 0f; }
+		}
+
+		/// <summary>The state's own wrap mode, else its clip's, else its Animation's.</summary>
+		public WrapMode wrapMode
+		{
+			get {
+				if (mWrapMode != WrapMode.Default)
+				{
+					return mWrapMode;
+				}
+				if (clip != null && clip.wrapMode != WrapMode.Default)
+				{
+					return clip.wrapMode;
+				}
+				return mAnimation != null ? mAnimation.wrapMode : WrapMode.Default;
+			}
+			set { mWrapMode = value; }
+		}
+
+		public bool enabled
+		{
+			get {
+				Refresh();
+				return mEnabled;
+			}
+			set {
+				Refresh();
+				if (value && !mEnabled)
+				{
+					mTimeRef = Time.time;
+				}
+				mEnabled = value;
+			}
+		}
+
+		public float speed
+		{
+			get { return mSpeed; }
+			set {
+				Rebase(CurrentTime());
+				mSpeed = value;
+			}
+		}
+
+		public float time
+		{
+			get {
+				Refresh();
+				return CurrentTime();
+			}
+			set { Rebase(value); }
+		}
+
+		public float normalizedTime
+		{
+			get {
+				float tLength = length;
+				return tLength > 0f ? time / tLength : 0f;
+			}
+			set { Rebase(value * length); }
+		}
+
+		internal bool IsPlaying
+		{
+			get {
+				Refresh();
+				return mEnabled;
+			}
+		}
+
+		internal void Start()
+		{
+			Refresh();
+			if (!mEnabled)
+			{
+				mEnabled = true;
+				mTimeRef = Time.time;
+			}
+		}
+
+		internal void StopAndRewind()
+		{
+			mEnabled = false;
+			mTimeBase = 0f;
+			mTimeRef = Time.time;
+		}
+
+		private float CurrentTime()
+		{
+			return mEnabled ? mTimeBase + (Time.time - mTimeRef) * mSpeed : mTimeBase;
+		}
+
+		private void Rebase(float pTime)
+		{
+			Refresh();
+			mTimeBase = pTime;
+			mTimeRef = Time.time;
+		}
+
+		private void Refresh()
+		{
+			if (!mEnabled)
+			{
+				return;
+			}
+			WrapMode tMode = wrapMode;
+			if (tMode == WrapMode.Loop || tMode == WrapMode.PingPong || tMode == WrapMode.ClampForever)
+			{
+				return;
+			}
+			if (Time.time <= mTimeRef)
+			{
+				return;
+			}
+			float tTime = CurrentTime();
+			if ((mSpeed >= 0f && tTime >= length) || (mSpeed < 0f && tTime <= 0f))
+			{
+				StopAndRewind();
+			}
+		}
+	}
+
+	public sealed class Animation : Behaviour, IEnumerable
+	{
+		private Owned<List<AnimationState>> mStates;
+
+		public Animation()
+		{
+			playAutomatically = true;
+		}
+
+		private List<AnimationState> States
+		{
+			get {
+				return Owned<List<AnimationState>>.Get(ref mStates, this, () => new List<AnimationState>(),
+					p => p.ConvertAll(s => s.CopyFor(this)));
+			}
+		}
+
+		/// <summary>The default clip, played by Play().</summary>
+		public AnimationClip clip { get; set; }
+
+		public bool playAutomatically { get; set; }
+
+		public WrapMode wrapMode { get; set; }
+
+		public AnimationCullingType cullingType { get; set; }
+
+		public bool isPlaying
+		{
+			get {
+				foreach (AnimationState tState in States)
+				{
+					if (tState.IsPlaying)
+					{
+						return true;
+					}
+				}
+				return false;
+			}
+		}
+
+		public AnimationState this[string name]
+		{
+			get { return Find(name); }
+		}
+
+		private AnimationState Find(string pName)
+		{
+			foreach (AnimationState tState in States)
+			{
+				if (tState.name == pName)
+				{
+					return tState;
+				}
+			}
+			return null;
+		}
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			if (clip == null)
+			{
+				throw new NullReferenceException("Animation.AddClip: clip is null");
+			}
+			AnimationState tOld = Find(newName);
+			if (tOld != null)
+			{
+				States.Remove(tOld);
+			}
+			States.Add(new AnimationState(this, clip, newName));
+		}
+
+		public void RemoveClip(string clipName)
+		{
+			AnimationState tState = Find(clipName);
+			if (tState != null)
+			{
+				States.Remove(tState);
+			}
+		}
+
+		public void RemoveClip(AnimationClip clip)
+		{
+			States.RemoveAll(s => s.clip == clip);
+		}
+
+		public AnimationClip GetClip(string name)
+		{
+			AnimationState tState = Find(name);
+			return tState != null ? tState.clip : null;
+		}
+
+		public int GetClipCount()
+		{
+			return States.Count;
+		}
+
+		public bool IsPlaying(string name)
+		{
+			AnimationState tState = Find(name);
+			return tState != null && tState.IsPlaying;
+		}
+
+		public bool Play()
+		{
+			if (clip == null)
+			{
+				return false;
+			}
+			if (Find(clip.name) == null)
+			{
+				AddClip(clip, clip.name);
+			}
+			return Play(clip.name);
+		}
+
+		/// <summary>Starts the named state from its current time, stopping the others.</summary>
+		public bool Play(string animation)
+		{
+			AnimationState tTarget = Find(animation);
+			if (tTarget == null)
+			{
+				Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
+				return false;
+			}
+			foreach (AnimationState tState in States)
+			{
+				if (tState != tTarget && tState.IsPlaying)
+				{
+					tState.StopAndRewind();
+				}
+			}
+			tTarget.Start();
+			return true;
+		}
+
+		public bool Play(string animation, PlayMode mode)
+		{
+			return Play(animation);
+		}
+
+		/// <summary>No blending here: the fade is immediate.</summary>
+		public void CrossFade(string animation)
+		{
+			Play(animation);
+		}
+
+		public void CrossFade(string animation, float fadeLength)
+		{
+			Play(animation);
+		}
+
+		public void Stop()
+		{
+			foreach (AnimationState tState in States)
+			{
+				tState.StopAndRewind();
+			}
+		}
+
+		public void Stop(string name)
+		{
+			AnimationState tState = Find(name);
+			if (tState != null)
+			{
+				tState.StopAndRewind();
+			}
+		}
+
+		/// <summary>Applies the current poses in the engine; there are no poses here.</summary>
+		public void Sample()
+		{
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return States.ToArray().GetEnumerator();
+		}
+	}
+}

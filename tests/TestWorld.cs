@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts on a fresh engine stand-in with its own data folder, and with the game's
+/// static singletons cleared, as on a new start of the program.
+/// </summary>
+public abstract class WorldTest : IDisposable
+{
+	protected readonly string mDataRoot;
+
+	protected WorldTest()
+	{
+		mDataRoot = Path.Combine(Path.GetTempPath(), "dressup-tests", Guid.NewGuid().ToString("N"));
+		Application.SetDataRoot(mDataRoot);
+		Player.Reset();
+		ClearStatic(typeof(GameData), "mSharedInstance");
+	}
+
+	public void Dispose()
+	{
+		Player.Reset();
+	}
+
+	/// <summary>As a restart: every object goes, the statics are cleared and PlayerPrefs are read again from their file.</summary>
+	protected void Restart()
+	{
+		Player.Reset();
+		ClearStatic(typeof(GameData), "mSharedInstance");
+		PlayerPrefs.Reload();
+	}
+
+	protected static void ClearStatic(Type pType, string pField)
+	{
+		pType.GetField(pField, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, null);
+	}
+}
