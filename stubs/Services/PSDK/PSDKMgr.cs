@@ -45,7 +45,7 @@ namespace TabTale.Plugins.PSDK
 			}
 		}
 
-		/// <summary>Stand-in only: forgets the SDK (a fresh app start); the next Instance is new.</summary>
+		/// <summary>Stand-in only: forgets the SDK (a fresh app start); the next Instance is new. Player.Reset calls it too.</summary>
 		public static void Reset()
 		{
 			sInstance = null;

@@ -44,7 +44,7 @@ public class AndroidPermissionsWrapper
 		}
 	}
 
-	/// <summary>Stand-in only: forgets the wrapper (a fresh app start on a fresh device).</summary>
+	/// <summary>Stand-in only: forgets the wrapper (a fresh app start on a fresh device). Player.Reset calls it too.</summary>
 	public static void Reset()
 	{
 		sInstance = null;

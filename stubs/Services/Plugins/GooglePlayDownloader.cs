@@ -28,6 +28,7 @@ public static class GooglePlayDownloader
 	public static void Init(string pPublicKey)
 	{
 		PublicKey = pPublicKey;
+		Debug.Log("GooglePlayDownloader: Init");
 	}
 
 	/// <summary>The expansion folder; the installed main expansion file is in it.</summary>
@@ -51,6 +52,7 @@ public static class GooglePlayDownloader
 			return null;
 		}
 		string tMainObb = Path.Combine(pExpansionFilePath, kMainObbFileName);
+		Debug.Log("GooglePlayDownloader: main expansion file " + (File.Exists(tMainObb) ? "present" : "missing"));
 		return File.Exists(tMainObb) ? tMainObb : null;
 	}
 
@@ -60,7 +62,7 @@ public static class GooglePlayDownloader
 		Debug.Log("GooglePlayDownloader: FetchOBB (no network on this device)");
 	}
 
-	/// <summary>Stand-in only: forgets the key and the fetch count.</summary>
+	/// <summary>Stand-in only: forgets the key and the fetch count. Player.Reset calls it too.</summary>
 	public static void Reset()
 	{
 		PublicKey = null;

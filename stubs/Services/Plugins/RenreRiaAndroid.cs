@@ -80,7 +80,7 @@ public static class RenreRiaAndroid
 		if (shareContentFailed != null) shareContentFailed(pError);
 	}
 
-	/// <summary>Stand-in only: clears Calls and the event subscribers and sets the language back to "en_US".</summary>
+	/// <summary>Stand-in only: clears Calls and the event subscribers and sets the language back to "en_US". Player.Reset calls it too.</summary>
 	public static void Reset()
 	{
 		Calls.Clear();

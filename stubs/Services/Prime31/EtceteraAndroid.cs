@@ -187,7 +187,7 @@ namespace Prime31
 			return true;
 		}
 
-		/// <summary>Stand-in only: clears every record and the manager's event subscribers (a fresh app start).</summary>
+		/// <summary>Stand-in only: clears every record and the manager's event subscribers (a fresh app start). Player.Reset calls it too.</summary>
 		public static void Reset()
 		{
 			Alerts.Clear();

@@ -134,7 +134,7 @@ public static class Unibiller
 
 	/// <summary>
 	/// Stand-in only: forgets the inventory, the event subscribers and InitiatedPurchases (a fresh app
-	/// start). Recorded purchases stay in PlayerPrefs.
+	/// start). Recorded purchases stay in PlayerPrefs. Player.Reset calls it too.
 	/// </summary>
 	public static void Reset()
 	{

@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine's legacy animation (UnityEngine): Animation, AnimationState,
-// AnimationClip and their enums. A clip has a name and a length and nothing to sample; an Animation
-// holds one state a clip and plays it over game time (Time.time): a state that is not looped (wrap
-// mode Once, Clamp or Default) stops and rewinds once its length has passed; Loop, PingPong and
-// ClampForever keep playing until stopped.
+// AnimationClip, AnimationEvent and their enums. A clip has a name, a length and events, and nothing
+// to sample; an Animation holds one state a clip and plays it over game time (Time.time): a state
+// that is not looped (wrap mode Once, Clamp or Default) stops and rewinds once its length has
+// passed; Loop, PingPong and ClampForever keep playing until stopped. Each frame the Animation sends
+// the clip events that the played time passed to its game object, as the engine does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,9 +32,20 @@ namespace UnityEngine
 		StopAll = 4,
 	}
 
+	public sealed class AnimationEvent
+	{
+		public float time;
+		public string functionName;
+		public string stringParameter;
+		public float floatParameter;
+		public int intParameter;
+		public Object objectReferenceParameter;
+	}
+
 	public sealed class AnimationClip : Object
 	{
 		private float mLength;
+		private Owned<List<AnimationEvent>> mEvents;
 
 		public AnimationClip()
 		{
@@ -54,6 +66,31 @@ namespace UnityEngine
 
 		public WrapMode wrapMode { get; set; }
 
+		private List<AnimationEvent> EventList
+		{
+			get { return Owned<List<AnimationEvent>>.Get(ref mEvents, this, () => new List<AnimationEvent>(), p => new List<AnimationEvent>(p)); }
+		}
+
+		public AnimationEvent[] events
+		{
+			get { return EventList.ToArray(); }
+			set {
+				EventList.Clear();
+				foreach (AnimationEvent tEvent in value ?? new AnimationEvent[0])
+				{
+					AddEvent(tEvent);
+				}
+			}
+		}
+
+		public void AddEvent(AnimationEvent evt)
+		{
+			if (evt != null)
+			{
+				EventList.Add(evt);
+			}
+		}
+
 		public bool legacy
 		{
 			get { return true; }
@@ -69,6 +106,10 @@ namespace UnityEngine
 		private float mTimeRef;
 		private float mSpeed = 1f;
 		private WrapMode mWrapMode = WrapMode.Default;
+		private bool mEventsActive;
+		private bool mEventsFromInclusive;
+		private bool mEventsFinishing;
+		private float mEventsFrom;
 
 		internal AnimationState(Animation pAnimation, AnimationClip pClip, string pName)
 		{
@@ -129,6 +170,11 @@ namespace UnityEngine
 				if (value && !mEnabled)
 				{
 					mTimeRef = Time.time;
+					BeginEvents();
+				}
+				else if (!value)
+				{
+					mEventsActive = false;
 				}
 				mEnabled = value;
 			}
@@ -176,6 +222,7 @@ namespace UnityEngine
 			{
 				mEnabled = true;
 				mTimeRef = Time.time;
+				BeginEvents();
 			}
 		}
 
@@ -184,6 +231,75 @@ namespace UnityEngine
 			mEnabled = false;
 			mTimeBase = 0f;
 			mTimeRef = Time.time;
+			mEventsActive = false;
+		}
+
+		private void BeginEvents()
+		{
+			mEventsActive = true;
+			mEventsFromInclusive = true;
+			mEventsFinishing = false;
+			mEventsFrom = mTimeBase;
+		}
+
+		/// <summary>Sends the clip's events that the played time passed since the last call.</summary>
+		internal void SendEvents(GameObject pTarget)
+		{
+			Refresh();
+			if (!mEventsActive || clip == null)
+			{
+				return;
+			}
+			float tLength = length;
+			float tTo;
+			if (mEventsFinishing)
+			{
+				tTo = mSpeed >= 0f ? tLength : 0f;
+				mEventsActive = false;
+			}
+			else
+			{
+				tTo = CurrentTime();
+			}
+			bool tLooped = tLength > 0f && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong);
+			float tLow = Math.Min(mEventsFrom, tTo);
+			float tHigh = Math.Max(mEventsFrom, tTo);
+			bool tInclusive = mEventsFromInclusive;
+			mEventsFrom = tTo;
+			mEventsFromInclusive = false;
+			foreach (AnimationEvent tEvent in clip.events)
+			{
+				if (tLooped)
+				{
+					for (double tCycle = Math.Floor(tLow / tLength); tCycle * tLength <= tHigh; tCycle++)
+					{
+						SendEventIfPassed(pTarget, tEvent, (float)(tEvent.time + tCycle * tLength), tLow, tHigh, tInclusive);
+					}
+				}
+				else
+				{
+					SendEventIfPassed(pTarget, tEvent, tEvent.time, tLow, tHigh, tInclusive);
+				}
+			}
+		}
+
+		private static void SendEventIfPassed(GameObject pTarget, AnimationEvent pEvent, float pTime, float pLow, float pHigh, bool pInclusive)
+		{
+			bool tPassed = pTime <= pHigh && (pTime > pLow || (pInclusive && pTime == pLow));
+			if (!tPassed || string.IsNullOrEmpty(pEvent.functionName) || pTarget == null)
+			{
+				return;
+			}
+			object tArgument = null;
+			if (!string.IsNullOrEmpty(pEvent.stringParameter))
+			{
+				tArgument = pEvent.stringParameter;
+			}
+			else if (pEvent.objectReferenceParameter != null)
+			{
+				tArgument = pEvent.objectReferenceParameter;
+			}
+			pTarget.SendMessage(pEvent.functionName, tArgument, SendMessageOptions.DontRequireReceiver);
 		}
 
 		private float CurrentTime()
@@ -196,6 +312,10 @@ namespace UnityEngine
 			Refresh();
 			mTimeBase = pTime;
 			mTimeRef = Time.time;
+			if (mEventsActive && !mEventsFinishing)
+			{
+				mEventsFrom = pTime;
+			}
 		}
 
 		private void Refresh()
@@ -216,7 +336,11 @@ namespace UnityEngine
 			float tTime = CurrentTime();
 			if ((mSpeed >= 0f && tTime >= length) || (mSpeed < 0f && tTime <= 0f))
 			{
+				bool tEvents = mEventsActive;
 				StopAndRewind();
+				// The events up to the end are still sent by the Animation's next update.
+				mEventsActive = tEvents;
+				mEventsFinishing = tEvents;
 			}
 		}
 	}
@@ -386,6 +510,15 @@ namespace UnityEngine
 			if (tState != null)
 			{
 				tState.StopAndRewind();
+			}
+		}
+
+		// Called each frame by the player loop while the Animation is enabled on an active object.
+		private void Update()
+		{
+			foreach (AnimationState tState in States.ToArray())
+			{
+				tState.SendEvents(gameObject);
 			}
 		}
 

@@ -138,6 +138,7 @@ namespace UnityEngine
 			}
 			sLoadedLevel = pLevel.Index;
 			sLoadedLevelName = pLevel.Name;
+			Debug.Log("Application: loading level " + pLevel.Index + " (" + pLevel.Name + ")");
 			Time.sLevelLoadTime = Time.sTime;
 			List<GameObject> tKept = GameObject.SceneObjectsSnapshot();
 			Lifecycle.Suspend();
