@@ -1957,7 +1957,7 @@ namespace RenreRia.DressOrganization
 				}
 			}
 			
-			mCharacterAnimPlayer.UpdateAnimationDatas(new TallenorRoleIdleAnimPlayerData(lData.SwitchMode, lData.SwitchProbability, lData.BasicAnimData, lData.SpecialAnimDatas, lData.BasicToSpecialAnimData, lData.SpecialToBasicAnimData), true, true);
+			mCharacterAnimPlayer.UpdateAnimationDatas(new TallenorRoleIdleAnimPlayerData(lData.SwitchMode, lData.SwitchProbability, lData.BasicAnimData, lSpecialAnimDatas, lData.BasicToSpecialAnimData, lData.SpecialToBasicAnimData), true, true);
 		}
 		
 		private String[] GetStyleItemSpecialAnimationNames(TallenorDressStyleCategoryItemData pItemData)
