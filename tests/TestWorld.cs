@@ -19,7 +19,7 @@ public abstract class WorldTest : IDisposable
 		mDataRoot = Path.Combine(Path.GetTempPath(), "dressup-tests", Guid.NewGuid().ToString("N"));
 		Application.SetDataRoot(mDataRoot);
 		Player.Reset();
-		ClearStatic(typeof(GameData), "mSharedInstance");
+		ClearStatics();
 	}
 
 	public void Dispose()
@@ -31,8 +31,15 @@ public abstract class WorldTest : IDisposable
 	protected void Restart()
 	{
 		Player.Reset();
-		ClearStatic(typeof(GameData), "mSharedInstance");
+		ClearStatics();
 		PlayerPrefs.Reload();
+	}
+
+	private static void ClearStatics()
+	{
+		ClearStatic(typeof(GameData), "mSharedInstance");
+		ClearStatic(typeof(RenreRia.DressOrganization.TallenorDressController), "mSharedController");
+		ClearStatic(typeof(RenreRia.DressOrganization.TallenorDressAssetManager), "mSharedManager");
 	}
 
 	protected static void ClearStatic(Type pType, string pField)
