@@ -40,6 +40,7 @@ public abstract class WorldTest : IDisposable
 		ClearStatic(typeof(GameData), "mSharedInstance");
 		ClearStatic(typeof(RenreRia.DressOrganization.TallenorDressController), "mSharedController");
 		ClearStatic(typeof(RenreRia.DressOrganization.TallenorDressAssetManager), "mSharedManager");
+		typeof(GamePluginManager).GetField("mInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 	}
 
 	protected static void ClearStatic(Type pType, string pField)
