@@ -316,7 +316,6 @@ internal class GamePhotoSceneBgController : MonoBehaviour
 
   public void SelectNextImage(bool bNext)
   {
-    mImageBackgroundIsMoving = true;
     mImageBackgroundScrollTotalTime = 2f;
     mImageBackgroundScrolledTime = 0f;
     if (bNext)
@@ -327,6 +326,8 @@ internal class GamePhotoSceneBgController : MonoBehaviour
     {
       mImageBackgroundScrollTargetDistance -= mImageBackgroundSpacingX;
     }
+
+    StartCoroutine(AutoAlignImageBackground());
   }
 
   // 初始化摄像头背景

@@ -1,5 +1,5 @@
-// Stand-in for NGUI's UIProgressBar and UISlider: a value from 0 to 1; a change runs the onChange list
-// with UIProgressBar.current set to the bar. A slider takes its value from where it is pressed or
+// Stand-in for NGUI's UIProgressBar and UISlider: a value from 0 to 1; a change (and the start) runs the
+// onChange list with UIProgressBar.current set to the bar. A slider takes its value from where it is pressed or
 // dragged along its widget, and calls onDragFinished when the press ends.
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,6 +17,15 @@ public class UIProgressBar : UIWidgetContainer
 	public FillDirection fillDirection = FillDirection.LeftToRight;
 
 	protected float mValue = 1f;
+
+	// As in NGUI, the bar reports its value once when it starts.
+	protected void Start()
+	{
+		if (current != null) return;
+		current = this;
+		try { EventDelegate.Execute(onChange); }
+		finally { current = null; }
+	}
 
 	public float value
 	{

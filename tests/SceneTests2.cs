@@ -1,0 +1,103 @@
+using System.Linq;
+using UnityEngine;
+using RenreRia.DressOrganization;
+using RenreRia.GlobalCommon;
+using Xunit;
+
+/// <summary>The creator, spa, dress-up, makeup and photo scenes, each entered through GameMainController.</summary>
+public class SceneTests2 : WorldTest
+{
+	public SceneTests2()
+	{
+		// The colour slider's controller is a singleton that is not a MonoBehaviour: it outlives Player.Reset.
+		ClearStatic(typeof(GameDressColorController), "mColorController");
+	}
+
+	/// <summary>
+	/// Boots to the title, presses Start and asks the controller for pSceneId instead of the map (the hub
+	/// that would name it), then runs until that scene plays: the first switch prepares the dress data.
+	/// </summary>
+	private T EnterScene<T>(GameSceneId pSceneId, GameObject pPrefab) where T : GameSceneManagerBase
+	{
+		ScenePrefabs2.RegisterDressBundles("longdress/longdress_a*", "longdress/longdress_b", "hair/hair_a*");
+		MainLevels.Register();
+		Resources.Register("UI Root (2D) - Transition", ScenePrefabs2.BuildTransitionPrefab());
+		Resources.Register(pPrefab.name, pPrefab);
+		foreach (string tBackground in new string[] { "princess_role_background", "princess_spa_background", "princess_makeup_background_back", "princess_dress_background" })
+		{
+			Resources.Register(tBackground, ScenePrefabs2.Texture(4, 4, Color.gray, Color.gray));
+		}
+		Application.LoadLevel(0);
+		Player.RunFrames(30);
+		// Spa and Photo are sold: their purchase is recorded as GameData records a bought product.
+		GameData.SharedData.PurchaseStoreProduct(GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Spa));
+		GameData.SharedData.PurchaseStoreProduct(GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Photo));
+		UICamera.Click(Button(GameButtonId.Main_Start).gameObject);
+		GameMainController.SharedController.WillSwitchNextScene(pSceneId);
+		for (int i = 0; i < 300 && !GameMainController.SharedController.SceneSwitchTransitionFinished; i++)
+		{
+			Player.RunFrame();
+		}
+		Player.RunSeconds(3f);
+		Assert.Equal(pSceneId, GameMainController.SharedController.CurSceneId);
+		return Object.FindObjectOfType<T>();
+	}
+
+	private static GameUISpriteIDButton Button(GameButtonId pId)
+	{
+		return Object.FindObjectsOfType<GameUISpriteIDButton>().First(b => b.buttonId == pId);
+	}
+
+	/// <summary>The texture of the background image the photo scene's controller shows.</summary>
+	private static Texture PhotoBackground(GamePhotoSceneManager pPhoto)
+	{
+		Component tController = pPhoto.GetComponent(ScenePrefabs2.PhotoBgControllerType);
+		Transform tTrans = (Transform)ScenePrefabs2.PhotoBgControllerType.GetProperty("CurrImageBackgroundTrans").GetValue(tController, null);
+		return tTrans.GetComponent<UITexture>().mainTexture;
+	}
+
+	private static void AssertNoException()
+	{
+		Assert.DoesNotContain(Debug.History, l => l.StartsWith("Exception:"));
+	}
+
+	[Fact]
+	public void ADressUpItemIsDressedAndTheColourSliderTintsIt()
+	{
+		EnterScene<GameDressSceneManager>(GameSceneId.Dress, ScenePrefabs2.BuildDressPrefab());
+		TallenorDressController tDress = TallenorDressController.SharedController;
+		Assert.True(tDress.StyleItemIsDressed("longdress_a"));
+
+		UICamera.Click(Object.FindObjectsOfType<GameUIDressIconSpriteButton>().First(b => b.name == "_longdress_b").gameObject);
+		Player.RunSeconds(3f);
+		Assert.True(tDress.StyleItemIsDressed("longdress_b"));
+		Assert.False(tDress.StyleItemIsDressed("longdress_a"));
+
+		GameObject.FindWithTag("DressColorSlider").GetComponent<UIProgressBar>().value = 0.75f;
+		Assert.Equal(ScenePrefabs2.PaletteTop, tDress.mDressedSytleItemLinkedRenderers["longdress_b"].material.GetColor("_Discolor"));
+		AssertNoException();
+	}
+	[Fact]
+	public void ThePhotoStudioChangesBackgroundsAndAShotWritesAPngThatTheShareSheetReceives()
+	{
+		Resources.Register("common_screenshot_capture", ScenePrefabs2.BuildScreenshotCapturePrefab());
+		GamePhotoSceneManager tPhoto = EnterScene<GamePhotoSceneManager>(GameSceneId.Photo, ScenePrefabs2.BuildPhotoPrefab());
+		Texture tFirst = PhotoBackground(tPhoto);
+		Assert.NotNull(tFirst);
+
+		UICamera.Click(Button(GameButtonId.Photo_ImageNext).gameObject);
+		Player.RunSeconds(2f);
+		Texture tNext = PhotoBackground(tPhoto);
+		Assert.NotNull(tNext);
+		Assert.NotSame(tFirst, tNext);
+
+		string tPath = GameMainController.SharedController.ScreenshotPath;
+		UICamera.Click(Button(GameButtonId.Common_Shoot).gameObject);
+		Player.RunSeconds(2f);
+		Assert.True(new Texture2D(2, 2).LoadImage(System.IO.File.ReadAllBytes(tPath)));
+		UICamera.Click(Button(GameButtonId.Share_Btn).gameObject);
+		Player.RunSeconds(1f);
+		Assert.Contains(AndroidJavaObject.Calls, c => c.Contains(tPath));
+		AssertNoException();
+	}
+}
