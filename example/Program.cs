@@ -103,6 +103,7 @@ public static class MainLevels
 		tPanel.gestureIconTranses = new Transform[] { Child(tGesturePanel, "Tap").transform, Child(tGesturePanel, "Drag").transform, Child(tGesturePanel, "Pinch").transform };
 
 		GameObject tSceneRoot = new GameObject("Scene Root") { tag = "Scene_Root" };
+		tCamera.transform.parent = tSceneRoot.transform;
 		GameObject tContent = Child(tSceneRoot, "Scene Content Root");
 		tContent.tag = "Scene_Content_Root";
 		GameObject tBackground = Child(tContent, "Scene Background Root");
