@@ -14,17 +14,6 @@ public class DressTests : WorldTest
 {
 	private const string kModelPack = "model_longdress_002";
 
-	public DressTests()
-	{
-		ClearDressStatics();
-	}
-
-	private static void ClearDressStatics()
-	{
-		ClearStatic(typeof(TallenorDressController), "mSharedController");
-		ClearStatic(typeof(TallenorDressAssetManager), "mSharedManager");
-	}
-
 	/// <summary>The main level, as the splash opens it, with the dress bundles in place.</summary>
 	private static TallenorDressController Boot()
 	{
@@ -182,7 +171,6 @@ public class DressTests : WorldTest
 		TallenorDressAssetManager.SharedManager.DressStylePackCancelNewUnlockFlag(tPack, 1);
 
 		Restart();
-		ClearDressStatics();
 		PrepareDatas(Boot());
 
 		TallenorDressAssetManager tManager = TallenorDressAssetManager.SharedManager;

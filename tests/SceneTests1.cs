@@ -9,18 +9,6 @@ using Object = UnityEngine.Object;
 /// <summary>The title, the map with its daily present, the prince choice and the dance, and the music switch.</summary>
 public class SceneTests1 : WorldTest
 {
-	public SceneTests1()
-	{
-		ClearAppStatics();
-	}
-
-	/// <summary>Statics that a new start of the program has fresh: the dress asset manager and the plug-in manager's init flag.</summary>
-	static void ClearAppStatics()
-	{
-		ClearStatic(typeof(TallenorDressAssetManager), "mSharedManager");
-		typeof(GamePluginManager).GetField("mInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-	}
-
 	/// <summary>Starts the program on the main level and runs until the title plays.</summary>
 	static void Boot()
 	{
@@ -175,7 +163,6 @@ public class SceneTests1 : WorldTest
 		GameData.SharedData.InvitationAddRemainingTimes(-1);
 		GameData.SharedData.SaveRecord();
 		Restart();
-		ClearAppStatics();
 		Boot();
 		Click(GameButtonId.Main_Start);
 		RunUntilScene(GameSceneId.Map);

@@ -11,11 +11,6 @@ using Xunit;
 /// </summary>
 public class StoreTests : WorldTest
 {
-	public StoreTests()
-	{
-		ClearPluginStatics();
-	}
-
 	// ---- the objects the scenes look up, as small as the code allows ----
 
 	private static GameObject SpriteButton(GameObject pParent, string pName, GameButtonId pId)
@@ -119,18 +114,11 @@ public class StoreTests : WorldTest
 		Player.RunSeconds(3f);
 	}
 
-	/// <summary>A restart as in WorldTest, and the statics of the plug-in manager and the dress assets with it.</summary>
+	/// <summary>A restart as in WorldTest, then the start.</summary>
 	private void Reboot()
 	{
 		Restart();
-		ClearPluginStatics();
 		Boot();
-	}
-
-	private static void ClearPluginStatics()
-	{
-		ClearStatic(typeof(TallenorDressAssetManager), "mSharedManager");
-		typeof(GamePluginManager).GetField("mInitialized", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
 	}
 
 	private static T Find<T>() where T : Object

@@ -15,13 +15,6 @@ using Xunit;
 /// </summary>
 public class UiFrameworkTests : WorldTest
 {
-	public UiFrameworkTests()
-	{
-		// Statics that a new start of the program has fresh.
-		ClearStatic(typeof(TallenorDressAssetManager), "mSharedManager");
-		typeof(GamePluginManager).GetField("mInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-	}
-
 	/// <summary>Starts on the main level and runs until the title plays; pTitle may add to the title prefab first.</summary>
 	static void Boot(Action<GameObject> pTitle = null)
 	{
