@@ -1,3 +1,4 @@
+using TabTale.Plugins.PSDK;
 using UnityEngine;
 using Xunit;
 
@@ -16,5 +17,42 @@ public class StartTests : WorldTest
 		Assert.Equal(GameSceneId.Main, GameMainController.SharedController.CurSceneId);
 		Assert.NotNull(Object.FindObjectOfType<GameMainSceneManager>());
 		Assert.DoesNotContain(Debug.History, l => l.StartsWith("Exception:"));
+	}
+
+	[Fact]
+	public void TheDeviceLanguagePicksTheTextsTheGameShows()
+	{
+		MainLevels.Register();
+		Application.LoadLevel(1);
+		Player.RunFrames(5);
+		Assert.Equal("OK", Localization.Get("txt_prompt_button_ok"));
+
+		Restart();
+		RenreRiaAndroid.CurrentLanguage = "ja_JP";
+		Resources.Register("language_ja", new TextAsset("txt_prompt_button_ok = \u306f\u3044"));
+		MainLevels.Register();
+		Application.LoadLevel(1);
+		Player.RunFrames(5);
+		Assert.Equal("\u306f\u3044", Localization.Get("txt_prompt_button_ok"));
+	}
+
+	[Fact]
+	public void TheTitleSlidesInTheMoreAppsShelfWhoseIconShowsTheSdksAppShelf()
+	{
+		MainLevels.Register();
+		Application.RegisterLevel(1, "Main", () =>
+		{
+			MainLevels.BuildMainLevel();
+			GameObject tScreenRoot = GameObject.FindWithTag("Screen_Root");
+			MainLevels.Child(tScreenRoot, "More Apps").tag = "MoreApps_AppShelf";
+			MainLevels.Button(tScreenRoot, "Texture_MoreApp", Vector3.zero);
+		});
+		Application.LoadLevel(1);
+		Player.RunSeconds(3f);
+
+		Assert.Equal(new Vector3(-62f, 50f, 0f), GameObject.FindWithTag("MoreApps_AppShelf").transform.localPosition);
+		UICamera.Click(GameObject.Find("Texture_MoreApp"));
+		Player.RunFrames(1);
+		Assert.Contains("moreApps", ((PsdkLocationManagerService)PSDKMgr.Instance.GetLocationManagerService()).ShownLocations);
 	}
 }
