@@ -391,4 +391,13 @@ public class SdkTests : WorldTest
 		Assert.Equal(5, tDisplay.GetComponent<Renderer>().material.mainTexture.width);
 		AssertNoException();
 	}
+
+	[Fact]
+	public void TheAppsFlyerDemoSetsUpTheSdkAndReportsItsPurchase()
+	{
+		new GameObject("AppsFlyer Demo").AddComponent<AppsFlyerDemoScript>();
+		Player.RunFrames(1);
+		PsdkAppsFlyerService tAppsFlyer = (PsdkAppsFlyerService)PSDKMgr.Instance.GetAppsFlyerService();
+		Assert.Equal(new System.Collections.Generic.KeyValuePair<string, string>("555", "USD"), Assert.Single(tAppsFlyer.Purchases));
+	}
 }
