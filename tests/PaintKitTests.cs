@@ -178,4 +178,44 @@ public class PaintKitTests : WorldTest
 		AssertColor(Skin, Shown(8, 12), 8, 12);
 		AssertColor(Red, Shown(10, 12), 10, 12);
 	}
+
+	[Fact]
+	public void TheMakeupSandboxPaintsTheFaceWhereAFingerRests()
+	{
+		GameObject tCamera = new GameObject("Main Camera") { tag = "MainCamera" };
+		tCamera.AddComponent<Camera>();
+		tCamera.transform.position = new Vector3(0f, 0f, -10f);
+		new GameObject("FingerGestures").AddComponent<FingerGestures>();
+		mFace = Filled(Side, Side, Skin);
+		GameObject tFace = new GameObject("face");
+		tFace.transform.localScale = new Vector3(4f, 4f, 1f);
+		tFace.AddComponent<MeshCollider>();
+		tFace.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { mainTexture = mFace };
+		GameObject tLash = new GameObject("eyelash");
+		tLash.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+		GameObject tShower = new GameObject("showerhead");
+		tShower.AddComponent<ParticleSystem>();
+
+		TestMakeupController tSandbox = new GameObject("Sandbox").AddComponent<TestMakeupController>();
+		tSandbox.makeupTarget = tFace;
+		tSandbox.eyeLash = tLash;
+		tSandbox.characterRootTrans = tFace.transform;
+		tSandbox.showerhead = tShower.AddComponent<TallenorMakeupShowerhead>();
+		tSandbox.makeupStepDatas = new TestMakeupController.MakeupStepData[] { new TestMakeupController.MakeupStepData {
+			stepType = TestMakeupController.MakeupStepType.EyeShadow, layerId = 1, brushMask = Filled(4, 4, Red),
+			eraseMask = Filled(4, 4, Red), patternMask = Filled(1, 1, Red) } };
+		Player.RunFrames(1);
+
+		Vector3 tCenter = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Input.SetMouse(tCenter, true);
+		Player.RunFrames(3);
+		Input.SetMouse(tCenter, false);
+		Player.RunFrames(1);
+
+		Texture2D tCanvas = (Texture2D)tFace.GetComponent<Renderer>().material.mainTexture;
+		Assert.Equal(Red, (Color32)tCanvas.GetPixel(Side / 2, Side / 2));
+		Assert.Equal(Skin, (Color32)tCanvas.GetPixel(0, 0));
+		Assert.Equal(0.3f, tLash.GetComponent<Renderer>().material.GetFloat("_Alpha"));
+		Assert.DoesNotContain(Debug.History, l => l.StartsWith("Exception:"));
+	}
 }
