@@ -189,7 +189,7 @@ public class StoreTests : WorldTest
 	{
 		Boot();
 		EnterFromTitle(GameSceneId.Prince);
-		Unibiller.RecordPurchase(BundleId(GameStoreProductId.Unlock_All));
+		Pay(BundleId(GameStoreProductId.Unlock_All));
 
 		EtceteraAndroid.Alert tAlert = ClickAndAnswerAlert(ProductButtonNamed("unlockfull").gameObject);
 		Assert.Equal(Localization.Get("txt_prompt_info_store_purchase_succeed"), tAlert.Message);
@@ -218,7 +218,7 @@ public class StoreTests : WorldTest
 	[Fact]
 	public void ARestoreReappliesAPurchaseTheStoreHasRecorded()
 	{
-		Unibiller.RecordPurchase(BundleId(GameStoreProductId.SceneLimitation_Spa));
+		Pay(BundleId(GameStoreProductId.SceneLimitation_Spa));
 		Boot();
 		Assert.False(GameData.SharedData.IsSceneReleasedAllowEnter(GameSceneId.Spa));
 
@@ -249,7 +249,7 @@ public class StoreTests : WorldTest
 
 		// a paid remove-ads shows its obtained title; bought once more, it only prompts.
 		GameObject tRemoveAds = ProductButtonNamed("product5").gameObject;
-		Unibiller.RecordPurchase(BundleId(GameStoreProductId.RemoveAds));
+		Pay(BundleId(GameStoreProductId.RemoveAds));
 		ClickAndAnswerAlert(tRemoveAds);
 		Assert.True(GameData.SharedData.AdsIsRemoved);
 		Assert.Equal(Localization.Get("txt_store_no_ads"), tRemoveAds.GetComponentInChildren<UILabel>().text);

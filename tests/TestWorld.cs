@@ -20,6 +20,7 @@ public abstract class WorldTest : IDisposable
 		Application.SetDataRoot(mDataRoot);
 		Player.Reset();
 		ClearStatics();
+		StoreAccount().Clear();
 	}
 
 	public void Dispose()
@@ -41,6 +42,20 @@ public abstract class WorldTest : IDisposable
 		ClearStatic(typeof(RenreRia.DressOrganization.TallenorDressController), "mSharedController");
 		ClearStatic(typeof(RenreRia.DressOrganization.TallenorDressAssetManager), "mSharedManager");
 		typeof(GamePluginManager).GetField("mInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+	}
+
+	/// <summary>The purchases the billing stand-in's store account holds, by product id.</summary>
+	private static System.Collections.Generic.Dictionary<string, int> StoreAccount()
+	{
+		return (System.Collections.Generic.Dictionary<string, int>)typeof(Unibiller).GetField("sPurchaseCounts", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+	}
+
+	/// <summary>Test code only: the store account holds one more payment for the product, as after a paid purchase.</summary>
+	protected static void Pay(string pProductId)
+	{
+		int tCount;
+		StoreAccount().TryGetValue(pProductId, out tCount);
+		StoreAccount()[pProductId] = tCount + 1;
 	}
 
 	protected static void ClearStatic(Type pType, string pField)

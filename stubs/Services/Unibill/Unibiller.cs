@@ -2,9 +2,9 @@
 // the inventory from Resources ("unibillInventory.json", a TextAsset holding a JSON array of items:
 // {"id", "name", "price"} and optionally "localId", "description", "currency") and answers on later
 // frames through its events. There is no store behind it: every purchase answers UNPAID (the
-// purchase-failed event) and no setting makes it pay. Purchases the store already knows of are kept in
-// PlayerPrefs; only the host puts one there (RecordPurchase, stand-in only), and restoreTransactions
-// reports them.
+// purchase-failed event) and no setting makes it pay. The purchases the store account holds are its own
+// record, which outlives an app restart; nothing here ever adds to it, and restoreTransactions reports
+// what it holds.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,11 +12,11 @@ using UnityEngine;
 public static class Unibiller
 {
 	private const string kInventoryResource = "unibillInventory.json";
-	private const string kPurchaseCountKeyPrefix = "unibill_standin_purchase_count.";
 	private const string kDefaultCurrency = "USD";
 
 	private static PurchasableItem[] sItems = new PurchasableItem[0];
 	private static bool sReady;
+	private static readonly Dictionary<string, int> sPurchaseCounts = new Dictionary<string, int>();
 
 	static Unibiller()
 	{
@@ -77,7 +77,8 @@ public static class Unibiller
 		{
 			return 0;
 		}
-		return PlayerPrefs.GetInt(kPurchaseCountKeyPrefix + pItem.Id, 0);
+		int tCount;
+		return sPurchaseCounts.TryGetValue(pItem.Id, out tCount) ? tCount : 0;
 	}
 
 	/// <summary>
@@ -120,21 +121,8 @@ public static class Unibiller
 	}
 
 	/// <summary>
-	/// Stand-in only, for test code that needs a paid purchase: records the item (by Id or LocalId) as
-	/// bought once more, in PlayerPrefs, as the store would after a payment. Raises no event; the game
-	/// sees it through GetPurchaseCount and restoreTransactions. initiatePurchase never calls it.
-	/// </summary>
-	public static void RecordPurchase(string pId)
-	{
-		PurchasableItem tItem = GetPurchasableItemById(pId);
-		string tKey = kPurchaseCountKeyPrefix + (tItem != null ? tItem.Id : pId);
-		PlayerPrefs.SetInt(tKey, PlayerPrefs.GetInt(tKey, 0) + 1);
-		PlayerPrefs.Save();
-	}
-
-	/// <summary>
 	/// Stand-in only: forgets the inventory, the event subscribers and InitiatedPurchases (a fresh app
-	/// start). Recorded purchases stay in PlayerPrefs. Player.Reset calls it too.
+	/// start). The store account's purchases stay. Player.Reset calls it too.
 	/// </summary>
 	public static void Reset()
 	{
