@@ -30,6 +30,12 @@ public class UICamera : MonoBehaviour
 
 	public Camera cachedCamera { get { return GetComponent<Camera>(); } }
 
+	static UICamera()
+	{
+		// The engine stand-in's Player.Reset is a fresh app start: no camera and no press are left.
+		Player.Resetting += () => { list.Clear(); mPressed = null; hoveredObject = null; currentCamera = null; };
+	}
+
 	void OnEnable()
 	{
 		if (!list.Contains(this)) list.Add(this);
