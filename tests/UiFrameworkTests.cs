@@ -68,6 +68,20 @@ public class UiFrameworkTests : WorldTest
 	}
 
 	[Fact]
+	public void ForParentsPassesTheDisabledParentalGateAndShowsThePrivacyPolicy()
+	{
+		Boot(pUi => {
+			GameUISpriteIDButton tButton = MainLevels.Button(pUi, "ForParents", new Vector3(0.6f, -0.6f, 0f)).AddComponent<GameUISpriteIDButton>();
+			tButton.buttonId = GameButtonId.Main_ForParents;
+			tButton.contentData = new TallenorUISpriteButtonData("parents", "parents");
+		});
+		UICamera.Click(GameObject.Find("ForParents"));
+		Player.RunFrames(3);
+		Assert.Equal(new[] { "http://studio.example/PrivacyPolicy.html" }, EtceteraAndroid.WebViews.ToArray());
+		AssertNoException();
+	}
+
+	[Fact]
 	public void TheGesturePanelPacksTheShownIconsFromTheLeftAndAUsedGestureStaysHidden()
 	{
 		Boot();
