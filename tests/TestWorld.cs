@@ -21,6 +21,7 @@ public abstract class WorldTest : IDisposable
 		Player.Reset();
 		ClearStatics();
 		StoreAccount().Clear();
+		UnityEngine.Random.seed = 1;
 	}
 
 	public void Dispose()
