@@ -14,12 +14,8 @@ public enum FingerMotionPhase
 
 public class FingerEvent
 {
-	public int Finger { get; set; }
 	// Screen position of the finger (pixels, origin bottom left).
 	public Vector2 Position { get; set; }
-	// The object hit by the ray from Camera.main through Position, and the hit.
-	public GameObject Selection { get; set; }
-	public ScreenRaycastData Raycast { get; set; }
 }
 
 public class FingerDownEvent : FingerEvent
@@ -50,18 +46,7 @@ public abstract class FingerEventDetector<T> : MonoBehaviour where T : FingerEve
 	internal static T MakeEvent(TrackedFinger pFinger)
 	{
 		T tEvent = new T();
-		tEvent.Finger = pFinger.Id;
 		tEvent.Position = pFinger.Position;
-		ScreenRaycastData tData = new ScreenRaycastData();
-		Camera tCamera = Camera.main;
-		if (tCamera != null) {
-			RaycastHit tHit;
-			if (Physics.Raycast(tCamera.ScreenPointToRay(pFinger.Position), out tHit)) {
-				tData.Hit3D = tHit;
-				tEvent.Selection = tHit.collider.gameObject;
-			}
-		}
-		tEvent.Raycast = tData;
 		return tEvent;
 	}
 }

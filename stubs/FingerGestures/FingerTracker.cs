@@ -1,6 +1,6 @@
 // Part of the stand-in for the FingerGestures library: reads the fingers from the engine stand-in's
 // Input each frame (its touches, or the mouse's left button as finger 0 when there are no touches)
-// and keeps, per finger, where and when it went down and how it moved since the last frame.
+// and keeps, per finger, where it is and whether it went down, moved, held still or was lifted.
 // Each recognizer and detector owns one tracker and updates it once per frame from its Update.
 using System.Collections.Generic;
 using UnityEngine;
@@ -19,8 +19,6 @@ internal class TrackedFinger
 	public TrackedFingerPhase Phase;
 	public Vector2 Position;
 	public Vector2 PreviousPosition;
-	public Vector2 StartPosition;
-	public float StartTime;
 
 	public bool IsUp { get { return Phase == TrackedFingerPhase.Up; } }
 }
@@ -77,8 +75,6 @@ internal class FingerTracker
 			tFinger.Phase = TrackedFingerPhase.Down;
 			tFinger.Position = tPair.Value;
 			tFinger.PreviousPosition = tPair.Value;
-			tFinger.StartPosition = tPair.Value;
-			tFinger.StartTime = Time.time;
 			mFingers.Add(tFinger);
 		}
 	}

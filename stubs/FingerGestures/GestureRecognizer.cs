@@ -1,6 +1,6 @@
 // Stand-in for the FingerGestures library's gesture recognizer bases (global namespace): components on
 // the FingerGestures object that, each frame, read the fingers from the engine stand-in's Input and
-// raise their OnGesture event (and send EventMessageName by SendMessage when UseSendMessage is set).
+// raise their OnGesture event (and send it as a message to their own object when UseSendMessage is set).
 using UnityEngine;
 
 public abstract class GestureRecognizer : MonoBehaviour
@@ -16,16 +16,15 @@ public abstract class GestureRecognizer : MonoBehaviour
 
 	// When set, the recognizer works only while exactly RequiredFingerCount fingers touch the screen.
 	public bool IsExclusive = false;
-	// When set, each gesture is also sent as a message to EventMessageTarget (default: this object).
+	// When set, each gesture is also sent as a message (DefaultEventMessageName) to this object.
 	public bool UseSendMessage = true;
-	public string EventMessageName;
-	public GameObject EventMessageTarget;
-	// Camera for the gesture's Raycast; Camera.main when none is set.
-	public Camera Raycaster;
 
 	private int mRequiredFingerCount = 0;
 	private readonly FingerTracker mTracker = new FingerTracker();
 	protected RecognizerState mState = RecognizerState.Ready;
+	// Where the recognizer's fingers were (their mean) and when, as they went down.
+	private protected Vector2 mStartPosition;
+	private protected float mStartTime;
 
 	public int RequiredFingerCount
 	{
@@ -50,7 +49,9 @@ public abstract class GestureRecognizer : MonoBehaviour
 				mState = RecognizerState.WaitRelease;
 			} else {
 				mState = RecognizerState.Possible;
-				OnBegin(tTracker, tRequired);
+				mStartPosition = tTracker.Centroid(tRequired);
+				mStartTime = Time.time;
+				OnBegin(tTracker);
 			}
 		}
 		if (mState == RecognizerState.Possible || mState == RecognizerState.Active) {
@@ -61,38 +62,29 @@ public abstract class GestureRecognizer : MonoBehaviour
 		}
 	}
 
-	// The recognizer's fingers are down: keep where and when they started.
-	private protected abstract void OnBegin(FingerTracker pTracker, int pRequired);
+	// The recognizer's fingers are down (mStartPosition and mStartTime are set): keep what else it needs.
+	private protected virtual void OnBegin(FingerTracker pTracker)
+	{
+	}
 
 	// One frame while Possible or Active; sets mState to WaitRelease when the gesture is over.
 	private protected abstract void Process(FingerTracker pTracker, int pRequired, bool pTooMany);
 
-	protected void FillGesture(Gesture pGesture, Vector2 pPosition, Vector2 pStartPosition)
+	// Sets the gesture's positions (start: mStartPosition) and what the ray from Camera.main through
+	// pPosition hits.
+	protected void FillGesture(Gesture pGesture, Vector2 pPosition)
 	{
 		pGesture.Position = pPosition;
-		pGesture.StartPosition = pStartPosition;
+		pGesture.StartPosition = mStartPosition;
 		ScreenRaycastData tData = new ScreenRaycastData();
-		GameObject tSelection = null;
-		Camera tCamera = (Raycaster != null) ? Raycaster : Camera.main;
+		Camera tCamera = Camera.main;
 		if (tCamera != null) {
 			RaycastHit tHit;
 			if (Physics.Raycast(tCamera.ScreenPointToRay(pPosition), out tHit)) {
 				tData.Hit3D = tHit;
-				tSelection = tHit.collider.gameObject;
 			}
 		}
 		pGesture.Raycast = tData;
-		pGesture.Selection = tSelection;
-	}
-
-	protected void SendGestureMessage(Gesture pGesture)
-	{
-		if (!UseSendMessage) {
-			return;
-		}
-		string tName = string.IsNullOrEmpty(EventMessageName) ? DefaultEventMessageName : EventMessageName;
-		GameObject tTarget = (EventMessageTarget != null) ? EventMessageTarget : gameObject;
-		tTarget.SendMessage(tName, pGesture, SendMessageOptions.DontRequireReceiver);
 	}
 }
 
@@ -107,20 +99,57 @@ public abstract class GestureRecognizerTS<T> : GestureRecognizer where T : Gestu
 		if (OnGesture != null) {
 			OnGesture(pGesture);
 		}
-		SendGestureMessage(pGesture);
+		if (UseSendMessage) {
+			gameObject.SendMessage(DefaultEventMessageName, pGesture, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 }
 
 public abstract class DiscreteGestureRecognizer<T> : GestureRecognizerTS<T> where T : DiscreteGesture, new()
 {
+	// The gesture is made at pPosition: the recognizer waits for release, and the gesture is returned
+	// filled, for the caller to add its own values and raise.
+	private protected T Recognize(Vector2 pPosition)
+	{
+		mState = RecognizerState.WaitRelease;
+		T tGesture = new T();
+		FillGesture(tGesture, pPosition);
+		return tGesture;
+	}
 }
 
+// The shared life of a continuous gesture: Started once its fingers have moved far enough, Updated
+// each frame they change, Ended when one is lifted (or, if exclusive, another finger comes down).
 public abstract class ContinuousGestureRecognizer<T> : GestureRecognizerTS<T> where T : ContinuousGesture, new()
 {
-	protected T mGesture;
+	private T mGesture;
 
-	protected void RaisePhase(ContinuousGesturePhase pPhase)
+	// One frame while Possible or Active: pOver ends the gesture, pStarts starts it, pChanged updates it.
+	private protected void Advance(bool pOver, bool pStarts, bool pChanged)
 	{
+		if (mState == RecognizerState.Possible) {
+			if (pOver) {
+				mState = RecognizerState.WaitRelease;
+			} else if (pStarts) {
+				mState = RecognizerState.Active;
+				mGesture = new T();
+				Raise(ContinuousGesturePhase.Started);
+			}
+		} else if (pOver) {
+			mState = RecognizerState.WaitRelease;
+			Raise(ContinuousGesturePhase.Ended);
+			mGesture = null;
+		} else if (pChanged) {
+			Raise(ContinuousGesturePhase.Updated);
+		}
+	}
+
+	// Sets the gesture's values for this frame (after FillGesture).
+	private protected abstract void Fill(T pGesture);
+
+	private void Raise(ContinuousGesturePhase pPhase)
+	{
+		Fill(mGesture);
 		mGesture.Phase = pPhase;
 		RaiseGesture(mGesture);
 	}

@@ -1,6 +1,6 @@
 // Stand-in for the FingerGestures library's gesture data (global namespace): the objects that the
 // recognizers hand to their OnGesture handlers, with where the gesture is, where it started, what
-// the screen ray through it hit, and the per-kind values (drag move, pinch gap, swipe direction).
+// the screen ray through it hit, and the per-kind values (drag move, pinch change, swipe direction).
 using UnityEngine;
 
 public enum ContinuousGesturePhase
@@ -23,8 +23,7 @@ public abstract class Gesture
 	public Vector2 Position { get; set; }
 	// Screen position where the gesture's fingers were when it began.
 	public Vector2 StartPosition { get; set; }
-	// The object hit by the ray through Position, and the hit (empty when nothing was hit).
-	public GameObject Selection { get; set; }
+	// What the ray through Position hit (empty when nothing was hit).
 	public ScreenRaycastData Raycast { get; set; }
 }
 
@@ -55,13 +54,9 @@ public class PinchGesture : ContinuousGesture
 {
 	// Change of the gap since the last event (on Started: since the fingers went down); > 0 apart.
 	public float Delta { get; set; }
-	// Distance in pixels between the two fingers now.
-	public float Gap { get; set; }
 }
 
 public class SwipeGesture : DiscreteGesture
 {
 	public FingerGestures.SwipeDirection Direction { get; set; }
-	// Speed of the swipe from start to end, in pixels per second.
-	public float Velocity { get; set; }
 }

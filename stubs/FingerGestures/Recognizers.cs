@@ -16,16 +16,7 @@ internal static class GestureThresholds
 
 public class TapRecognizer : DiscreteGestureRecognizer<TapGesture>
 {
-	private Vector2 mStartPosition;
-	private float mStartTime;
-
 	protected override string DefaultEventMessageName { get { return "OnTap"; } }
-
-	private protected override void OnBegin(FingerTracker pTracker, int pRequired)
-	{
-		mStartPosition = pTracker.Centroid(pRequired);
-		mStartTime = Time.time;
-	}
 
 	private protected override void Process(FingerTracker pTracker, int pRequired, bool pTooMany)
 	{
@@ -34,29 +25,15 @@ public class TapRecognizer : DiscreteGestureRecognizer<TapGesture>
 		    || Vector2.Distance(tPosition, mStartPosition) >= GestureThresholds.MoveTolerance
 		    || Time.time - mStartTime > GestureThresholds.TapMaxDuration) {
 			mState = RecognizerState.WaitRelease;
-			return;
-		}
-		if (pTracker.AnyUp(pRequired)) {
-			mState = RecognizerState.WaitRelease;
-			TapGesture tGesture = new TapGesture();
-			FillGesture(tGesture, tPosition, mStartPosition);
-			RaiseGesture(tGesture);
+		} else if (pTracker.AnyUp(pRequired)) {
+			RaiseGesture(Recognize(tPosition));
 		}
 	}
 }
 
 public class LongPressRecognizer : DiscreteGestureRecognizer<LongPressGesture>
 {
-	private Vector2 mStartPosition;
-	private float mStartTime;
-
 	protected override string DefaultEventMessageName { get { return "OnLongPress"; } }
-
-	private protected override void OnBegin(FingerTracker pTracker, int pRequired)
-	{
-		mStartPosition = pTracker.Centroid(pRequired);
-		mStartTime = Time.time;
-	}
 
 	private protected override void Process(FingerTracker pTracker, int pRequired, bool pTooMany)
 	{
@@ -64,110 +41,74 @@ public class LongPressRecognizer : DiscreteGestureRecognizer<LongPressGesture>
 		if (pTooMany || pTracker.AnyUp(pRequired)
 		    || Vector2.Distance(tPosition, mStartPosition) >= GestureThresholds.MoveTolerance) {
 			mState = RecognizerState.WaitRelease;
-			return;
-		}
-		if (Time.time - mStartTime >= GestureThresholds.LongPressDuration) {
-			mState = RecognizerState.WaitRelease;
-			LongPressGesture tGesture = new LongPressGesture();
-			FillGesture(tGesture, tPosition, mStartPosition);
-			RaiseGesture(tGesture);
+		} else if (Time.time - mStartTime >= GestureThresholds.LongPressDuration) {
+			RaiseGesture(Recognize(tPosition));
 		}
 	}
 }
 
 public class SwipeRecognizer : DiscreteGestureRecognizer<SwipeGesture>
 {
-	private Vector2 mStartPosition;
-	private float mStartTime;
-
 	protected override string DefaultEventMessageName { get { return "OnSwipe"; } }
-
-	private protected override void OnBegin(FingerTracker pTracker, int pRequired)
-	{
-		mStartPosition = pTracker.Centroid(pRequired);
-		mStartTime = Time.time;
-	}
 
 	private protected override void Process(FingerTracker pTracker, int pRequired, bool pTooMany)
 	{
-		float tDuration = Time.time - mStartTime;
-		if (pTooMany || tDuration >= GestureThresholds.SwipeMaxDuration) {
+		if (pTooMany || Time.time - mStartTime >= GestureThresholds.SwipeMaxDuration) {
 			mState = RecognizerState.WaitRelease;
 			return;
 		}
 		if (!pTracker.AnyUp(pRequired)) {
 			return;
 		}
-		mState = RecognizerState.WaitRelease;
 		Vector2 tPosition = pTracker.Centroid(pRequired);
 		Vector2 tMove = tPosition - mStartPosition;
 		if (tMove.magnitude < GestureThresholds.SwipeMinDistance) {
+			mState = RecognizerState.WaitRelease;
 			return;
 		}
-		SwipeGesture tGesture = new SwipeGesture();
-		FillGesture(tGesture, tPosition, mStartPosition);
+		SwipeGesture tGesture = Recognize(tPosition);
 		if (Mathf.Abs(tMove.x) >= Mathf.Abs(tMove.y)) {
 			tGesture.Direction = (tMove.x > 0) ? FingerGestures.SwipeDirection.Right : FingerGestures.SwipeDirection.Left;
 		} else {
 			tGesture.Direction = (tMove.y > 0) ? FingerGestures.SwipeDirection.Up : FingerGestures.SwipeDirection.Down;
 		}
-		tGesture.Velocity = tMove.magnitude / Mathf.Max(tDuration, 0.001f);
 		RaiseGesture(tGesture);
 	}
 }
 
 public class DragRecognizer : ContinuousGestureRecognizer<DragGesture>
 {
-	private Vector2 mStartPosition;
+	private Vector2 mPosition;
 	private Vector2 mLastPosition;
 
 	protected override string DefaultEventMessageName { get { return "OnDrag"; } }
 
-	private protected override void OnBegin(FingerTracker pTracker, int pRequired)
+	private protected override void OnBegin(FingerTracker pTracker)
 	{
-		mStartPosition = pTracker.Centroid(pRequired);
 		mLastPosition = mStartPosition;
 	}
 
 	private protected override void Process(FingerTracker pTracker, int pRequired, bool pTooMany)
 	{
-		Vector2 tPosition = pTracker.Centroid(pRequired);
-		bool tOver = pTooMany || pTracker.AnyUp(pRequired);
-		if (mState == RecognizerState.Possible) {
-			if (tOver) {
-				mState = RecognizerState.WaitRelease;
-				return;
-			}
-			if (Vector2.Distance(tPosition, mStartPosition) < GestureThresholds.MoveTolerance) {
-				return;
-			}
-			mState = RecognizerState.Active;
-			mGesture = new DragGesture();
-			Raise(ContinuousGesturePhase.Started, tPosition);
-			return;
-		}
-		if (tOver) {
-			mState = RecognizerState.WaitRelease;
-			Raise(ContinuousGesturePhase.Ended, tPosition);
-			mGesture = null;
-		} else if (tPosition != mLastPosition) {
-			Raise(ContinuousGesturePhase.Updated, tPosition);
-		}
+		mPosition = pTracker.Centroid(pRequired);
+		Advance(pTooMany || pTracker.AnyUp(pRequired),
+			Vector2.Distance(mPosition, mStartPosition) >= GestureThresholds.MoveTolerance,
+			mPosition != mLastPosition);
 	}
 
-	private void Raise(ContinuousGesturePhase pPhase, Vector2 pPosition)
+	private protected override void Fill(DragGesture pGesture)
 	{
-		FillGesture(mGesture, pPosition, mStartPosition);
-		mGesture.DeltaMove = pPosition - mLastPosition;
-		mLastPosition = pPosition;
-		RaisePhase(pPhase);
+		FillGesture(pGesture, mPosition);
+		pGesture.DeltaMove = mPosition - mLastPosition;
+		mLastPosition = mPosition;
 	}
 }
 
 public class PinchRecognizer : ContinuousGestureRecognizer<PinchGesture>
 {
-	private Vector2 mStartPosition;
+	private Vector2 mPosition;
 	private Vector2 mLastPosition;
+	private float mGap;
 	private float mStartGap;
 	private float mLastGap;
 
@@ -183,7 +124,7 @@ public class PinchRecognizer : ContinuousGestureRecognizer<PinchGesture>
 		return Vector2.Distance(pTracker.Fingers[0].Position, pTracker.Fingers[1].Position);
 	}
 
-	private protected override void OnBegin(FingerTracker pTracker, int pRequired)
+	private protected override void OnBegin(FingerTracker pTracker)
 	{
 		mStartPosition = pTracker.Centroid(2);
 		mLastPosition = mStartPosition;
@@ -197,38 +138,18 @@ public class PinchRecognizer : ContinuousGestureRecognizer<PinchGesture>
 			mState = RecognizerState.WaitRelease;
 			return;
 		}
-		Vector2 tPosition = pTracker.Centroid(2);
-		float tGap = Gap(pTracker);
-		bool tOver = pTooMany || pTracker.AnyUp(2);
-		if (mState == RecognizerState.Possible) {
-			if (tOver) {
-				mState = RecognizerState.WaitRelease;
-				return;
-			}
-			if (Mathf.Abs(tGap - mStartGap) < GestureThresholds.MoveTolerance) {
-				return;
-			}
-			mState = RecognizerState.Active;
-			mGesture = new PinchGesture();
-			Raise(ContinuousGesturePhase.Started, tPosition, tGap);
-			return;
-		}
-		if (tOver) {
-			mState = RecognizerState.WaitRelease;
-			Raise(ContinuousGesturePhase.Ended, tPosition, tGap);
-			mGesture = null;
-		} else if (tGap != mLastGap || tPosition != mLastPosition) {
-			Raise(ContinuousGesturePhase.Updated, tPosition, tGap);
-		}
+		mPosition = pTracker.Centroid(2);
+		mGap = Gap(pTracker);
+		Advance(pTooMany || pTracker.AnyUp(2),
+			Mathf.Abs(mGap - mStartGap) >= GestureThresholds.MoveTolerance,
+			mGap != mLastGap || mPosition != mLastPosition);
 	}
 
-	private void Raise(ContinuousGesturePhase pPhase, Vector2 pPosition, float pGap)
+	private protected override void Fill(PinchGesture pGesture)
 	{
-		FillGesture(mGesture, pPosition, mStartPosition);
-		mGesture.Gap = pGap;
-		mGesture.Delta = pGap - mLastGap;
-		mLastGap = pGap;
-		mLastPosition = pPosition;
-		RaisePhase(pPhase);
+		FillGesture(pGesture, mPosition);
+		pGesture.Delta = mGap - mLastGap;
+		mLastGap = mGap;
+		mLastPosition = mPosition;
 	}
 }

@@ -8,18 +8,9 @@ public class EventDelegate
 
 	private Callback mCallback;
 
-	public EventDelegate() { }
-
 	public EventDelegate(Callback call)
 	{
 		mCallback = call;
-	}
-
-	public bool Execute()
-	{
-		if (mCallback == null) return false;
-		mCallback();
-		return true;
 	}
 
 	// Runs every delegate of the list in order; a callback may add to or remove from the list.
@@ -29,7 +20,7 @@ public class EventDelegate
 		EventDelegate[] tCopy = list.ToArray();
 		foreach (EventDelegate tDel in tCopy)
 		{
-			if (tDel != null && list.Contains(tDel)) tDel.Execute();
+			if (tDel != null && tDel.mCallback != null && list.Contains(tDel)) tDel.mCallback();
 		}
 	}
 

@@ -1,37 +1,10 @@
 // Stand-in for NGUI's NGUITools and NGUIMath helpers that the game calls (plus what the other NGUI
-// stand-ins use): adding children, finding the camera that draws a layer, finding a component up the
-// hierarchy, playing a UI sound, widget bounds and pivot offsets.
+// stand-ins use): finding the camera that draws a layer, finding a component up the hierarchy, widget
+// bounds.
 using UnityEngine;
 
 public static class NGUITools
 {
-	// A new empty child of parent, at the parent's origin and on the parent's layer.
-	public static GameObject AddChild(GameObject parent)
-	{
-		GameObject tGo = new GameObject();
-		Attach(parent, tGo);
-		return tGo;
-	}
-
-	// A copy of prefab as a child of parent, at the parent's origin and on the parent's layer.
-	public static GameObject AddChild(GameObject parent, GameObject prefab)
-	{
-		GameObject tGo = Object.Instantiate(prefab) as GameObject;
-		if (tGo != null) Attach(parent, tGo);
-		return tGo;
-	}
-
-	private static void Attach(GameObject parent, GameObject child)
-	{
-		if (parent == null) return;
-		Transform tTrans = child.transform;
-		tTrans.parent = parent.transform;
-		tTrans.localPosition = Vector3.zero;
-		tTrans.localRotation = Quaternion.identity;
-		tTrans.localScale = Vector3.one;
-		child.layer = parent.layer;
-	}
-
 	// The camera that draws the layer: one with a UICamera first, then the main camera, then any other.
 	public static Camera FindCameraForLayer(int layer)
 	{
@@ -61,38 +34,10 @@ public static class NGUITools
 		}
 		return null;
 	}
-
-	// Plays the clip once on the AudioSource of the main camera (added when missing).
-	public static AudioSource PlaySound(AudioClip clip, float volume)
-	{
-		if (clip == null || volume <= 0.01f) return null;
-		Camera tCam = Camera.main;
-		if (tCam == null)
-		{
-			Camera[] tAll = Camera.allCameras;
-			if (tAll.Length > 0) tCam = tAll[0];
-		}
-		if (tCam == null) return null;
-		AudioSource tSource = tCam.GetComponent<AudioSource>();
-		if (tSource == null) tSource = tCam.gameObject.AddComponent<AudioSource>();
-		tSource.PlayOneShot(clip, volume);
-		return tSource;
-	}
 }
 
 public static class NGUIMath
 {
-	// (0,0) for a bottom-left pivot .. (1,1) for top-right.
-	public static Vector2 GetPivotOffset(UIWidget.Pivot pivot)
-	{
-		Vector2 tOffset = Vector2.zero;
-		if (pivot == UIWidget.Pivot.Top || pivot == UIWidget.Pivot.Center || pivot == UIWidget.Pivot.Bottom) tOffset.x = 0.5f;
-		else if (pivot == UIWidget.Pivot.TopRight || pivot == UIWidget.Pivot.Right || pivot == UIWidget.Pivot.BottomRight) tOffset.x = 1f;
-		if (pivot == UIWidget.Pivot.Left || pivot == UIWidget.Pivot.Center || pivot == UIWidget.Pivot.Right) tOffset.y = 0.5f;
-		else if (pivot == UIWidget.Pivot.TopLeft || pivot == UIWidget.Pivot.Top || pivot == UIWidget.Pivot.TopRight) tOffset.y = 1f;
-		return tOffset;
-	}
-
 	// World-space bounds of every enabled widget on the transform and its active children.
 	public static Bounds CalculateAbsoluteWidgetBounds(Transform trans)
 	{

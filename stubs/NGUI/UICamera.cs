@@ -1,8 +1,8 @@
 // Stand-in for NGUI's UICamera: the event system on a camera. The host gives it presses, releases,
 // drags and clicks at screen points (the stand-in-only calls Press, Drag and Click below); it finds the
 // collider under the point through the cameras that carry an enabled UICamera with useTouch on (a higher
-// camera depth first; among hits, the highest widget depth, then the nearest), sets lastHit and
-// hoveredObject, and sends "OnPress"(bool), "OnDrag"(Vector2) and "OnClick" to the object, which reach the
+// camera depth first; among hits, the highest widget depth, then the nearest), sets lastHit, and
+// sends "OnPress"(bool), "OnDrag"(Vector2) and "OnClick" to the object, which reach the
 // game's widgets and UIEventListener. Each frame it also refreshes lastHit under a touch (or held mouse
 // button) of Input, as the real one does while a finger is down; it sends no events for those.
 using System.Collections.Generic;
@@ -14,16 +14,15 @@ public class UICamera : MonoBehaviour
 	public static List<UICamera> list = new List<UICamera>();
 
 	public static RaycastHit lastHit;
-	public static GameObject hoveredObject;
 	public static Vector2 lastEventPosition;
 	// The camera that saw the last event's object.
 	public static Camera currentCamera;
 
 	public bool useMouse = true;
 	public bool useTouch = true;
-	public LayerMask eventReceiverMask = -1;
+
 	// A release after dragging this many pixels is not a click.
-	public float touchClickThreshold = 40f;
+	private const float ClickThreshold = 40f;
 
 	private static GameObject mPressed;
 	private static Vector2 mDragTotal;
@@ -33,7 +32,7 @@ public class UICamera : MonoBehaviour
 	static UICamera()
 	{
 		// The engine stand-in's Player.Reset is a fresh app start: no camera and no press are left.
-		Player.Resetting += () => { list.Clear(); mPressed = null; hoveredObject = null; currentCamera = null; };
+		Player.Resetting += () => { list.Clear(); mPressed = null; currentCamera = null; };
 	}
 
 	void OnEnable()
@@ -62,7 +61,7 @@ public class UICamera : MonoBehaviour
 
 	// Stand-in only: a finger goes down (isDown) or up at a screen point. Down sends OnPress(true) to the
 	// object under the point; up sends OnPress(false) to the object that was pressed and then OnClick if
-	// the finger is still over it and has not dragged past touchClickThreshold. Returns that object.
+	// the finger is still over it and has not dragged past 40 pixels. Returns that object.
 	public static GameObject Press(Vector2 screenPos, bool isDown)
 	{
 		GameObject tHit = Hit(screenPos);
@@ -78,7 +77,7 @@ public class UICamera : MonoBehaviour
 		mPressed = null;
 		if (tPressed == null) return null;
 		Send(tPressed, "OnPress", false);
-		if (tPressed != null && tPressed == tHit && mDragTotal.magnitude < ClickThreshold()) Send(tPressed, "OnClick", null);
+		if (tPressed != null && tPressed == tHit && mDragTotal.magnitude < ClickThreshold) Send(tPressed, "OnClick", null);
 		return tPressed;
 	}
 
@@ -104,13 +103,12 @@ public class UICamera : MonoBehaviour
 	public static void Click(GameObject go)
 	{
 		if (go == null) return;
-		hoveredObject = go;
 		Send(go, "OnPress", true);
 		if (go != null) Send(go, "OnPress", false);
 		if (go != null) Send(go, "OnClick", null);
 	}
 
-	// The object under a screen point, as the enabled UICameras see it; sets lastHit and hoveredObject.
+	// The object under a screen point, as the enabled UICameras see it; sets lastHit.
 	private static GameObject Hit(Vector2 screenPos)
 	{
 		lastEventPosition = screenPos;
@@ -120,33 +118,26 @@ public class UICamera : MonoBehaviour
 		{
 			lastHit = tHit;
 			currentCamera = tCam;
-			hoveredObject = tHit.collider.gameObject;
+			return tHit.collider.gameObject;
 		}
-		else
-		{
-			lastHit = new RaycastHit();
-			currentCamera = null;
-			hoveredObject = null;
-		}
-		return hoveredObject;
+		lastHit = new RaycastHit();
+		currentCamera = null;
+		return null;
 	}
 
-	public static bool Raycast(Vector2 screenPos, out RaycastHit hit, out Camera cam)
+	private static bool Raycast(Vector2 screenPos, out RaycastHit hit, out Camera cam)
 	{
 		foreach (UICamera tUi in ActiveCameras())
 		{
 			Camera tCam = tUi.cachedCamera;
 			Ray tRay = tCam.ScreenPointToRay(screenPos);
-			int tMask = tCam.cullingMask & (int)tUi.eventReceiverMask;
-			RaycastHit[] tHits = Physics.RaycastAll(tRay, Mathf.Infinity, tMask);
+			RaycastHit[] tHits = Physics.RaycastAll(tRay, Mathf.Infinity, tCam.cullingMask);
 			bool tFound = false;
 			int tBestDepth = int.MinValue;
 			RaycastHit tBest = new RaycastHit();
 			foreach (RaycastHit tEach in tHits)
 			{
-				GameObject tGo = tEach.collider.gameObject;
-				if (!IsVisible(tGo, tEach.point)) continue;
-				int tDepth = RaycastDepth(tGo);
+				int tDepth = RaycastDepth(tEach.collider.gameObject);
 				if (!tFound || tDepth > tBestDepth || (tDepth == tBestDepth && tEach.distance < tBest.distance))
 				{
 					tFound = true;
@@ -182,12 +173,6 @@ public class UICamera : MonoBehaviour
 		return tCams;
 	}
 
-	private static float ClickThreshold()
-	{
-		List<UICamera> tCams = ActiveCameras();
-		return tCams.Count > 0 ? tCams[0].touchClickThreshold : 40f;
-	}
-
 	// The highest depth of the widgets on the object (or, when it has none, in its children).
 	private static int RaycastDepth(GameObject go)
 	{
@@ -199,13 +184,6 @@ public class UICamera : MonoBehaviour
 			if (tWidget.enabled && tWidget.depth > tDepth) tDepth = tWidget.depth;
 		}
 		return tDepth;
-	}
-
-	// False when a clipping panel above the object hides the hit point.
-	private static bool IsVisible(GameObject go, Vector3 worldPos)
-	{
-		UIPanel tPanel = NGUITools.FindInParents<UIPanel>(go);
-		return tPanel == null || tPanel.IsVisible(worldPos);
 	}
 
 	private static void Send(GameObject go, string message, object arg)

@@ -1,25 +1,18 @@
-// Stand-in for NGUI's UIEventListener: a component that turns the OnClick / OnPress / OnDrag messages
+// Stand-in for NGUI's UIEventListener: a component that turns the OnClick / OnDrag messages
 // UICamera sends its object into delegate calls.
 using UnityEngine;
 
 public class UIEventListener : MonoBehaviour
 {
 	public delegate void VoidDelegate(GameObject go);
-	public delegate void BoolDelegate(GameObject go, bool state);
 	public delegate void VectorDelegate(GameObject go, Vector2 delta);
 
 	public VoidDelegate onClick;
-	public BoolDelegate onPress;
 	public VectorDelegate onDrag;
 
 	void OnClick()
 	{
 		if (onClick != null) onClick(gameObject);
-	}
-
-	void OnPress(bool isPressed)
-	{
-		if (onPress != null) onPress(gameObject, isPressed);
 	}
 
 	void OnDrag(Vector2 delta)

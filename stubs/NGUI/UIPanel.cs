@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIPanel (with UIDrawCall.Clipping), UIRoot, UIScrollView and SpringPanel. A panel clips its content to
+// Stand-in for NGUI's UIPanel, UIRoot, UIScrollView and SpringPanel. A panel's clip window is
 // baseClipRegion (x, y centre, z width, w height) shifted by clipOffset; a scroll view and a spring
 // move the panel's transform and shift clipOffset back by the same amount, so the visible window stays
 // put while the content scrolls.
@@ -6,18 +6,8 @@ using UnityEngine;
 
 public class UIPanel : UIRect
 {
-	// With SoftClip, UICamera ignores hits outside the clip window.
-	public UIDrawCall.Clipping clipping = UIDrawCall.Clipping.None;
-
-	private float mAlpha = 1f;
 	private Vector2 mClipOffset = Vector2.zero;
 	private Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
-
-	public override float alpha
-	{
-		get { return mAlpha; }
-		set { mAlpha = Mathf.Clamp01(value); }
-	}
 
 	public Vector2 clipOffset
 	{
@@ -31,16 +21,6 @@ public class UIPanel : UIRect
 		set { mClipRange = value; }
 	}
 
-	// True when the world point lies inside the clip window (or the panel does not clip).
-	public bool IsVisible(Vector3 worldPos)
-	{
-		if (clipping == UIDrawCall.Clipping.None) return true;
-		Vector3 tLocal = transform.InverseTransformPoint(worldPos);
-		float tCx = mClipRange.x + mClipOffset.x;
-		float tCy = mClipRange.y + mClipOffset.y;
-		return Mathf.Abs(tLocal.x - tCx) <= mClipRange.z * 0.5f && Mathf.Abs(tLocal.y - tCy) <= mClipRange.w * 0.5f;
-	}
-
 	// Moves the content by a local offset and keeps the clip window where it was.
 	public void MoveContent(Vector3 offset)
 	{
@@ -50,39 +30,24 @@ public class UIPanel : UIRect
 	}
 }
 
-public class UIDrawCall
-{
-	public enum Clipping { None, SoftClip }
-}
-
 public class UIRoot : MonoBehaviour
 {
 	public int manualHeight = 720;
 }
 
+// Scrolls horizontally only.
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical, Unrestricted }
+	// A Scroll of 1 moves the content by this fraction of the panel's clip width.
+	private const float ScrollWheelFactor = 0.25f;
 
-	public Movement movement = Movement.Horizontal;
-
-	// A Scroll of 1 moves the content by this fraction of the panel's clip size along the movement axis.
-	public float scrollWheelFactor = 0.25f;
-
-	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
-
-	// Scrolls by a wheel-like amount (positive moves the content up or right).
+	// Scrolls by a wheel-like amount (positive moves the content right).
 	public void Scroll(float delta)
 	{
-		if (!enabled || !gameObject.activeInHierarchy || scrollWheelFactor == 0f) return;
-		UIPanel tPanel = panel;
+		if (!enabled || !gameObject.activeInHierarchy) return;
+		UIPanel tPanel = GetComponent<UIPanel>();
 		if (tPanel == null) return;
-		Vector4 tClip = tPanel.baseClipRegion;
-		float tAmount = delta * scrollWheelFactor;
-		Vector3 tOffset = Vector3.zero;
-		if (movement != Movement.Vertical) tOffset.x = tAmount * tClip.z;
-		if (movement != Movement.Horizontal) tOffset.y = tAmount * tClip.w;
-		tPanel.MoveContent(tOffset);
+		tPanel.MoveContent(new Vector3(delta * ScrollWheelFactor * tPanel.baseClipRegion.z, 0f, 0f));
 	}
 }
 
@@ -91,16 +56,17 @@ public class SpringPanel : MonoBehaviour
 {
 	public delegate void OnFinished();
 
-	public Vector3 target = Vector3.zero;
-	public float strength = 10f;
 	public OnFinished onFinished;
+
+	private Vector3 mTarget = Vector3.zero;
+	private float mStrength = 10f;
 
 	public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
 	{
 		SpringPanel tSpring = go.GetComponent<SpringPanel>();
 		if (tSpring == null) tSpring = go.AddComponent<SpringPanel>();
-		tSpring.target = pos;
-		tSpring.strength = strength;
+		tSpring.mTarget = pos;
+		tSpring.mStrength = strength;
 		tSpring.onFinished = null;
 		tSpring.enabled = true;
 		return tSpring;
@@ -110,10 +76,10 @@ public class SpringPanel : MonoBehaviour
 	{
 		Transform tTrans = transform;
 		Vector3 tBefore = tTrans.localPosition;
-		float tFactor = 1f - (float)System.Math.Exp(-strength * Time.deltaTime);
-		Vector3 tAfter = Vector3.Lerp(tBefore, target, tFactor);
-		bool tDone = (target - tAfter).sqrMagnitude < 0.01f;
-		if (tDone) tAfter = target;
+		float tFactor = 1f - (float)System.Math.Exp(-mStrength * Time.deltaTime);
+		Vector3 tAfter = Vector3.Lerp(tBefore, mTarget, tFactor);
+		bool tDone = (mTarget - tAfter).sqrMagnitude < 0.01f;
+		if (tDone) tAfter = mTarget;
 
 		UIPanel tPanel = GetComponent<UIPanel>();
 		if (tPanel != null) tPanel.MoveContent(tAfter - tBefore);

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class UIProgressBar : UIWidgetContainer
 {
-	public enum FillDirection { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+	public enum FillDirection { LeftToRight, BottomToTop }
 
 	public delegate void OnDragFinished();
 
@@ -74,17 +74,15 @@ public class UISlider : UIProgressBar
 		Vector3 tMin = tCam.WorldToScreenPoint(tCorners[0]);
 		Vector3 tMax = tCam.WorldToScreenPoint(tCorners[2]);
 		float tRatio;
-		if (fillDirection == FillDirection.LeftToRight || fillDirection == FillDirection.RightToLeft)
+		if (fillDirection == FillDirection.LeftToRight)
 		{
 			if (tMax.x == tMin.x) return;
 			tRatio = (pScreenPos.x - tMin.x) / (tMax.x - tMin.x);
-			if (fillDirection == FillDirection.RightToLeft) tRatio = 1f - tRatio;
 		}
 		else
 		{
 			if (tMax.y == tMin.y) return;
 			tRatio = (pScreenPos.y - tMin.y) / (tMax.y - tMin.y);
-			if (fillDirection == FillDirection.TopToBottom) tRatio = 1f - tRatio;
 		}
 		value = tRatio;
 	}

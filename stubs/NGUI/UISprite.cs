@@ -11,76 +11,41 @@ public class UISpriteData
 	public int width = 0;
 	public int height = 0;
 	public int paddingLeft = 0;
-	public int paddingRight = 0;
 	public int paddingTop = 0;
-	public int paddingBottom = 0;
 }
 
 public class UIAtlas : MonoBehaviour
 {
-	private Material mMaterial;
-	private List<UISpriteData> mSprites = new List<UISpriteData>();
+	private readonly List<UISpriteData> mSprites = new List<UISpriteData>();
 
-	public Material spriteMaterial
-	{
-		get { return mMaterial; }
-		set { mMaterial = value; }
-	}
+	public Material spriteMaterial { get; set; }
 
 	public List<UISpriteData> spriteList
 	{
 		get { return mSprites; }
-		set { mSprites = value ?? new List<UISpriteData>(); }
 	}
 
 	public Texture texture
 	{
-		get { return mMaterial != null ? mMaterial.mainTexture : null; }
-	}
-
-	public UISpriteData GetSprite(string name)
-	{
-		if (string.IsNullOrEmpty(name)) return null;
-		foreach (UISpriteData tSprite in mSprites)
-		{
-			if (tSprite != null && tSprite.name == name) return tSprite;
-		}
-		return null;
+		get { return spriteMaterial != null ? spriteMaterial.mainTexture : null; }
 	}
 }
 
 public class UISprite : UIBasicSprite
 {
-	private UIAtlas mAtlas;
-	private string mSpriteName;
+	public UIAtlas atlas { get; set; }
 
-	public UIAtlas atlas
-	{
-		get { return mAtlas; }
-		set { mAtlas = value; }
-	}
+	public string spriteName { get; set; }
 
-	public string spriteName
-	{
-		get { return mSpriteName; }
-		set { mSpriteName = value; }
-	}
-
-	public override Texture mainTexture
-	{
-		get { return mAtlas != null ? mAtlas.texture : null; }
-		set { }
-	}
-
-	public override Material material
-	{
-		get { return mAtlas != null ? mAtlas.spriteMaterial : null; }
-		set { }
-	}
-
+	// The atlas sprite named spriteName, or null.
 	public UISpriteData GetAtlasSprite()
 	{
-		return mAtlas != null ? mAtlas.GetSprite(mSpriteName) : null;
+		if (atlas == null || string.IsNullOrEmpty(spriteName)) return null;
+		foreach (UISpriteData tSprite in atlas.spriteList)
+		{
+			if (tSprite != null && tSprite.name == spriteName) return tSprite;
+		}
+		return null;
 	}
 
 	// Takes the size of the sprite with its padding.
@@ -89,23 +54,19 @@ public class UISprite : UIBasicSprite
 		base.MakePixelPerfect();
 		UISpriteData tSprite = GetAtlasSprite();
 		if (tSprite == null) return;
-		SetDimensions(tSprite.width + tSprite.paddingLeft + tSprite.paddingRight,
-			tSprite.height + tSprite.paddingTop + tSprite.paddingBottom);
+		SetDimensions(tSprite.width + tSprite.paddingLeft, tSprite.height + tSprite.paddingTop);
 	}
 }
 
-// Plays the atlas sprites whose names start with namePrefix (in name order) on the UISprite beside it.
+// Plays the atlas sprites (in name order), 30 a second and looping, on the UISprite beside it.
 public class UISpriteAnimation : MonoBehaviour
 {
-	public int framesPerSecond = 30;
-	public string namePrefix = "";
-	public bool loop = true;
+	private const float FrameTime = 1f / 30f;
 
 	private UISprite mSprite;
 	private List<string> mNames = new List<string>();
 	private float mDelta = 0f;
 	private int mIndex = 0;
-	private bool mActive = true;
 
 	void Start()
 	{
@@ -114,25 +75,20 @@ public class UISpriteAnimation : MonoBehaviour
 		if (mSprite == null || mSprite.atlas == null) return;
 		foreach (UISpriteData tData in mSprite.atlas.spriteList)
 		{
-			if (tData != null && tData.name.StartsWith(namePrefix)) mNames.Add(tData.name);
+			if (tData != null) mNames.Add(tData.name);
 		}
 		mNames.Sort(string.CompareOrdinal);
 	}
 
 	void Update()
 	{
-		if (!mActive || mSprite == null || mNames.Count < 2 || framesPerSecond <= 0) return;
+		if (mSprite == null || mNames.Count < 2) return;
 		mDelta += Time.deltaTime;
-		float tRate = 1f / framesPerSecond;
-		while (mActive && mDelta >= tRate)
+		while (mDelta >= FrameTime)
 		{
-			mDelta -= tRate;
-			if (++mIndex >= mNames.Count)
-			{
-				mIndex = 0;
-				mActive = loop;
-			}
-			if (mActive) mSprite.spriteName = mNames[mIndex];
+			mDelta -= FrameTime;
+			if (++mIndex >= mNames.Count) mIndex = 0;
+			mSprite.spriteName = mNames[mIndex];
 		}
 	}
 }

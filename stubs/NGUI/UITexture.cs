@@ -8,7 +8,7 @@ public class UITexture : UIBasicSprite
 	private Shader mShader;
 	private Rect mRect = new Rect(0f, 0f, 1f, 1f);
 
-	public override Texture mainTexture
+	public Texture mainTexture
 	{
 		get
 		{
@@ -18,13 +18,13 @@ public class UITexture : UIBasicSprite
 		set { mTexture = value; }
 	}
 
-	public override Material material
+	public Material material
 	{
 		get { return mMat; }
 		set { mMat = value; }
 	}
 
-	public override Shader shader
+	public Shader shader
 	{
 		get { return mMat != null ? mMat.shader : mShader; }
 		set

@@ -1,44 +1,24 @@
 // Stand-in for NGUI's widget base classes (UIRect, UIWidget, UIBasicSprite, UIWidgetContainer): a widget
-// is a rectangle of width x height pixels around its pivot, with colour, alpha and depth; it keeps what
+// is a rectangle of width x height pixels centred on its object, with colour and depth; it keeps what
 // the game sets and, with autoResizeBoxCollider, keeps its BoxCollider the size of the rectangle.
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
 {
-	public abstract float alpha { get; set; }
 }
 
 public class UIWidget : UIRect
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
-
-	protected Color mColor = Color.white;
-	protected Pivot mPivot = Pivot.Center;
-	protected int mWidth = 100;
-	protected int mHeight = 100;
-	protected int mDepth = 0;
-	protected bool mAutoResizeBoxCollider = false;
+	private Color mColor = Color.white;
+	private int mWidth = 100;
+	private int mHeight = 100;
+	private int mDepth = 0;
+	private bool mAutoResizeBoxCollider = false;
 
 	public Color color
 	{
 		get { return mColor; }
 		set { mColor = value; }
-	}
-
-	public override float alpha
-	{
-		get { return mColor.a; }
-		set { mColor.a = value; }
-	}
-
-	public Pivot pivot
-	{
-		get { return mPivot; }
-		set
-		{
-			mPivot = value;
-			ResizeCollider();
-		}
 	}
 
 	public int width
@@ -69,31 +49,10 @@ public class UIWidget : UIRect
 		}
 	}
 
-	public virtual Texture mainTexture
-	{
-		get { return null; }
-		set { }
-	}
-
-	public virtual Material material
-	{
-		get { return null; }
-		set { }
-	}
-
-	public virtual Shader shader
-	{
-		get { return null; }
-		set { }
-	}
-
 	void Start()
 	{
 		ResizeCollider();
 	}
-
-	// Fraction of the rectangle left of and below the pivot: (0,0) bottom-left .. (1,1) top-right.
-	public Vector2 pivotOffset { get { return NGUIMath.GetPivotOffset(mPivot); } }
 
 	public void SetDimensions(int w, int h)
 	{
@@ -102,30 +61,17 @@ public class UIWidget : UIRect
 		ResizeCollider();
 	}
 
-	// Corners in the widget's local space: bottom-left, top-left, top-right, bottom-right.
-	public Vector3[] localCorners
-	{
-		get
-		{
-			Vector2 tOffset = pivotOffset;
-			float tX0 = -tOffset.x * mWidth;
-			float tY0 = -tOffset.y * mHeight;
-			float tX1 = tX0 + mWidth;
-			float tY1 = tY0 + mHeight;
-			return new Vector3[] {
-				new Vector3(tX0, tY0, 0f), new Vector3(tX0, tY1, 0f),
-				new Vector3(tX1, tY1, 0f), new Vector3(tX1, tY0, 0f) };
-		}
-	}
-
+	// World-space corners: bottom-left, top-left, top-right, bottom-right.
 	public Vector3[] worldCorners
 	{
 		get
 		{
-			Vector3[] tCorners = localCorners;
+			float tX = mWidth * 0.5f;
+			float tY = mHeight * 0.5f;
 			Transform tTrans = transform;
-			for (int i = 0; i < 4; ++i) tCorners[i] = tTrans.TransformPoint(tCorners[i]);
-			return tCorners;
+			return new Vector3[] {
+				tTrans.TransformPoint(new Vector3(-tX, -tY, 0f)), tTrans.TransformPoint(new Vector3(-tX, tY, 0f)),
+				tTrans.TransformPoint(new Vector3(tX, tY, 0f)), tTrans.TransformPoint(new Vector3(tX, -tY, 0f)) };
 		}
 	}
 
@@ -138,15 +84,14 @@ public class UIWidget : UIRect
 		transform.localPosition = tPos;
 	}
 
-	public void ResizeCollider()
+	private void ResizeCollider()
 	{
 		if (!mAutoResizeBoxCollider) return;
 		BoxCollider tBox = GetComponent<BoxCollider>();
 		if (tBox == null) return;
-		Vector2 tOffset = pivotOffset;
 		Vector3 tCenter = tBox.center;
-		tCenter.x = (0.5f - tOffset.x) * mWidth;
-		tCenter.y = (0.5f - tOffset.y) * mHeight;
+		tCenter.x = 0f;
+		tCenter.y = 0f;
 		tBox.center = tCenter;
 		Vector3 tSize = tBox.size;
 		tSize.x = mWidth;

@@ -1,6 +1,6 @@
 // Stand-in for the iTween tweening library (global namespace): MoveTo and ScaleFrom add a tween
 // component to the target that, on the player loop, moves (to a position or along a path of straight
-// segments, world or local) or scales it over its "time" after its "delay" with its "easetype", turns
+// segments, world or local) or scales it over its "time" with its "easetype", turns
 // it toward "looktarget", and at the end sends "oncomplete" to "oncompletetarget" (default: the target)
 // with "oncompleteparams". Stop, Pause and Resume act on every tween of a target. Argument keys are
 // matched without regard to case.
@@ -34,7 +34,6 @@ public class iTween : MonoBehaviour
 	private TweenKind mKind;
 	private Hashtable mArgs;
 	private float mTime;
-	private float mDelay;
 	private EaseType mEase;
 	private bool mIsLocal;
 	private bool mBegun;
@@ -70,13 +69,7 @@ public class iTween : MonoBehaviour
 		Transform tTrans = target.transform;
 		tTween.mTo = tTrans.localScale;
 		object tScale = tTween.mArgs["scale"];
-		if (tScale is Vector3) {
-			tTween.mFrom = (Vector3)tScale;
-		} else if (tScale is Transform) {
-			tTween.mFrom = ((Transform)tScale).localScale;
-		} else {
-			tTween.mFrom = tTween.mTo;
-		}
+		tTween.mFrom = (tScale is Vector3) ? (Vector3)tScale : tTween.mTo;
 		tTrans.localScale = tTween.mFrom;
 	}
 
@@ -124,7 +117,6 @@ public class iTween : MonoBehaviour
 		tTween.mKind = pKind;
 		tTween.mArgs = tArgs;
 		tTween.mTime = tArgs.Contains("time") ? Convert.ToSingle(tArgs["time"]) : DefaultTime;
-		tTween.mDelay = tArgs.Contains("delay") ? Convert.ToSingle(tArgs["delay"]) : 0.0f;
 		tTween.mEase = tArgs.Contains("easetype") ? (EaseType)tArgs["easetype"] : DefaultEase;
 		tTween.mIsLocal = tArgs.Contains("islocal") && (bool)tArgs["islocal"];
 		return tTween;
@@ -142,10 +134,6 @@ public class iTween : MonoBehaviour
 			return;
 		}
 		if (!mBegun) {
-			mDelay -= Time.deltaTime;
-			if (mDelay > 0.0f) {
-				return;
-			}
 			Begin();
 		}
 		mElapsed += Time.deltaTime;
@@ -156,7 +144,7 @@ public class iTween : MonoBehaviour
 		}
 	}
 
-	// Takes the start values when the delay is over.
+	// Takes the start values on the tween's first frame.
 	private void Begin()
 	{
 		mBegun = true;
@@ -222,7 +210,7 @@ public class iTween : MonoBehaviour
 		}
 	}
 
-	// A position or scale given as a Vector3 or a Transform (its world or local position).
+	// A position given as a Vector3 or a Transform (its world or local position).
 	private static Vector3 ToVector(object pValue, bool pIsLocal, Vector3 pDefault)
 	{
 		if (pValue is Vector3) {

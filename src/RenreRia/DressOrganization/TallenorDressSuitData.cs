@@ -8,21 +8,11 @@ namespace RenreRia.DressOrganization
 {
 public class TallenorDressSuitData
 {
-    private string mName;
     private List<TallenorDressStyleCategoryItemData> mItemDatas = new List<TallenorDressStyleCategoryItemData>();
     private HashSet<TallenorDressStyleCategoryItemData> mDressedItemDatas = new HashSet<TallenorDressStyleCategoryItemData>();
 
     public TallenorDressSuitData(string pName)
     {
-        mName = pName;
-    }
-
-    public string Name
-    {
-        get
-        {
-            return mName;
-        }
     }
 
     public bool AllItemIsDressed

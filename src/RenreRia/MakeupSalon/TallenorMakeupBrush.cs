@@ -1,15 +1,15 @@
 using UnityEngine;
+using RenreRia.MakeupSalon;
 
 /// <summary>
 /// The brush of a TallenorMakeupPaintKit: the shape of one dab (the alpha of the mask texture), its
-/// size and the colour it mixes into the pattern.
+/// size and the colour it mixes into the pattern. Its mask and size are kept in a TallenorMakeupBrushInfo.
 /// </summary>
 public class TallenorMakeupBrush
 {
 	public TallenorMakeupBrush(Texture2D pMask)
 	{
-		this.Mask = pMask;
-		this.Size = (this.MaskWidth + 1) / 2;
+		this.mBrushInfo = new TallenorMakeupBrushInfo(pMask, null);
 		this.MixColor = Color.gray;
 	}
 
@@ -20,15 +20,11 @@ public class TallenorMakeupBrush
 	public float Size
 	{
 		get {
-			return this.mSize;
+			return this.mBrushInfo.BrushSize;
 		}
 
 		set {
-			this.mSize = value;
-			if(this.mSize < 1) {
-				this.mSize = 1;
-			}
-			this.mMaxSpacing = this.mSize > 8 ? (this.mSize / 8) : 1;
+			this.mBrushInfo.BrushSize = value;
 		}
 	}
 
@@ -38,7 +34,7 @@ public class TallenorMakeupBrush
 	public float MaxPointSpacing
 	{
 		get {
-			return this.mMaxSpacing;
+			return this.mBrushInfo.BrushMaxPointSpacing;
 		}
 	}
 
@@ -46,16 +42,7 @@ public class TallenorMakeupBrush
 	/// Mixed into the pattern colour: each channel is multiplied by twice the mix channel, so gray
 	/// (the default) leaves the pattern as it is. The alpha multiplies the strength.
 	/// </summary>
-	public Color MixColor
-	{
-		get {
-			return this.mMixColor;
-		}
-
-		set {
-			this.mMixColor = value;
-		}
-	}
+	public Color MixColor { get; set; }
 
 	/// <summary>
 	/// The dab shape. Only the alpha is kept; no texture means a full square.
@@ -63,34 +50,14 @@ public class TallenorMakeupBrush
 	public Texture2D Mask
 	{
 		set {
-			if(value != null) {
-				this.mMaskWidth = value.width;
-				this.mMaskHeight = value.height;
-
-				Color32[] localMask = value.GetPixels32();
-				this.mMaskPoints = new byte[localMask.Length];
-				for(int i = 0; i < localMask.Length; ++i) {
-					this.mMaskPoints[i] = localMask[i].a;
-				}
-			} else {
-				this.mMaskWidth = 1;
-				this.mMaskHeight = 1;
-				this.mMaskPoints = new byte[] { 255 };
-			}
+			this.mBrushInfo.BrushMask = value;
 		}
 	}
 
 	public int MaskWidth
 	{
 		get {
-			return this.mMaskWidth;
-		}
-	}
-
-	public int MaskHeight
-	{
-		get {
-			return this.mMaskHeight;
+			return this.mBrushInfo.BrushMaskWidth;
 		}
 	}
 
@@ -99,19 +66,8 @@ public class TallenorMakeupBrush
 	/// </summary>
 	public float SampleAlpha(float pU, float pV)
 	{
-		int localX = (int)(pU * this.mMaskWidth);
-		int localY = (int)(pV * this.mMaskHeight);
-		if(localX < 0 || localY < 0 || localX >= this.mMaskWidth || localY >= this.mMaskHeight) {
-			return 0f;
-		}
-
-		return this.mMaskPoints[localY * this.mMaskWidth + localX] / 255f;
+		return TallenorMakeupMask.SampleAlpha(this.mBrushInfo, pU, pV);
 	}
 
-	private float mSize;
-	private float mMaxSpacing;
-	private Color mMixColor;
-	private int mMaskWidth;
-	private int mMaskHeight;
-	private byte[] mMaskPoints;
+	private TallenorMakeupBrushInfo mBrushInfo;
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using RenreRia.MakeupSalon;
 
 /// <summary>
 /// Where a TallenorMakeupPaintKit may paint: the alpha of the texture, stretched over the whole
@@ -8,20 +9,7 @@ public class TallenorMakeupMask
 {
 	public TallenorMakeupMask(Texture2D pMask)
 	{
-		if(pMask != null) {
-			this.mMaskWidth = pMask.width;
-			this.mMaskHeight = pMask.height;
-
-			Color32[] localMask = pMask.GetPixels32();
-			this.mMaskPoints = new byte[localMask.Length];
-			for(int i = 0; i < localMask.Length; ++i) {
-				this.mMaskPoints[i] = localMask[i].a;
-			}
-		} else {
-			this.mMaskWidth = 1;
-			this.mMaskHeight = 1;
-			this.mMaskPoints = new byte[] { 255 };
-		}
+		this.mMaskInfo = new TallenorMakeupBrushInfo(pMask, null);
 	}
 
 	/// <summary>
@@ -29,16 +17,22 @@ public class TallenorMakeupMask
 	/// </summary>
 	public float SampleAlpha(float pU, float pV)
 	{
-		int localX = (int)(pU * this.mMaskWidth);
-		int localY = (int)(pV * this.mMaskHeight);
-		if(localX < 0 || localY < 0 || localX >= this.mMaskWidth || localY >= this.mMaskHeight) {
+		return SampleAlpha(this.mMaskInfo, pU, pV);
+	}
+
+	/// <summary>
+	/// The alpha (0 to 1) of a brush info's mask at pU and pV (0 to 1 across it); 0 outside it.
+	/// </summary>
+	internal static float SampleAlpha(TallenorMakeupBrushInfo pMaskInfo, float pU, float pV)
+	{
+		int localX = (int)(pU * pMaskInfo.BrushMaskWidth);
+		int localY = (int)(pV * pMaskInfo.BrushMaskHeight);
+		if(localX < 0 || localY < 0 || localX >= pMaskInfo.BrushMaskWidth || localY >= pMaskInfo.BrushMaskHeight) {
 			return 0f;
 		}
 
-		return this.mMaskPoints[localY * this.mMaskWidth + localX] / 255f;
+		return pMaskInfo.MaskPoints[localY * pMaskInfo.BrushMaskWidth + localX] / 255f;
 	}
 
-	private int mMaskWidth;
-	private int mMaskHeight;
-	private byte[] mMaskPoints;
+	private TallenorMakeupBrushInfo mMaskInfo;
 }

@@ -1,7 +1,9 @@
 using UnityEngine;
+using RenreRia.MakeupSalon;
 
 /// <summary>
-/// The colours a TallenorMakeupPaintKit paints with. No texture paints opaque white.
+/// The colours a TallenorMakeupPaintKit paints with, kept in a TallenorMakeupBrushInfo. No texture paints
+/// opaque white.
 /// </summary>
 public class TallenorMakeupPattern
 {
@@ -21,15 +23,7 @@ public class TallenorMakeupPattern
 
 	public TallenorMakeupPattern(Texture2D pPattern, FillMode pFillMode)
 	{
-		if(pPattern != null) {
-			this.mPatternPixels = pPattern.GetPixels32();
-			this.mMaskWidth = pPattern.width;
-			this.mMaskHeight = pPattern.height;
-		} else {
-			this.mPatternPixels = new Color32[] { new Color32(255, 255, 255, 255) };
-			this.mMaskWidth = 1;
-			this.mMaskHeight = 1;
-		}
+		this.mPatternInfo = new TallenorMakeupBrushInfo(null, pPattern);
 		this.PatternFillMode = pFillMode;
 	}
 
@@ -38,14 +32,7 @@ public class TallenorMakeupPattern
 	public int MaskWidth
 	{
 		get {
-			return this.mMaskWidth;
-		}
-	}
-
-	public int MaskHeight
-	{
-		get {
-			return this.mMaskHeight;
+			return this.mPatternInfo.BrushPatternWidth;
 		}
 	}
 
@@ -54,15 +41,15 @@ public class TallenorMakeupPattern
 	/// </summary>
 	public Color32 Sample(float pU, float pV)
 	{
-		int localX = (int)(pU * this.mMaskWidth);
-		int localY = (int)(pV * this.mMaskHeight);
-		localX = localX < 0 ? 0 : (localX >= this.mMaskWidth ? this.mMaskWidth - 1 : localX);
-		localY = localY < 0 ? 0 : (localY >= this.mMaskHeight ? this.mMaskHeight - 1 : localY);
+		int localWidth = this.mPatternInfo.BrushPatternWidth;
+		int localHeight = this.mPatternInfo.BrushPatternHeight;
+		int localX = (int)(pU * localWidth);
+		int localY = (int)(pV * localHeight);
+		localX = localX < 0 ? 0 : (localX >= localWidth ? localWidth - 1 : localX);
+		localY = localY < 0 ? 0 : (localY >= localHeight ? localHeight - 1 : localY);
 
-		return this.mPatternPixels[localY * this.mMaskWidth + localX];
+		return this.mPatternInfo.BrushPatternPixels[localY * localWidth + localX];
 	}
 
-	private int mMaskWidth;
-	private int mMaskHeight;
-	private Color32[] mPatternPixels;
+	private TallenorMakeupBrushInfo mPatternInfo;
 }

@@ -1,7 +1,6 @@
 // Stand-in for Boomlagoon's JSON library (namespace Boomlagoon.JSON): JSONObject.Parse and the read side
 // of JSONObject, JSONArray and JSONValue. Parsing is handed on to Newtonsoft.Json; the result is turned
 // into these types. Parse answers null for text that is not a JSON object.
-using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -20,75 +19,39 @@ namespace Boomlagoon.JSON
 
 	public class JSONValue
 	{
-		public JSONValue(string pStr)
+		private JSONValue(JSONValueType pType)
 		{
-			Type = JSONValueType.String;
-			Str = pStr;
-		}
-
-		public JSONValue(double pNumber)
-		{
-			Type = JSONValueType.Number;
-			Number = pNumber;
-		}
-
-		public JSONValue(JSONObject pObj)
-		{
-			Type = pObj == null ? JSONValueType.Null : JSONValueType.Object;
-			Obj = pObj;
-		}
-
-		public JSONValue(JSONArray pArray)
-		{
-			Type = pArray == null ? JSONValueType.Null : JSONValueType.Array;
-			Array = pArray;
-		}
-
-		public JSONValue(bool pBoolean)
-		{
-			Type = JSONValueType.Boolean;
-			Boolean = pBoolean;
-		}
-
-		private JSONValue()
-		{
-			Type = JSONValueType.Null;
-		}
-
-		internal static JSONValue NullValue()
-		{
-			return new JSONValue();
+			Type = pType;
 		}
 
 		public JSONValueType Type { get; private set; }
-		public string Str { get; set; }
-		public double Number { get; set; }
-		public JSONObject Obj { get; set; }
-		public JSONArray Array { get; set; }
-		public bool Boolean { get; set; }
+		public string Str { get; private set; }
+		public double Number { get; private set; }
+		public JSONObject Obj { get; private set; }
+		public JSONArray Array { get; private set; }
 
 		internal static JSONValue From(JToken pToken)
 		{
 			switch (pToken.Type)
 			{
 				case JTokenType.Object:
-					return new JSONValue(JSONObject.From((JObject)pToken));
+					return new JSONValue(JSONValueType.Object) { Obj = JSONObject.From((JObject)pToken) };
 				case JTokenType.Array:
-					return new JSONValue(JSONArray.From((JArray)pToken));
+					return new JSONValue(JSONValueType.Array) { Array = JSONArray.From((JArray)pToken) };
 				case JTokenType.Integer:
 				case JTokenType.Float:
-					return new JSONValue((double)pToken);
+					return new JSONValue(JSONValueType.Number) { Number = (double)pToken };
 				case JTokenType.Boolean:
-					return new JSONValue((bool)pToken);
+					return new JSONValue(JSONValueType.Boolean);
 				case JTokenType.String:
-					return new JSONValue((string)pToken);
+					return new JSONValue(JSONValueType.String) { Str = (string)pToken };
 				default:
-					return NullValue();
+					return new JSONValue(JSONValueType.Null);
 			}
 		}
 	}
 
-	public class JSONArray : IEnumerable<JSONValue>
+	public class JSONArray
 	{
 		private readonly List<JSONValue> mValues = new List<JSONValue>();
 
@@ -102,33 +65,18 @@ namespace Boomlagoon.JSON
 			get { return mValues[pIndex]; }
 		}
 
-		public void Add(JSONValue pValue)
-		{
-			mValues.Add(pValue);
-		}
-
-		public IEnumerator<JSONValue> GetEnumerator()
-		{
-			return mValues.GetEnumerator();
-		}
-
-		IEnumerator IEnumerable.GetEnumerator()
-		{
-			return GetEnumerator();
-		}
-
 		internal static JSONArray From(JArray pArray)
 		{
 			JSONArray tArray = new JSONArray();
 			foreach (JToken tToken in pArray)
 			{
-				tArray.Add(JSONValue.From(tToken));
+				tArray.mValues.Add(JSONValue.From(tToken));
 			}
 			return tArray;
 		}
 	}
 
-	public class JSONObject : IEnumerable<KeyValuePair<string, JSONValue>>
+	public class JSONObject
 	{
 		private readonly Dictionary<string, JSONValue> mValues = new Dictionary<string, JSONValue>();
 
@@ -165,61 +113,32 @@ namespace Boomlagoon.JSON
 			return mValues.ContainsKey(pKey);
 		}
 
-		/// <summary>The value under the key, null when there is none.</summary>
-		public JSONValue GetValue(string pKey)
+		/// <summary>The value under the key when it is of type pType, else null.</summary>
+		private JSONValue GetValue(string pKey, JSONValueType pType)
 		{
 			JSONValue tValue;
-			return mValues.TryGetValue(pKey, out tValue) ? tValue : null;
-		}
-
-		public JSONValue this[string pKey]
-		{
-			get { return GetValue(pKey); }
+			return mValues.TryGetValue(pKey, out tValue) && tValue.Type == pType ? tValue : null;
 		}
 
 		/// <summary>The string under the key, null when there is none or it is not a string.</summary>
 		public string GetString(string pKey)
 		{
-			JSONValue tValue = GetValue(pKey);
-			return tValue != null && tValue.Type == JSONValueType.String ? tValue.Str : null;
+			JSONValue tValue = GetValue(pKey, JSONValueType.String);
+			return tValue == null ? null : tValue.Str;
 		}
 
 		/// <summary>The number under the key, NaN when there is none or it is not a number.</summary>
 		public double GetNumber(string pKey)
 		{
-			JSONValue tValue = GetValue(pKey);
-			return tValue != null && tValue.Type == JSONValueType.Number ? tValue.Number : double.NaN;
-		}
-
-		/// <summary>The object under the key, null when there is none or it is not an object.</summary>
-		public JSONObject GetObject(string pKey)
-		{
-			JSONValue tValue = GetValue(pKey);
-			return tValue != null && tValue.Type == JSONValueType.Object ? tValue.Obj : null;
+			JSONValue tValue = GetValue(pKey, JSONValueType.Number);
+			return tValue == null ? double.NaN : tValue.Number;
 		}
 
 		/// <summary>The array under the key, null when there is none or it is not an array.</summary>
 		public JSONArray GetArray(string pKey)
 		{
-			JSONValue tValue = GetValue(pKey);
-			return tValue != null && tValue.Type == JSONValueType.Array ? tValue.Array : null;
-		}
-
-		/// <summary>The boolean under the key, false when there is none or it is not a boolean.</summary>
-		public bool GetBoolean(string pKey)
-		{
-			JSONValue tValue = GetValue(pKey);
-			return tValue != null && tValue.Type == JSONValueType.Boolean && tValue.Boolean;
-		}
-
-		public IEnumerator<KeyValuePair<string, JSONValue>> GetEnumerator()
-		{
-			return mValues.GetEnumerator();
-		}
-
-		IEnumerator IEnumerable.GetEnumerator()
-		{
-			return GetEnumerator();
+			JSONValue tValue = GetValue(pKey, JSONValueType.Array);
+			return tValue == null ? null : tValue.Array;
 		}
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for the publisher SDK's (TabTale PSDK) manager: Setup starts the SDK's services, creates the
 // game's splash service with the service manager (as the SDK does) and, on later frames, reports the
 // SDK started, the splash removed and the SDK ready through PsdkEventSystem. The service getters return
-// null until Setup. Stand-in only: Reset, AppReady.
+// null until Setup. Stand-in only: Reset, GetSplashService.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -21,8 +21,6 @@ namespace TabTale.Plugins.PSDK
 		}
 
 		private bool mIsSetup;
-		private bool mAppReady;
-		private AndroidPsdkServiceMgr mServiceMgr;
 		private IPsdkSplash mSplash;
 		private PsdkAppLifeCycleManager mAppLifeCycleManager;
 		private PsdkAnalyticsService mAnalytics;
@@ -51,12 +49,6 @@ namespace TabTale.Plugins.PSDK
 			sInstance = null;
 		}
 
-		/// <summary>Stand-in only: whether the game called AppIsReady.</summary>
-		public bool AppReady
-		{
-			get { return mAppReady; }
-		}
-
 		/// <summary>
 		/// Starts the SDK once (later calls only answer true). pConfigJson is the SDK configuration
 		/// (ConfigJson of the service manager), pLanguage is not used by the stand-in.
@@ -70,7 +62,6 @@ namespace TabTale.Plugins.PSDK
 			mIsSetup = true;
 
 			mAppLifeCycleManager = new PsdkAppLifeCycleManager();
-			mServiceMgr = new AndroidPsdkServiceMgr(pConfigJson, mAppLifeCycleManager);
 			mAnalytics = new PsdkAnalyticsService();
 			mAppsFlyer = new PsdkAppsFlyerService();
 			mAudience = new PsdkAudienceService();
@@ -79,7 +70,7 @@ namespace TabTale.Plugins.PSDK
 			mLocationManager = new PsdkLocationManagerService();
 			mRewardedAds = new PsdkRewardedAdsService();
 
-			mSplash = CreateSplashService(mServiceMgr);
+			mSplash = CreateSplashService(new AndroidPsdkServiceMgr(pConfigJson, mAppLifeCycleManager));
 			if (mSplash != null)
 			{
 				try
@@ -139,7 +130,6 @@ namespace TabTale.Plugins.PSDK
 
 		public void AppIsReady()
 		{
-			mAppReady = true;
 		}
 
 		/// <summary>

@@ -71,11 +71,6 @@ namespace TabTale.Plugins.PSDK
 			if (onConfigurationLoadedEvent != null) onConfigurationLoadedEvent();
 		}
 
-		internal void RaiseResume(AppLifeCycleResumeState pState)
-		{
-			if (onResumeEvent != null) onResumeEvent(pState);
-		}
-
 		internal void RaiseBlockTouches(bool pBlock)
 		{
 			if (OnBlockTouchesEvent != null) OnBlockTouchesEvent(pBlock);

@@ -83,8 +83,6 @@ namespace TabTale.Plugins.PSDK
 	/// <summary>Why the app came back to the foreground.</summary>
 	public enum AppLifeCycleResumeState
 	{
-		/// <summary>A plain resume inside the running session.</summary>
-		ALCRS_RESUME,
 		/// <summary>The app was away long enough to start a new session.</summary>
 		ALCRS_NEW_SESSION,
 		/// <summary>The app was away long enough to count as restarted.</summary>

@@ -10,8 +10,6 @@ namespace TabTale.Plugins.PSDK
 	public class PsdkAnalyticsRecord
 	{
 		public string Name;
-		/// <summary>A copy of the parameters given (empty when null was given).</summary>
-		public Dictionary<string, string> Params;
 		/// <summary>LogEvent's timed flag; false for EndLogEvent.</summary>
 		public bool Timed;
 		/// <summary>True for EndLogEvent (the end of a timed event).</summary>
@@ -25,17 +23,12 @@ namespace TabTale.Plugins.PSDK
 
 		public void LogEvent(string pEventName, IDictionary<string, string> pParams, bool pTimed)
 		{
-			Events.Add(new PsdkAnalyticsRecord { Name = pEventName, Params = Copy(pParams), Timed = pTimed });
+			Events.Add(new PsdkAnalyticsRecord { Name = pEventName, Timed = pTimed });
 		}
 
 		public void EndLogEvent(string pEventName, IDictionary<string, string> pParams)
 		{
-			Events.Add(new PsdkAnalyticsRecord { Name = pEventName, Params = Copy(pParams), Ended = true });
-		}
-
-		private static Dictionary<string, string> Copy(IDictionary<string, string> pParams)
-		{
-			return pParams == null ? new Dictionary<string, string>() : new Dictionary<string, string>(pParams);
+			Events.Add(new PsdkAnalyticsRecord { Name = pEventName, Ended = true });
 		}
 	}
 
@@ -61,22 +54,16 @@ namespace TabTale.Plugins.PSDK
 		}
 	}
 
+	/// <summary>No banner is ever up: the stand-in shows none.</summary>
 	public class PsdkBannersService : IPsdkBanners
 	{
-		/// <summary>Stand-in only: whether a banner is up. The stand-in shows none by itself.</summary>
-		public bool Active;
-		/// <summary>Stand-in only: how many times Hide was called.</summary>
-		public int HideCount;
-
 		public bool IsActive()
 		{
-			return Active;
+			return false;
 		}
 
 		public void Hide()
 		{
-			HideCount++;
-			Active = false;
 		}
 	}
 
@@ -84,8 +71,6 @@ namespace TabTale.Plugins.PSDK
 	{
 		/// <summary>Stand-in only: the answer of ShouldShowPrivacyPolicyOption (true by default).</summary>
 		public bool ShouldShowPrivacyPolicy = true;
-		/// <summary>Stand-in only: how many times ShowPrivacySettings was called.</summary>
-		public int PrivacySettingsShownCount;
 
 		public bool ShouldShowPrivacyPolicyOption()
 		{
@@ -98,7 +83,6 @@ namespace TabTale.Plugins.PSDK
 		/// </summary>
 		public void ShowPrivacySettings()
 		{
-			PrivacySettingsShownCount++;
 			ServiceFrames.Later(1, () => PsdkEventSystem.Instance.RaiseBlockTouches(true));
 			ServiceFrames.Later(2, () => PsdkEventSystem.Instance.RaiseBlockTouches(false));
 		}
@@ -106,8 +90,6 @@ namespace TabTale.Plugins.PSDK
 
 	public class PsdkLocationManagerService : IPsdkLocationManagerService
 	{
-		/// <summary>Stand-in only: each location passed to ReportLocation, in order.</summary>
-		public readonly List<string> ReportedLocations = new List<string>();
 		/// <summary>Stand-in only: each location that was shown, in order.</summary>
 		public readonly List<string> ShownLocations = new List<string>();
 
@@ -128,7 +110,6 @@ namespace TabTale.Plugins.PSDK
 
 		public void ReportLocation(string pLocation)
 		{
-			ReportedLocations.Add(pLocation);
 		}
 
 		/// <summary>
@@ -236,9 +217,6 @@ namespace TabTale.Plugins.PSDK
 
 	public class PsdkAppLifeCycleManager : IPsdkAppLifeCycleManager
 	{
-		/// <summary>Stand-in only: the last SetConfigParams arguments, null until called.</summary>
-		public int[] ConfigParams;
-
 		public IPsdkAppLifeCycleManager GetImplementation()
 		{
 			return this;
@@ -246,13 +224,6 @@ namespace TabTale.Plugins.PSDK
 
 		public void SetConfigParams(int pSessionTimeSeconds, int pRestartTimeSeconds, int pResumeDelaySeconds)
 		{
-			ConfigParams = new int[] { pSessionTimeSeconds, pRestartTimeSeconds, pResumeDelaySeconds };
-		}
-
-		/// <summary>Stand-in only: the app comes back to the foreground; raises the resume event now.</summary>
-		public void Resume(AppLifeCycleResumeState pState)
-		{
-			PsdkEventSystem.Instance.RaiseResume(pState);
 		}
 	}
 

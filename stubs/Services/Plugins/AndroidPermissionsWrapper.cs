@@ -1,20 +1,16 @@
 // Stand-in for the publisher's Android runtime-permissions wrapper: asks the device for permissions and
 // reports the player's answer. The stand-in device grants nothing by itself: CheckSelfPermission is false
-// until a request is answered yes. RequestPermissions is recorded and leaves the system dialog open; the
-// host answers it (AnswerPermissionRequest, stand-in only). The answer comes back as the Java side sends
-// it: a message to the game's delegate proxy (its onRequestPermissionsResult), which hands it to this
-// wrapper's non-public OnRequestPermissionsResult, which raises OnRequestPermissionsResultEvent.
+// until a request is answered yes. RequestPermissions opens the system dialog, which nobody answers on
+// this stand-in device. An answer comes back as the Java side sends it: a message to the game's delegate
+// proxy (its onRequestPermissionsResult), which hands it to this wrapper's non-public
+// OnRequestPermissionsResult, which raises OnRequestPermissionsResultEvent.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 public class AndroidPermissionsWrapper
 {
-	private const string kDelegateTypeName = "AndroidPermissionsWrapperDelegate";
-	private const string kDelegateMethodName = "onRequestPermissionsResult";
-
 	private static AndroidPermissionsWrapper sInstance;
 
 	static AndroidPermissionsWrapper()
@@ -24,11 +20,6 @@ public class AndroidPermissionsWrapper
 	}
 
 	private readonly HashSet<string> mGranted = new HashSet<string>();
-	private string[] mPending;
-	private object mDelegate;
-
-	/// <summary>Stand-in only: the permissions of each request, in order.</summary>
-	public readonly List<string[]> RequestedPermissions = new List<string[]>();
 
 	public event Action<string[], bool[]> OnRequestPermissionsResultEvent;
 
@@ -55,48 +46,10 @@ public class AndroidPermissionsWrapper
 		return mGranted.Contains(pPermission);
 	}
 
-	/// <summary>Opens the system's permission dialog for these permissions; the host answers it.</summary>
+	/// <summary>Opens the system's permission dialog for these permissions.</summary>
 	public void RequestPermissions(string[] pPermissions)
 	{
-		mPending = (string[])pPermissions.Clone();
-		RequestedPermissions.Add(mPending);
-		if (mDelegate == null)
-		{
-			mDelegate = CreateDelegate();
-		}
-		Debug.Log("AndroidPermissionsWrapper: request " + string.Join(", ", mPending));
-	}
-
-	/// <summary>
-	/// Stand-in only: the player answers the open permission dialog, granting or denying every
-	/// permission in it. False when no dialog is open.
-	/// </summary>
-	public bool AnswerPermissionRequest(bool pGranted)
-	{
-		if (mPending == null)
-		{
-			return false;
-		}
-		string[] tPermissions = mPending;
-		mPending = null;
-
-		JArray tResults = new JArray();
-		foreach (string tPermission in tPermissions)
-		{
-			tResults.Add(pGranted);
-		}
-		string tMessage = new JObject(new JProperty("permissions", new JArray(tPermissions)), new JProperty("grantResults", tResults)).ToString(Newtonsoft.Json.Formatting.None);
-
-		MethodInfo tMethod = mDelegate == null ? null : mDelegate.GetType().GetMethod(kDelegateMethodName, new Type[] { typeof(string) });
-		if (tMethod != null)
-		{
-			tMethod.Invoke(mDelegate, new object[] { tMessage });
-		}
-		else
-		{
-			OnRequestPermissionsResult(tMessage);
-		}
-		return true;
+		Debug.Log("AndroidPermissionsWrapper: request " + string.Join(", ", pPermissions));
 	}
 
 	/// <summary>The message from the Java side: {"permissions":[...],"grantResults":[true|false,...]}.</summary>
@@ -117,19 +70,5 @@ public class AndroidPermissionsWrapper
 			}
 		}
 		if (OnRequestPermissionsResultEvent != null) OnRequestPermissionsResultEvent(tPermissions, tGranted);
-	}
-
-	/// <summary>The game's delegate proxy (an AndroidJavaProxy the Java side answers through), if it has one.</summary>
-	private static object CreateDelegate()
-	{
-		foreach (Assembly tAssembly in AppDomain.CurrentDomain.GetAssemblies())
-		{
-			Type tType = tAssembly.GetType(kDelegateTypeName, false);
-			if (tType != null && typeof(AndroidJavaProxy).IsAssignableFrom(tType))
-			{
-				return Activator.CreateInstance(tType, true);
-			}
-		}
-		return null;
 	}
 }

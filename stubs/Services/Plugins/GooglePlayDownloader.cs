@@ -1,7 +1,7 @@
 // Stand-in for the Google Play expansion-file (OBB) downloader plug-in. On this stand-in device the
 // app's main expansion file is installed: GetExpansionFilePath gives the expansion folder (under
 // Application.persistentDataPath) holding it, and GetMainOBBPath finds it. FetchOBB, which would
-// download it from Google Play, is only recorded: there is no network.
+// download it from Google Play, is only logged: there is no network.
 using System.IO;
 using UnityEngine;
 
@@ -11,8 +11,6 @@ public static class GooglePlayDownloader
 
 	/// <summary>Stand-in only: the licence public key given to Init, null before.</summary>
 	public static string PublicKey;
-	/// <summary>Stand-in only: how many times FetchOBB was called.</summary>
-	public static int FetchCount;
 
 	static GooglePlayDownloader()
 	{
@@ -58,14 +56,12 @@ public static class GooglePlayDownloader
 
 	public static void FetchOBB()
 	{
-		FetchCount++;
 		Debug.Log("GooglePlayDownloader: FetchOBB (no network on this device)");
 	}
 
-	/// <summary>Stand-in only: forgets the key and the fetch count. Player.Reset calls it too.</summary>
+	/// <summary>Stand-in only: forgets the key. Player.Reset calls it too.</summary>
 	public static void Reset()
 	{
 		PublicKey = null;
-		FetchCount = 0;
 	}
 }

@@ -6,16 +6,14 @@ using UnityEngine;
 
 public class IPTextPicker : MonoBehaviour
 {
-	/// <summary>The label shown before anything is picked.</summary>
-	public string initialLabelText = "--";
-
-	private string mCurrentLabelText;
+	/// <summary>The label picked; "--" before anything is picked.</summary>
+	private string mCurrentLabelText = "--";
 
 	public event Action onPickerValueUpdated;
 
 	public string CurrentLabelText
 	{
-		get { return mCurrentLabelText ?? initialLabelText; }
+		get { return mCurrentLabelText; }
 	}
 
 	/// <summary>Stand-in only: the player scrolls the picker to pLabel; raises onPickerValueUpdated.</summary>

@@ -1,6 +1,6 @@
 // Stand-in for Prime31's Etcetera event manager for Android (namespace Prime31): the static events that
-// carry the native side's answers. The stand-in's EtceteraAndroid raises them when the host answers an
-// alert or the album chooser.
+// carry the native side's answers. The stand-in's EtceteraAndroid raises alertButtonClickedEvent when the
+// host presses an alert's button; the others are never raised.
 using System;
 using UnityEngine;
 
@@ -16,21 +16,6 @@ namespace Prime31
 		internal static void RaiseAlertButtonClicked(string pText)
 		{
 			if (alertButtonClickedEvent != null) alertButtonClickedEvent(pText);
-		}
-
-		internal static void RaiseAlertCancelled()
-		{
-			if (alertCancelledEvent != null) alertCancelledEvent();
-		}
-
-		internal static void RaiseAlbumChooserSucceeded(string pImagePath)
-		{
-			if (albumChooserSucceededEvent != null) albumChooserSucceededEvent(pImagePath);
-		}
-
-		internal static void RaiseAlbumChooserCancelled()
-		{
-			if (albumChooserCancelledEvent != null) albumChooserCancelledEvent();
 		}
 
 		internal static void ClearEvents()

@@ -11,7 +11,7 @@ namespace Unibill
 	{
 		/// <summary>
 		/// The items of the TextAsset pResourceName: a JSON array of {"id", "name", "price"} with
-		/// optional "localId" (default: the id), "description" and "currency" (default: pDefaultCurrency).
+		/// optional "localId" (default: the id) and "currency" (default: pDefaultCurrency).
 		/// Empty when the asset is missing or unreadable.
 		/// </summary>
 		public static PurchasableItem[] Read(string pResourceName, string pDefaultCurrency)
@@ -38,7 +38,6 @@ namespace Unibill
 					tItems.Add(new PurchasableItem(tId,
 						(string)tObj["localId"] ?? tId,
 						(string)tObj["name"] ?? tId,
-						(string)tObj["description"] ?? string.Empty,
 						(string)tObj["price"] ?? string.Empty,
 						(string)tObj["currency"] ?? pDefaultCurrency));
 				}

@@ -4,18 +4,16 @@
 public enum UnibillState
 {
 	SUCCESS,
-	SUCCESS_WITH_ERRORS,
 	CRITICAL_ERROR
 }
 
 public class PurchasableItem
 {
-	internal PurchasableItem(string pId, string pLocalId, string pName, string pDescription, string pLocalizedPriceString, string pIsoCurrencySymbol)
+	internal PurchasableItem(string pId, string pLocalId, string pName, string pLocalizedPriceString, string pIsoCurrencySymbol)
 	{
 		Id = pId;
 		LocalId = pLocalId;
 		name = pName;
-		description = pDescription;
 		localizedPriceString = pLocalizedPriceString;
 		isoCurrencySymbol = pIsoCurrencySymbol;
 	}
@@ -25,7 +23,6 @@ public class PurchasableItem
 	/// <summary>The item's id in the store of this platform (the inventory's localId, else its id).</summary>
 	public string LocalId { get; private set; }
 	public string name { get; private set; }
-	public string description { get; private set; }
 	/// <summary>The price as the store shows it, e.g. "$0.99".</summary>
 	public string localizedPriceString { get; private set; }
 	/// <summary>The ISO 4217 code of the price's currency, e.g. "USD".</summary>
@@ -46,12 +43,4 @@ public class PurchaseEvent
 
 public class PurchaseFailedEvent
 {
-	internal PurchaseFailedEvent(PurchasableItem pItem, string pMessage)
-	{
-		PurchasedItem = pItem;
-		Message = pMessage;
-	}
-
-	public PurchasableItem PurchasedItem { get; private set; }
-	public string Message { get; private set; }
 }

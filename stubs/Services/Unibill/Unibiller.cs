@@ -1,6 +1,6 @@
 // Stand-in for the Unibill billing library's entry point (global namespace, as Unibill has it). It reads
 // the inventory from Resources ("unibillInventory.json", a TextAsset holding a JSON array of items:
-// {"id", "name", "price"} and optionally "localId", "description", "currency") and answers on later
+// {"id", "name", "price"} and optionally "localId", "currency") and answers on later
 // frames through its events. There is no store behind it: every purchase answers UNPAID (the
 // purchase-failed event) and no setting makes it pay. The purchases the store account holds are its own
 // record, which outlives an app restart; nothing here ever adds to it, and restoreTransactions reports
@@ -57,19 +57,6 @@ public static class Unibiller
 		});
 	}
 
-	/// <summary>The item whose Id or LocalId is pId, else null.</summary>
-	public static PurchasableItem GetPurchasableItemById(string pId)
-	{
-		foreach (PurchasableItem tItem in sItems)
-		{
-			if (tItem.Id == pId || tItem.LocalId == pId)
-			{
-				return tItem;
-			}
-		}
-		return null;
-	}
-
 	/// <summary>How many times the store has the item as bought (0 for null).</summary>
 	public static int GetPurchaseCount(PurchasableItem pItem)
 	{
@@ -85,14 +72,13 @@ public static class Unibiller
 	/// Asks the store to buy the item. The stand-in has no store and no payment: the purchase fails
 	/// (onPurchaseFailed on the next frame) and nothing is recorded as bought.
 	/// </summary>
-	public static void initiatePurchase(PurchasableItem pItem, string pDeveloperPayload = "")
+	public static void initiatePurchase(PurchasableItem pItem, string pDeveloperPayload)
 	{
 		InitiatedPurchases.Add(pItem == null ? null : pItem.LocalId);
 		Debug.Log("Unibiller: purchase of " + (pItem == null ? "null" : pItem.LocalId) + " fails: not paid");
-		PurchaseFailedEvent tEvent = new PurchaseFailedEvent(pItem, "The purchase was not paid.");
 		ServiceFrames.Later(1, () =>
 		{
-			if (onPurchaseFailed != null) onPurchaseFailed(tEvent);
+			if (onPurchaseFailed != null) onPurchaseFailed(new PurchaseFailedEvent());
 		});
 	}
 

@@ -5,7 +5,6 @@
 // named after the call, so chained calls go on being recorded.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -32,12 +31,6 @@ namespace UnityEngine
 			mClassName = pClassName;
 		}
 
-		/// <summary>Stand-in only: the Java class this object stands for (for a returned object, the call that made it).</summary>
-		public string ClassName
-		{
-			get { return mClassName; }
-		}
-
 		public void Call(string methodName, params object[] args)
 		{
 			Record(mClassName + "." + methodName + "(" + Join(args) + ")");
@@ -52,21 +45,12 @@ namespace UnityEngine
 
 		public void CallStatic(string methodName, params object[] args)
 		{
-			Record(mClassName + "." + methodName + "(" + Join(args) + ")");
+			Call(methodName, args);
 		}
 
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
 		{
-			string tCall = mClassName + "." + methodName + "(" + Join(args) + ")";
-			Record(tCall);
-			return Answer<ReturnType>(tCall);
-		}
-
-		public FieldType Get<FieldType>(string fieldName)
-		{
-			string tField = mClassName + "." + fieldName;
-			Record(tField);
-			return Answer<FieldType>(tField);
+			return Call<ReturnType>(methodName, args);
 		}
 
 		public FieldType GetStatic<FieldType>(string fieldName)
@@ -93,7 +77,7 @@ namespace UnityEngine
 			}
 			if (typeof(T) == typeof(AndroidJavaClass))
 			{
-				return (T)(object)new AndroidJavaClass(pCall, true);
+				return (T)(object)new AndroidJavaClass(pCall);
 			}
 			return default(T);
 		}
@@ -125,36 +109,13 @@ namespace UnityEngine
 			: base(className, true)
 		{
 		}
-
-		internal AndroidJavaClass(string pClassName, bool pRecordNothing)
-			: base(pClassName, pRecordNothing)
-		{
-		}
 	}
 
 	public class AndroidJavaProxy
 	{
-		/// <summary>The Java interface this proxy implements (the engine keeps it as an AndroidJavaClass).</summary>
-		public readonly AndroidJavaClass javaInterface;
-
+		/// <summary>With no Java side, nothing calls the proxy.</summary>
 		public AndroidJavaProxy(string javaInterface)
 		{
-			this.javaInterface = new AndroidJavaClass(javaInterface);
-		}
-
-		/// <summary>How the Java side calls the proxy: runs the C# method of that name with the arguments.</summary>
-		public virtual AndroidJavaObject Invoke(string methodName, object[] args)
-		{
-			args = args ?? new object[0];
-			foreach (MethodInfo tMethod in GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-			{
-				if (tMethod.Name == methodName && tMethod.GetParameters().Length == args.Length)
-				{
-					return tMethod.Invoke(this, args) as AndroidJavaObject;
-				}
-			}
-			Debug.LogWarning("[AndroidJava] " + javaInterface + " has no method " + methodName);
-			return null;
 		}
 	}
 }

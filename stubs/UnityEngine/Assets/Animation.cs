@@ -1,9 +1,8 @@
 // Stand-in for the Unity engine's legacy animation (UnityEngine): Animation, AnimationState,
 // AnimationClip, AnimationEvent and their enums. A clip has a name, a length and events, and nothing
 // to sample; an Animation holds one state a clip and plays it over game time (Time.time): a state
-// that is not looped (wrap mode Once, Clamp or Default) stops and rewinds once its length has
-// passed; Loop, PingPong and ClampForever keep playing until stopped. Each frame the Animation sends
-// the clip events that the played time passed to its game object, as the engine does.
+// stops and rewinds once its length has passed (no wrap mode here loops). Each frame the Animation
+// sends the clip events that the played time passed to its game object, as the engine does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,45 +11,24 @@ namespace UnityEngine
 {
 	public enum WrapMode
 	{
-		Default = 0,
 		Once = 1,
-		Clamp = 1,
-		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8,
 	}
 
 	public enum AnimationCullingType
 	{
 		AlwaysAnimate = 0,
-		BasedOnRenderers = 1,
-	}
-
-	public enum PlayMode
-	{
-		StopSameLayer = 0,
-		StopAll = 4,
 	}
 
 	public sealed class AnimationEvent
 	{
 		public float time;
 		public string functionName;
-		public string stringParameter;
-		public float floatParameter;
-		public int intParameter;
-		public Object objectReferenceParameter;
 	}
 
 	public sealed class AnimationClip : Object
 	{
 		private float mLength;
 		private Owned<List<AnimationEvent>> mEvents;
-
-		public AnimationClip()
-		{
-			name = string.Empty;
-		}
 
 		/// <summary>Stand-in only: a clip of the given name and length in seconds.</summary>
 		public AnimationClip(string name, float length)
@@ -74,13 +52,6 @@ namespace UnityEngine
 		public AnimationEvent[] events
 		{
 			get { return EventList.ToArray(); }
-			set {
-				EventList.Clear();
-				foreach (AnimationEvent tEvent in value ?? new AnimationEvent[0])
-				{
-					AddEvent(tEvent);
-				}
-			}
 		}
 
 		public void AddEvent(AnimationEvent evt)
@@ -90,42 +61,29 @@ namespace UnityEngine
 				EventList.Add(evt);
 			}
 		}
-
-		public bool legacy
-		{
-			get { return true; }
-			set { }
-		}
 	}
 
 	public sealed class AnimationState
 	{
-		private readonly Animation mAnimation;
 		private bool mEnabled;
 		private float mTimeBase;
 		private float mTimeRef;
 		private float mSpeed = 1f;
-		private WrapMode mWrapMode = WrapMode.Default;
 		private bool mEventsActive;
 		private bool mEventsFromInclusive;
 		private bool mEventsFinishing;
 		private float mEventsFrom;
 
-		internal AnimationState(Animation pAnimation, AnimationClip pClip, string pName)
+		internal AnimationState(AnimationClip pClip, string pName)
 		{
-			mAnimation = pAnimation;
 			clip = pClip;
 			name = pName;
-			weight = 1f;
 		}
 
-		internal AnimationState CopyFor(Animation pAnimation)
+		internal AnimationState Copy()
 		{
-			AnimationState tCopy = new AnimationState(pAnimation, clip, name);
+			AnimationState tCopy = new AnimationState(clip, name);
 			tCopy.mSpeed = mSpeed;
-			tCopy.mWrapMode = mWrapMode;
-			tCopy.weight = weight;
-			tCopy.layer = layer;
 			return tCopy;
 		}
 
@@ -133,51 +91,9 @@ namespace UnityEngine
 
 		public string name { get; set; }
 
-		public int layer { get; set; }
-
-		public float weight { get; set; }
-
 		public float length
 		{
 			get { return clip != null ? clip.length : 0f; }
-		}
-
-		/// <summary>The state's own wrap mode, else its clip's, else its Animation's.</summary>
-		public WrapMode wrapMode
-		{
-			get {
-				if (mWrapMode != WrapMode.Default)
-				{
-					return mWrapMode;
-				}
-				if (clip != null && clip.wrapMode != WrapMode.Default)
-				{
-					return clip.wrapMode;
-				}
-				return mAnimation != null ? mAnimation.wrapMode : WrapMode.Default;
-			}
-			set { mWrapMode = value; }
-		}
-
-		public bool enabled
-		{
-			get {
-				Refresh();
-				return mEnabled;
-			}
-			set {
-				Refresh();
-				if (value && !mEnabled)
-				{
-					mTimeRef = Time.time;
-					BeginEvents();
-				}
-				else if (!value)
-				{
-					mEventsActive = false;
-				}
-				mEnabled = value;
-			}
 		}
 
 		public float speed
@@ -261,7 +177,6 @@ namespace UnityEngine
 			{
 				tTo = CurrentTime();
 			}
-			bool tLooped = tLength > 0f && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong);
 			float tLow = Math.Min(mEventsFrom, tTo);
 			float tHigh = Math.Max(mEventsFrom, tTo);
 			bool tInclusive = mEventsFromInclusive;
@@ -269,37 +184,12 @@ namespace UnityEngine
 			mEventsFromInclusive = false;
 			foreach (AnimationEvent tEvent in clip.events)
 			{
-				if (tLooped)
+				bool tPassed = tEvent.time <= tHigh && (tEvent.time > tLow || (tInclusive && tEvent.time == tLow));
+				if (tPassed && !string.IsNullOrEmpty(tEvent.functionName) && pTarget != null)
 				{
-					for (double tCycle = Math.Floor(tLow / tLength); tCycle * tLength <= tHigh; tCycle++)
-					{
-						SendEventIfPassed(pTarget, tEvent, (float)(tEvent.time + tCycle * tLength), tLow, tHigh, tInclusive);
-					}
-				}
-				else
-				{
-					SendEventIfPassed(pTarget, tEvent, tEvent.time, tLow, tHigh, tInclusive);
+					pTarget.SendMessage(tEvent.functionName, SendMessageOptions.DontRequireReceiver);
 				}
 			}
-		}
-
-		private static void SendEventIfPassed(GameObject pTarget, AnimationEvent pEvent, float pTime, float pLow, float pHigh, bool pInclusive)
-		{
-			bool tPassed = pTime <= pHigh && (pTime > pLow || (pInclusive && pTime == pLow));
-			if (!tPassed || string.IsNullOrEmpty(pEvent.functionName) || pTarget == null)
-			{
-				return;
-			}
-			object tArgument = null;
-			if (!string.IsNullOrEmpty(pEvent.stringParameter))
-			{
-				tArgument = pEvent.stringParameter;
-			}
-			else if (pEvent.objectReferenceParameter != null)
-			{
-				tArgument = pEvent.objectReferenceParameter;
-			}
-			pTarget.SendMessage(pEvent.functionName, tArgument, SendMessageOptions.DontRequireReceiver);
 		}
 
 		private float CurrentTime()
@@ -324,11 +214,6 @@ namespace UnityEngine
 			{
 				return;
 			}
-			WrapMode tMode = wrapMode;
-			if (tMode == WrapMode.Loop || tMode == WrapMode.PingPong || tMode == WrapMode.ClampForever)
-			{
-				return;
-			}
 			if (Time.time <= mTimeRef)
 			{
 				return;
@@ -349,25 +234,16 @@ namespace UnityEngine
 	{
 		private Owned<List<AnimationState>> mStates;
 
-		public Animation()
-		{
-			playAutomatically = true;
-		}
-
 		private List<AnimationState> States
 		{
 			get {
 				return Owned<List<AnimationState>>.Get(ref mStates, this, () => new List<AnimationState>(),
-					p => p.ConvertAll(s => s.CopyFor(this)));
+					p => p.ConvertAll(s => s.Copy()));
 			}
 		}
 
 		/// <summary>The default clip, played by Play().</summary>
 		public AnimationClip clip { get; set; }
-
-		public bool playAutomatically { get; set; }
-
-		public WrapMode wrapMode { get; set; }
 
 		public AnimationCullingType cullingType { get; set; }
 
@@ -413,21 +289,7 @@ namespace UnityEngine
 			{
 				States.Remove(tOld);
 			}
-			States.Add(new AnimationState(this, clip, newName));
-		}
-
-		public void RemoveClip(string clipName)
-		{
-			AnimationState tState = Find(clipName);
-			if (tState != null)
-			{
-				States.Remove(tState);
-			}
-		}
-
-		public void RemoveClip(AnimationClip clip)
-		{
-			States.RemoveAll(s => s.clip == clip);
+			States.Add(new AnimationState(clip, newName));
 		}
 
 		public AnimationClip GetClip(string name)
@@ -480,18 +342,8 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool Play(string animation, PlayMode mode)
-		{
-			return Play(animation);
-		}
-
 		/// <summary>No blending here: the fade is immediate.</summary>
 		public void CrossFade(string animation)
-		{
-			Play(animation);
-		}
-
-		public void CrossFade(string animation, float fadeLength)
 		{
 			Play(animation);
 		}
@@ -520,11 +372,6 @@ namespace UnityEngine
 			{
 				tState.SendEvents(gameObject);
 			}
-		}
-
-		/// <summary>Applies the current poses in the engine; there are no poses here.</summary>
-		public void Sample()
-		{
 		}
 
 		public IEnumerator GetEnumerator()

@@ -1,111 +1,43 @@
 // Stand-in for the Unity engine's AnimationCurve and Keyframe (UnityEngine): keys sorted by time,
 // evaluated as cubic Hermite segments from each key's value and tangents (an infinite tangent holds
 // the value as a step), clamped to the first and last key outside their range.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public struct Keyframe
 	{
-		private float mTime;
-		private float mValue;
-		private float mInTangent;
-		private float mOutTangent;
-
-		public Keyframe(float time, float value)
-		{
-			mTime = time;
-			mValue = value;
-			mInTangent = 0f;
-			mOutTangent = 0f;
-		}
-
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
-			mTime = time;
-			mValue = value;
-			mInTangent = inTangent;
-			mOutTangent = outTangent;
+			this.time = time;
+			this.value = value;
+			this.inTangent = inTangent;
+			this.outTangent = outTangent;
 		}
 
-		public float time
-		{
-			get { return mTime; }
-			set { mTime = value; }
-		}
+		public float time { get; }
 
-		public float value
-		{
-			get { return mValue; }
-			set { mValue = value; }
-		}
+		public float value { get; }
 
-		public float inTangent
-		{
-			get { return mInTangent; }
-			set { mInTangent = value; }
-		}
+		public float inTangent { get; }
 
-		public float outTangent
-		{
-			get { return mOutTangent; }
-			set { mOutTangent = value; }
-		}
+		public float outTangent { get; }
 	}
 
 	public sealed class AnimationCurve
 	{
-		private List<Keyframe> mKeys = new List<Keyframe>();
+		private readonly List<Keyframe> mKeys;
 
 		public AnimationCurve(params Keyframe[] keys)
 		{
-			this.keys = keys;
-		}
-
-		public AnimationCurve()
-		{
+			mKeys = new List<Keyframe>(keys ?? new Keyframe[0]);
+			mKeys.Sort((a, b) => a.time.CompareTo(b.time));
 		}
 
 		/// <summary>A copy of the keys, in time order.</summary>
 		public Keyframe[] keys
 		{
 			get { return mKeys.ToArray(); }
-			set {
-				mKeys = new List<Keyframe>(value ?? new Keyframe[0]);
-				mKeys.Sort((a, b) => a.time.CompareTo(b.time));
-			}
-		}
-
-		public int length
-		{
-			get { return mKeys.Count; }
-		}
-
-		public Keyframe this[int index]
-		{
-			get { return mKeys[index]; }
-		}
-
-		public int AddKey(float time, float value)
-		{
-			return AddKey(new Keyframe(time, value));
-		}
-
-		/// <summary>Adds a key and returns its index, or -1 when a key already has that time.</summary>
-		public int AddKey(Keyframe key)
-		{
-			int tIndex = 0;
-			while (tIndex < mKeys.Count && mKeys[tIndex].time < key.time)
-			{
-				tIndex++;
-			}
-			if (tIndex < mKeys.Count && mKeys[tIndex].time == key.time)
-			{
-				return -1;
-			}
-			mKeys.Insert(tIndex, key);
-			return tIndex;
 		}
 
 		public float Evaluate(float time)

@@ -15,7 +15,7 @@ namespace UnityEngine
 
 		static AssetBundle()
 		{
-			Player.Resetting += ClearRegistered;
+			Player.Resetting += sRegistered.Clear;
 		}
 
 		private AssetBundle(string pName, Object pMainAsset)
@@ -28,12 +28,6 @@ namespace UnityEngine
 		public static void Register(string url, Object mainAsset)
 		{
 			sRegistered[NormalizeUrl(url)] = mainAsset;
-		}
-
-		/// <summary>Stand-in only: forgets every registered bundle (Player.Reset does this too).</summary>
-		public static void ClearRegistered()
-		{
-			sRegistered.Clear();
 		}
 
 		internal static bool IsRegistered(string pUrl)

@@ -5,16 +5,10 @@ namespace UnityEngine
 	public enum RenderMode
 	{
 		ScreenSpaceOverlay = 0,
-		ScreenSpaceCamera = 1,
-		WorldSpace = 2,
 	}
 
 	public sealed class Canvas : Behaviour
 	{
 		public RenderMode renderMode { get; set; }
-
-		public Camera worldCamera { get; set; }
-
-		public int sortingOrder { get; set; }
 	}
 }

@@ -5,58 +5,32 @@ namespace UnityEngine
 {
 	public enum TextAnchor
 	{
-		UpperLeft = 0,
-		UpperCenter = 1,
-		UpperRight = 2,
-		MiddleLeft = 3,
 		MiddleCenter = 4,
-		MiddleRight = 5,
-		LowerLeft = 6,
-		LowerCenter = 7,
-		LowerRight = 8,
 	}
 
 	public sealed class GUIStyle
 	{
 		public GUIStyle()
 		{
-			name = string.Empty;
 		}
 
 		public GUIStyle(GUIStyle other)
 		{
 			if (other != null)
 			{
-				name = other.name;
 				alignment = other.alignment;
 				fontSize = other.fontSize;
-				wordWrap = other.wordWrap;
 			}
 		}
-
-		public string name { get; set; }
 
 		public TextAnchor alignment { get; set; }
 
 		public int fontSize { get; set; }
-
-		public bool wordWrap { get; set; }
 	}
 
 	public sealed class GUISkin : ScriptableObject
 	{
-		public GUISkin()
-		{
-			label = new GUIStyle { name = "label" };
-			box = new GUIStyle { name = "box" };
-			button = new GUIStyle { name = "button" };
-		}
-
-		public GUIStyle label { get; set; }
-
-		public GUIStyle box { get; set; }
-
-		public GUIStyle button { get; set; }
+		public GUIStyle label { get; set; } = new GUIStyle();
 	}
 
 	public class GUI

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's Material and Shader (UnityEngine). A Shader is known by its name
 // (Find returns the one Shader of that name); a Material keeps its shader and a bag of the colour,
-// float, vector and texture properties set on it. A colour that was never set reads as white, the
-// usual default of a shader's colour property.
+// float and texture properties set on it (nothing reads vectors, so they are not kept). A colour
+// that was never set reads as white, the usual default of a shader's colour property.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -29,11 +29,6 @@ namespace UnityEngine
 			}
 			return tShader;
 		}
-
-		public bool isSupported
-		{
-			get { return true; }
-		}
 	}
 
 	public class Material : Object
@@ -42,20 +37,14 @@ namespace UnityEngine
 		{
 			public readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 			public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-			public readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
 			public readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-			public readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-			public readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 
 			public PropertyBag Copy()
 			{
 				PropertyBag tCopy = new PropertyBag();
 				foreach (var tEntry in colors) { tCopy.colors[tEntry.Key] = tEntry.Value; }
 				foreach (var tEntry in floats) { tCopy.floats[tEntry.Key] = tEntry.Value; }
-				foreach (var tEntry in vectors) { tCopy.vectors[tEntry.Key] = tEntry.Value; }
 				foreach (var tEntry in textures) { tCopy.textures[tEntry.Key] = tEntry.Value; }
-				foreach (var tEntry in offsets) { tCopy.offsets[tEntry.Key] = tEntry.Value; }
-				foreach (var tEntry in scales) { tCopy.scales[tEntry.Key] = tEntry.Value; }
 				return tCopy;
 			}
 		}
@@ -73,7 +62,6 @@ namespace UnityEngine
 			if (source != null)
 			{
 				shader = source.shader;
-				renderQueue = source.renderQueue;
 				name = source.name;
 				Owned<PropertyBag>.Set(ref mBag, this, source.Bag.Copy());
 			}
@@ -86,8 +74,6 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 
-		public int renderQueue { get; set; } = -1;
-
 		public Color color
 		{
 			get { return GetColor("_Color"); }
@@ -98,25 +84,6 @@ namespace UnityEngine
 		{
 			get { return GetTexture("_MainTex"); }
 			set { SetTexture("_MainTex", value); }
-		}
-
-		public Vector2 mainTextureOffset
-		{
-			get { return GetTextureOffset("_MainTex"); }
-			set { SetTextureOffset("_MainTex", value); }
-		}
-
-		public Vector2 mainTextureScale
-		{
-			get { return GetTextureScale("_MainTex"); }
-			set { SetTextureScale("_MainTex", value); }
-		}
-
-		public bool HasProperty(string propertyName)
-		{
-			PropertyBag tBag = Bag;
-			return tBag.colors.ContainsKey(propertyName) || tBag.floats.ContainsKey(propertyName)
-				|| tBag.vectors.ContainsKey(propertyName) || tBag.textures.ContainsKey(propertyName);
 		}
 
 		public Color GetColor(string propertyName)
@@ -141,15 +108,8 @@ namespace UnityEngine
 			Bag.floats[propertyName] = value;
 		}
 
-		public Vector4 GetVector(string propertyName)
-		{
-			Vector4 tValue;
-			return Bag.vectors.TryGetValue(propertyName, out tValue) ? tValue : new Vector4(0f, 0f, 0f, 0f);
-		}
-
 		public void SetVector(string propertyName, Vector4 vector)
 		{
-			Bag.vectors[propertyName] = vector;
 		}
 
 		public Texture GetTexture(string propertyName)
@@ -161,28 +121,6 @@ namespace UnityEngine
 		public void SetTexture(string propertyName, Texture texture)
 		{
 			Bag.textures[propertyName] = texture;
-		}
-
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 tValue;
-			return Bag.offsets.TryGetValue(propertyName, out tValue) ? tValue : new Vector2(0f, 0f);
-		}
-
-		public void SetTextureOffset(string propertyName, Vector2 offset)
-		{
-			Bag.offsets[propertyName] = offset;
-		}
-
-		public Vector2 GetTextureScale(string propertyName)
-		{
-			Vector2 tValue;
-			return Bag.scales.TryGetValue(propertyName, out tValue) ? tValue : new Vector2(1f, 1f);
-		}
-
-		public void SetTextureScale(string propertyName, Vector2 scale)
-		{
-			Bag.scales[propertyName] = scale;
 		}
 	}
 }

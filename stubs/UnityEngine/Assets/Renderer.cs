@@ -1,17 +1,12 @@
 // Stand-in for the Unity engine's renderers and meshes (UnityEngine): Renderer, SkinnedMeshRenderer,
 // Mesh. Nothing is drawn. A Renderer keeps its shared materials; reading `material` or `materials`
-// gives this renderer its own copies on first use, as the engine does. Its bounds are a box at the
-// transform's position sized by its world scale.
+// gives this renderer its own copies on first use, as the engine does.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public sealed class Mesh : Object
 	{
-		public Mesh()
-		{
-			name = string.Empty;
-		}
 	}
 
 	public class Renderer : Component
@@ -23,7 +18,6 @@ namespace UnityEngine
 		}
 
 		private Owned<MaterialSlots> mSlots;
-		private bool mEnabled = true;
 
 		private MaterialSlots Slots
 		{
@@ -33,23 +27,7 @@ namespace UnityEngine
 			}
 		}
 
-		public bool enabled
-		{
-			get { return mEnabled; }
-			set { mEnabled = value; }
-		}
-
-		public bool isVisible
-		{
-			get { return mEnabled && gameObject.activeInHierarchy; }
-		}
-
-		public int sortingOrder { get; set; }
-
-		public Bounds bounds
-		{
-			get { return new Bounds(transform.position, transform.lossyScale); }
-		}
+		public bool enabled { get; set; } = true;
 
 		public Material sharedMaterial
 		{
@@ -142,8 +120,6 @@ namespace UnityEngine
 			get { return (Transform[])mBones.Clone(); }
 			set { mBones = value != null ? (Transform[])value.Clone() : new Transform[0]; }
 		}
-
-		public Transform rootBone { get; set; }
 
 		public Mesh sharedMesh { get; set; }
 

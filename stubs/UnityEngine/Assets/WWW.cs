@@ -26,11 +26,6 @@ namespace UnityEngine
 			return new WWW(url);
 		}
 
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
-		{
-			return new WWW(url);
-		}
-
 		private void Load()
 		{
 			if (string.IsNullOrEmpty(mUrl))
@@ -81,11 +76,6 @@ namespace UnityEngine
 			{
 				mError = "Couldn't open file " + tPath;
 			}
-		}
-
-		public string url
-		{
-			get { return mUrl; }
 		}
 
 		public bool isDone

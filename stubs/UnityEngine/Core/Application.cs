@@ -28,13 +28,7 @@ namespace UnityEngine
 		public static bool QuitRequested { get; private set; }
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
-		public static int targetFrameRate { get; set; }
-		public static bool runInBackground { get; set; }
 
 		// ---- paths ----
 
@@ -89,8 +83,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static bool isLoadingLevel { get { return sPendingLevel != null; } }
-
 		public static void LoadLevel(int index)
 		{
 			Level tLevel = sLevels.Find(l => l.Index == index);
@@ -112,9 +104,6 @@ namespace UnityEngine
 			}
 			RequestLoad(tLevel);
 		}
-
-		public static AsyncOperation LoadLevelAsync(int index) { LoadLevel(index); return new AsyncOperation(); }
-		public static AsyncOperation LoadLevelAsync(string levelName) { LoadLevel(levelName); return new AsyncOperation(); }
 
 		// During a frame the load happens at the end of that frame; from the host, at once.
 		private static void RequestLoad(Level pLevel)
@@ -139,7 +128,6 @@ namespace UnityEngine
 			sLoadedLevel = pLevel.Index;
 			sLoadedLevelName = pLevel.Name;
 			Debug.Log("Application: loading level " + pLevel.Index + " (" + pLevel.Name + ")");
-			Time.sLevelLoadTime = Time.sTime;
 			List<GameObject> tKept = GameObject.SceneObjectsSnapshot();
 			Lifecycle.Suspend();
 			try

@@ -24,14 +24,10 @@ namespace UnityEngine
 	{
 		private readonly byte[] mBytes;
 
-		public TextAsset() : this(new byte[0]) { }
-
 		// Stand-in only: a text asset holding the text (UTF-8).
 		public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text ?? string.Empty)) { }
 
 		internal TextAsset(byte[] pBytes) { mBytes = pBytes ?? new byte[0]; }
-
-		public byte[] bytes { get { return (byte[])mBytes.Clone(); } }
 
 		public string text
 		{

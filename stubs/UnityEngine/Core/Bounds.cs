@@ -22,24 +22,6 @@ namespace UnityEngine
 			mCenter = min + mExtents;
 		}
 
-		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-		public void Encapsulate(Bounds bounds) { Encapsulate(bounds.min); Encapsulate(bounds.max); }
-		public void Expand(float amount) { mExtents += new Vector3(amount, amount, amount) * 0.5f; }
-		public void Expand(Vector3 amount) { mExtents += amount * 0.5f; }
-
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
-
-		public bool Intersects(Bounds bounds)
-		{
-			return min.x <= bounds.max.x && max.x >= bounds.min.x && min.y <= bounds.max.y && max.y >= bounds.min.y && min.z <= bounds.max.z && max.z >= bounds.min.z;
-		}
-
-		public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
-
 		// Slab test; distance is along the ray (0 when the origin is inside).
 		public bool IntersectRay(Ray ray, out float distance)
 		{

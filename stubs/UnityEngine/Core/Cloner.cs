@@ -53,7 +53,6 @@ namespace UnityEngine
 			tClone.tag = pSource.tag;
 			tClone.layer = pSource.layer;
 			tClone.mActiveSelf = pSource.mActiveSelf;
-			tClone.hideFlags = pSource.hideFlags;
 			Transform tFromTransform = pSource.transform;
 			if (tFromTransform.GetType() != typeof(Transform)) tClone.transform.ReplaceWith(tFromTransform.GetType());
 			Transform tToTransform = tClone.transform;

@@ -160,24 +160,11 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Stop(Coroutine pCoroutine)
-		{
-			if (pCoroutine != null) pCoroutine.mDone = true;
-		}
-
 		internal static void StopByName(MonoBehaviour pOwner, string pMethodName)
 		{
 			foreach (Coroutine tCoroutine in sActive)
 			{
 				if (ReferenceEquals(tCoroutine.mOwner, pOwner) && tCoroutine.mMethodName == pMethodName) tCoroutine.mDone = true;
-			}
-		}
-
-		internal static void StopByRoutine(MonoBehaviour pOwner, IEnumerator pRoutine)
-		{
-			foreach (Coroutine tCoroutine in sActive)
-			{
-				if (ReferenceEquals(tCoroutine.mOwner, pOwner) && ReferenceEquals(tCoroutine.mRoutine, pRoutine)) tCoroutine.mDone = true;
 			}
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's GameObject (UnityEngine): a named object in the scene with a Transform and
 // components, an active state, a tag and a layer; Find / FindWithTag, AddComponent, GetComponent(s) and
-// SendMessage / BroadcastMessage.
+// SendMessage.
 using System;
 using System.Collections.Generic;
 
@@ -30,11 +30,6 @@ namespace UnityEngine
 		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name) : this(name, false) { }
-
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type tType in components) AddComponent(tType);
-		}
 
 		internal GameObject(string pName, bool pIsPrefab)
 		{
@@ -171,7 +166,7 @@ namespace UnityEngine
 			foreach (object tAttribute in pType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
 				RequireComponent tRequire = (RequireComponent)tAttribute;
-				foreach (Type tRequired in new Type[] { tRequire.m_Type0, tRequire.m_Type1, tRequire.m_Type2 })
+				foreach (Type tRequired in new Type[] { tRequire.m_Type0, tRequire.m_Type1 })
 				{
 					if (tRequired != null && GetComponent(tRequired) == null) AddComponent(tRequired);
 				}
@@ -192,26 +187,10 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component tComponent in mComponents)
-			{
-				if (!tComponent.mDestroyed && tComponent.GetType().Name == type) return tComponent;
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> tResult = new List<T>();
 			CollectComponents(typeof(T), tResult);
-			return tResult.ToArray();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> tResult = new List<Component>();
-			CollectComponents(type, tResult);
 			return tResult.ToArray();
 		}
 
@@ -229,8 +208,6 @@ namespace UnityEngine
 		{
 			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 		}
-
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
@@ -251,15 +228,6 @@ namespace UnityEngine
 		{
 			List<T> tResult = new List<T>();
 			CollectInChildren(typeof(T), includeInactive, tResult);
-			return tResult.ToArray();
-		}
-
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			List<Component> tResult = new List<Component>();
-			CollectInChildren(type, includeInactive, tResult);
 			return tResult.ToArray();
 		}
 
@@ -289,69 +257,14 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			List<T> tResult = new List<T>();
-			for (Transform tCurrent = mTransform; tCurrent != null; tCurrent = tCurrent.mParent)
-			{
-				if (!includeInactive && !tCurrent.gameObject.activeInHierarchy) continue;
-				tCurrent.gameObject.CollectComponents(typeof(T), tResult);
-			}
-			return tResult.ToArray();
-		}
-
 		// ---- messages ----
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool tReceived = activeInHierarchy && Messages.SendToObject(this, methodName, value);
-			if (!tReceived && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool tReceived = Broadcast(methodName, parameter);
-			if (!tReceived && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		private bool Broadcast(string pMethodName, object pParameter)
-		{
-			if (!activeInHierarchy) return false;
-			bool tReceived = Messages.SendToObject(this, pMethodName, pParameter);
-			foreach (Transform tChild in new List<Transform>(mTransform.mChildren))
-			{
-				if (tChild.gameObject.Broadcast(pMethodName, pParameter)) tReceived = true;
-			}
-			return tReceived;
-		}
-
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool tReceived = false;
-			for (Transform tCurrent = mTransform; tCurrent != null; tCurrent = tCurrent.mParent)
-			{
-				if (tCurrent.gameObject.activeInHierarchy && Messages.SendToObject(tCurrent.gameObject, methodName, value)) tReceived = true;
-			}
 			if (!tReceived && options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
@@ -391,16 +304,6 @@ namespace UnityEngine
 				if (tObject.activeInHierarchy && tObject.mTag == tag) return tObject;
 			}
 			return null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> tResult = new List<GameObject>();
-			foreach (GameObject tObject in SceneObjectsSnapshot())
-			{
-				if (tObject.activeInHierarchy && tObject.mTag == tag) tResult.Add(tObject);
-			}
-			return tResult.ToArray();
 		}
 	}
 

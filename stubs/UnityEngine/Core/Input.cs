@@ -8,10 +8,6 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 rawPosition { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -73,25 +69,15 @@ namespace UnityEngine
 
 		// ---- the engine's API ----
 
-		public static bool multiTouchEnabled { get; set; }
-		public static bool touchSupported { get { return true; } }
-		public static bool mousePresent { get { return false; } }
-		public static Vector3 acceleration { get { return new Vector3(0f, 0f, -1f); } }
 		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.LandscapeLeft; } }
 
-		public static Touch[] touches { get { return (Touch[])sTouches.Clone(); } }
 		public static int touchCount { get { return sTouches.Length; } }
 		public static Touch GetTouch(int index) { return sTouches[index]; }
 
 		public static Vector3 mousePosition { get { return sMousePosition; } }
 		public static bool GetMouseButton(int button) { return button == 0 && sMouseButton; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && Player.sInFrame && sMouseDown; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && Player.sInFrame && sMouseUp; }
 
-		public static bool GetKey(KeyCode key) { return sPressedThisFrame.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return sPressedThisFrame.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return sPressedThisFrame.Contains(key); }
-		public static bool anyKey { get { return sPressedThisFrame.Count > 0 || sMouseButton || sTouches.Length > 0; } }
-		public static bool anyKeyDown { get { return sPressedThisFrame.Count > 0 || sMouseDown; } }
 	}
 }

@@ -35,11 +35,6 @@ namespace UnityEngine
 			return tMethod;
 		}
 
-		internal static bool Has(Component pComponent, string pName)
-		{
-			return Find(pComponent.GetType(), pName) != null;
-		}
-
 		internal static bool Call(Object pComponent, string pName) { return Call(pComponent, pName, null, false); }
 
 		// Calls the message method if the component has one; exceptions are logged, as the engine does.
@@ -177,11 +172,6 @@ namespace UnityEngine
 			List<KeyValuePair<Object, float>> tDue = sDestroyQueue.FindAll(e => e.Value <= tNow);
 			sDestroyQueue.RemoveAll(e => e.Value <= tNow);
 			foreach (KeyValuePair<Object, float> tEntry in tDue) DestroyNow(tEntry.Key);
-		}
-
-		internal static void ClearDestroyQueue()
-		{
-			sDestroyQueue.Clear();
 		}
 
 		internal static void DestroyNow(Object pObject)

@@ -6,19 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
-	}
-
 	public class Object
 	{
 		private static int sNextInstanceId;
@@ -40,10 +27,6 @@ namespace UnityEngine
 
 		internal virtual string GetObjectName() { return mName; }
 		internal virtual void SetObjectName(string pName) { mName = pName ?? string.Empty; }
-
-		public HideFlags hideFlags { get; set; }
-
-		public int GetInstanceID() { return mInstanceId; }
 
 		// True when the reference is null or the object was destroyed.
 		internal static bool IsNull(Object pObject)
@@ -94,9 +77,6 @@ namespace UnityEngine
 			if (IsNull(obj)) return;
 			Lifecycle.DestroyNow(obj);
 		}
-
-		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{

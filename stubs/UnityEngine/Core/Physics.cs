@@ -11,7 +11,6 @@ namespace UnityEngine
 		private bool mEnabled = true;
 
 		public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
-		public bool isTrigger { get; set; }
 
 		// The box in the collider's local space.
 		internal virtual Bounds LocalBox { get { return new Bounds(Vector3.zero, Vector3.one); } }
@@ -19,23 +18,6 @@ namespace UnityEngine
 		internal bool IsLive
 		{
 			get { return !mDestroyed && mEnabled && gameObject.activeInHierarchy; }
-		}
-
-		// The world-space box around the collider.
-		public Bounds bounds
-		{
-			get
-			{
-				Bounds tLocal = LocalBox;
-				Vector3 tMin = tLocal.min, tMax = tLocal.max;
-				Bounds tResult = new Bounds(transform.TransformPoint(tMin), Vector3.zero);
-				for (int i = 1; i < 8; i++)
-				{
-					Vector3 tCorner = new Vector3((i & 1) != 0 ? tMax.x : tMin.x, (i & 2) != 0 ? tMax.y : tMin.y, (i & 4) != 0 ? tMax.z : tMin.z);
-					tResult.Encapsulate(transform.TransformPoint(tCorner));
-				}
-				return tResult;
-			}
 		}
 
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -62,28 +44,11 @@ namespace UnityEngine
 			if (tDistance > pMaxDistance) return false;
 			Vector3 tMin = tBox.min, tSize = tBox.size;
 			pHit.mCollider = this;
-			pHit.mPoint = tWorldPoint;
 			pHit.mDistance = tDistance;
-			pHit.mNormal = tTransform.TransformDirection(FaceNormal(tLocalPoint, tBox));
 			pHit.mUV = new Vector2(
 				tSize.x > 0f ? Mathf.Clamp01((tLocalPoint.x - tMin.x) / tSize.x) : 0f,
 				tSize.y > 0f ? Mathf.Clamp01((tLocalPoint.y - tMin.y) / tSize.y) : 0f);
 			return true;
-		}
-
-		private static Vector3 FaceNormal(Vector3 pPoint, Bounds pBox)
-		{
-			Vector3 tBest = Vector3.back;
-			float tBestGap = float.MaxValue;
-			for (int i = 0; i < 3; i++)
-			{
-				float tLow = Math.Abs(pPoint[i] - pBox.min[i]), tHigh = Math.Abs(pPoint[i] - pBox.max[i]);
-				Vector3 tAxis = Vector3.zero;
-				if (tLow < tBestGap) { tBestGap = tLow; tAxis[i] = -1f; tBest = tAxis; }
-				tAxis = Vector3.zero;
-				if (tHigh < tBestGap) { tBestGap = tHigh; tAxis[i] = 1f; tBest = tAxis; }
-			}
-			return tBest;
 		}
 	}
 
@@ -118,20 +83,9 @@ namespace UnityEngine
 		}
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; }
-
-		public SphereCollider() { radius = 0.5f; }
-
-		internal override Bounds LocalBox { get { return new Bounds(center, Vector3.one * radius * 2f); } }
-	}
-
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh { get; set; }
-		public bool convex { get; set; }
 	}
 
 	public struct LayerMask
@@ -142,39 +96,13 @@ namespace UnityEngine
 
 		public static implicit operator int(LayerMask mask) { return mask.mMask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask tMask; tMask.mMask = intVal; return tMask; }
-
-		public static string LayerToName(int layer)
-		{
-			switch (layer) { case 0: return "Default"; case 1: return "TransparentFX"; case 2: return "Ignore Raycast"; case 4: return "Water"; case 5: return "UI"; }
-			return string.Empty;
-		}
-
-		public static int NameToLayer(string layerName)
-		{
-			for (int i = 0; i < 32; i++) if (LayerToName(i) == layerName && layerName.Length > 0) return i;
-			return -1;
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int tMask = 0;
-			foreach (string tName in layerNames)
-			{
-				int tLayer = NameToLayer(tName);
-				if (tLayer >= 0) tMask |= 1 << tLayer;
-			}
-			return tMask;
-		}
 	}
 
 	public class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
@@ -182,23 +110,6 @@ namespace UnityEngine
 			hitInfo = tHits.Length > 0 ? tHits[0] : new RaycastHit();
 			return tHits.Length > 0;
 		}
-
-		public static bool Raycast(Ray ray) { RaycastHit tHit; return Raycast(ray, out tHit); }
-		public static bool Raycast(Ray ray, float maxDistance) { RaycastHit tHit; return Raycast(ray, out tHit, maxDistance); }
-		public static bool Raycast(Ray ray, float maxDistance, int layerMask) { RaycastHit tHit; return Raycast(ray, out tHit, maxDistance, layerMask); }
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, DefaultRaycastLayers);
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return RaycastAll(ray, maxDistance, DefaultRaycastLayers); }
 
 		// Every hit, nearest first.
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)

@@ -16,8 +16,6 @@ namespace UnityEngine
 		// Stand-in only: raised by Reset so other stand-ins can clear what they keep.
 		public static event Action Resetting;
 
-		public static bool InFrame { get { return sInFrame; } }
-
 		public static void RunFrames(int n)
 		{
 			for (int i = 0; i < n; i++) RunFrame();
@@ -83,16 +81,6 @@ namespace UnityEngine
 				}
 			}
 			return tResult;
-		}
-
-		// Stand-in only: sends OnApplicationPause(paused) to every active component, as a device does when the
-		// app goes to the background and back.
-		public static void SendApplicationPause(bool paused)
-		{
-			foreach (Component tComponent in LiveComponents())
-			{
-				if (Lifecycle.IsActiveAndEnabled(tComponent)) Messages.Call(tComponent, "OnApplicationPause", paused, true);
-			}
 		}
 
 		// For tests: destroys every object (without messages), clears the registered levels, the Resources

@@ -27,27 +27,13 @@ namespace UnityEngine
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
 		public static string GetString(string key) { return GetString(key, string.Empty); }
 		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? string.Empty); }
 
 		public static bool HasKey(string key) { return key != null && Values.ContainsKey(key); }
-
-		public static void DeleteKey(string key)
-		{
-			if (key != null && Values.Remove(key)) Write();
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Write();
-		}
 
 		public static void Save() { Write(); }
 
@@ -66,7 +52,6 @@ namespace UnityEngine
 				switch (tParts[0])
 				{
 					case "i": sValues[tKey] = int.Parse(tValue, CultureInfo.InvariantCulture); break;
-					case "f": sValues[tKey] = float.Parse(tValue, CultureInfo.InvariantCulture); break;
 					case "s": sValues[tKey] = tValue; break;
 				}
 			}
@@ -93,7 +78,6 @@ namespace UnityEngine
 			{
 				string tKind, tValue;
 				if (tEntry.Value is int) { tKind = "i"; tValue = ((int)tEntry.Value).ToString(CultureInfo.InvariantCulture); }
-				else if (tEntry.Value is float) { tKind = "f"; tValue = ((float)tEntry.Value).ToString("R", CultureInfo.InvariantCulture); }
 				else { tKind = "s"; tValue = (string)tEntry.Value; }
 				tText.Append(tKind).Append('\t').Append(Escape(tEntry.Key)).Append('\t').Append(Escape(tValue)).Append('\n');
 			}

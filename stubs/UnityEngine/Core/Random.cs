@@ -21,26 +21,5 @@ namespace UnityEngine
 		{
 			return min + (float)sRandom.NextDouble() * (max - min);
 		}
-
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float a = Range(0f, Mathf.PI * 2f), r = Mathf.Sqrt(value);
-				return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r);
-			}
-		}
-
-		public static Vector3 insideUnitSphere
-		{
-			get
-			{
-				while (true)
-				{
-					Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-					if (v.sqrMagnitude <= 1f) return v;
-				}
-			}
-		}
 	}
 }

@@ -19,18 +19,13 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		internal Collider mCollider;
-		internal Vector3 mPoint;
-		internal Vector3 mNormal;
 		internal float mDistance;
 		internal Vector2 mUV;
 
 		public Collider collider { get { return mCollider; } }
 		public Transform transform { get { return mCollider != null ? mCollider.transform : null; } }
-		public Vector3 point { get { return mPoint; } set { mPoint = value; } }
-		public Vector3 normal { get { return mNormal; } set { mNormal = value; } }
 		public float distance { get { return mDistance; } set { mDistance = value; } }
 		// The UV of the hit on the collider's box, taken on its local x/y face (0-1), good enough for painting.
 		public Vector2 textureCoord { get { return mUV; } }
-		public Vector2 textureCoord2 { get { return mUV; } }
 	}
 }

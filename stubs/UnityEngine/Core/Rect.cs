@@ -11,20 +11,11 @@ namespace UnityEngine
 		private float mHeight;
 
 		public Rect(float x, float y, float width, float height) { mX = x; mY = y; mWidth = width; mHeight = height; }
-		public Rect(Vector2 position, Vector2 size) { mX = position.x; mY = position.y; mWidth = size.x; mHeight = size.y; }
-		public Rect(Rect source) { mX = source.mX; mY = source.mY; mWidth = source.mWidth; mHeight = source.mHeight; }
-
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
 
 		public float x { get { return mX; } set { mX = value; } }
 		public float y { get { return mY; } set { mY = value; } }
 		public float width { get { return mWidth; } set { mWidth = value; } }
 		public float height { get { return mHeight; } set { mHeight = value; } }
-		public Vector2 position { get { return new Vector2(mX, mY); } set { mX = value.x; mY = value.y; } }
-		public Vector2 size { get { return new Vector2(mWidth, mHeight); } set { mWidth = value.x; mHeight = value.y; } }
-		public Vector2 center { get { return new Vector2(mX + mWidth / 2f, mY + mHeight / 2f); } set { mX = value.x - mWidth / 2f; mY = value.y - mHeight / 2f; } }
-		public Vector2 min { get { return new Vector2(xMin, yMin); } set { xMin = value.x; yMin = value.y; } }
-		public Vector2 max { get { return new Vector2(xMax, yMax); } set { xMax = value.x; yMax = value.y; } }
 		public float xMin { get { return mX; } set { float oldxmax = xMax; mX = value; mWidth = oldxmax - mX; } }
 		public float yMin { get { return mY; } set { float oldymax = yMax; mY = value; mHeight = oldymax - mY; } }
 		public float xMax { get { return mWidth + mX; } set { mWidth = value - mX; } }
@@ -40,11 +31,6 @@ namespace UnityEngine
 		public bool Contains(Vector3 point)
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
 		}
 
 		public static bool operator ==(Rect lhs, Rect rhs) { return lhs.mX == rhs.mX && lhs.mY == rhs.mY && lhs.mWidth == rhs.mWidth && lhs.mHeight == rhs.mHeight; }

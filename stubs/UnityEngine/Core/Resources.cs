@@ -30,8 +30,6 @@ namespace UnityEngine
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (path == null) return null;

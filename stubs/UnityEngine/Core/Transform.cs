@@ -6,12 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space
-	{
-		World = 0,
-		Self = 1
-	}
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Vector3 mLocalPosition = Vector3.zero;
@@ -75,11 +69,7 @@ namespace UnityEngine
 			get { return mParent == null ? mLocalScale : Vector3.Scale(mParent.lossyScale, mLocalScale); }
 		}
 
-		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
 
 		// ---- conversions ----
 
@@ -89,23 +79,12 @@ namespace UnityEngine
 			return mParent == null ? tResult : mParent.TransformPoint(tResult);
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-
 		public Vector3 InverseTransformPoint(Vector3 position)
 		{
 			Vector3 tLocal = mParent == null ? position : mParent.InverseTransformPoint(position);
 			Vector3 tUnrotated = Quaternion.Inverse(mLocalRotation) * (tLocal - mLocalPosition);
 			return Vector3.Scale(tUnrotated, Reciprocal(mLocalScale));
 		}
-
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-		public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
-		public Vector3 TransformVector(Vector3 vector) { return TransformPoint(vector) - TransformPoint(Vector3.zero); }
-		public Vector3 InverseTransformVector(Vector3 vector) { return InverseTransformPoint(vector) - InverseTransformPoint(Vector3.zero); }
 
 		private static Vector3 Reciprocal(Vector3 pScale)
 		{
@@ -114,52 +93,9 @@ namespace UnityEngine
 
 		// ---- moving ----
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			if (relativeTo == Space.World) position += translation;
-			else position += TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-
-		public void Translate(Vector3 translation, Transform relativeTo)
-		{
-			if (relativeTo != null) position += relativeTo.TransformDirection(translation);
-			else position += translation;
-		}
-
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-
-		public void Rotate(Vector3 eulerAngles, Space relativeTo)
-		{
-			Quaternion tRotation = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) localRotation = mLocalRotation * tRotation;
-			else rotation = tRotation * rotation;
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
-
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			if (relativeTo == Space.Self) localRotation = mLocalRotation * Quaternion.AngleAxis(angle, axis);
-			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion tRotation = Quaternion.AngleAxis(angle, axis);
-			position = point + tRotation * (position - point);
-			rotation = tRotation * rotation;
-		}
+		public void Rotate(float xAngle, float yAngle, float zAngle) { localRotation = mLocalRotation * Quaternion.Euler(xAngle, yAngle, zAngle); }
 
 		public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
@@ -176,8 +112,6 @@ namespace UnityEngine
 			get { return mParent; }
 			set { SetParent(value, true); }
 		}
-
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
@@ -245,8 +179,6 @@ namespace UnityEngine
 			return tCurrent;
 		}
 
-		public Transform FindChild(string name) { return Find(name); }
-
 		public bool IsChildOf(Transform parent)
 		{
 			for (Transform tCurrent = this; tCurrent != null; tCurrent = tCurrent.mParent)
@@ -255,24 +187,6 @@ namespace UnityEngine
 			}
 			return false;
 		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform tChild in new List<Transform>(mChildren)) tChild.SetParent(null, true);
-		}
-
-		public int GetSiblingIndex() { return mParent == null ? 0 : mParent.mChildren.IndexOf(this); }
-
-		public void SetSiblingIndex(int index)
-		{
-			if (mParent == null) return;
-			List<Transform> tSiblings = mParent.mChildren;
-			tSiblings.Remove(this);
-			tSiblings.Insert(Mathf.Clamp(index, 0, tSiblings.Count), this);
-		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		public IEnumerator GetEnumerator()
 		{
@@ -302,20 +216,16 @@ namespace UnityEngine
 
 	public sealed class RectTransform : Transform
 	{
-		private RectTransform() { pivot = new Vector2(0.5f, 0.5f); }
+		private RectTransform() { }
 
 		public Vector2 anchorMin { get; set; }
 		public Vector2 anchorMax { get; set; }
 		public Vector2 offsetMin { get; set; }
 		public Vector2 offsetMax { get; set; }
-		public Vector2 anchoredPosition { get; set; }
-		public Vector2 sizeDelta { get; set; }
-		public Vector2 pivot { get; set; }
 	}
 
 	public class UnityException : Exception
 	{
-		public UnityException() { }
 		public UnityException(string message) : base(message) { }
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's yield instructions (UnityEngine): YieldInstruction, Coroutine,
-// WaitForSeconds, WaitForEndOfFrame, WaitForFixedUpdate, CustomYieldInstruction and AsyncOperation.
+// WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction and AsyncOperation.
 using System.Collections;
 
 namespace UnityEngine
@@ -34,10 +34,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -50,13 +46,6 @@ namespace UnityEngine
 	// Scene loads and asset unloads of the stand-in finish at once, so an operation is done when it is made.
 	public class AsyncOperation : YieldInstruction
 	{
-		internal bool mIsDone = true;
-
-		public bool isDone { get { return mIsDone; } }
-		public float progress { get { return mIsDone ? 1f : 0f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; }
-
-		public AsyncOperation() { allowSceneActivation = true; }
+		public bool isDone { get { return true; } }
 	}
 }
