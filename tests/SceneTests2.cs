@@ -7,19 +7,19 @@ using Xunit;
 /// <summary>The creator, spa, dress-up, makeup and photo scenes, each entered through GameMainController.</summary>
 public class SceneTests2 : WorldTest
 {
-	public SceneTests2()
-	{
-		// The colour slider's controller is a singleton that is not a MonoBehaviour: it outlives Player.Reset.
-		ClearStatic(typeof(GameDressColorController), "mColorController");
-	}
-
 	/// <summary>
 	/// Boots to the title, presses Start and asks the controller for pSceneId instead of the map (the hub
 	/// that would name it), then runs until that scene plays: the first switch prepares the dress data.
 	/// </summary>
-	private T EnterScene<T>(GameSceneId pSceneId, GameObject pPrefab) where T : GameSceneManagerBase
+	/// pItems are the dress bundles' items; pRegister runs after they are registered and before the start,
+	/// pSetUp once the title plays.
+	internal static T EnterScene<T>(GameSceneId pSceneId, GameObject pPrefab, string[] pItems = null, System.Action pRegister = null, System.Action pSetUp = null) where T : GameSceneManagerBase
 	{
-		ScenePrefabs2.RegisterDressBundles("longdress/longdress_a*", "longdress/longdress_b", "hair/hair_a*");
+		ScenePrefabs2.RegisterDressBundles(pItems ?? new string[] { "longdress/longdress_a*", "longdress/longdress_b", "hair/hair_a*" });
+		if (pRegister != null)
+		{
+			pRegister();
+		}
 		MainLevels.Register();
 		Resources.Register("UI Root (2D) - Transition", ScenePrefabs2.BuildTransitionPrefab());
 		Resources.Register(pPrefab.name, pPrefab);
@@ -32,6 +32,10 @@ public class SceneTests2 : WorldTest
 		// Spa and Photo are sold: their purchase is recorded as GameData records a bought product.
 		GameData.SharedData.PurchaseStoreProduct(GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Spa));
 		GameData.SharedData.PurchaseStoreProduct(GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Photo));
+		if (pSetUp != null)
+		{
+			pSetUp();
+		}
 		UICamera.Click(Button(GameButtonId.Main_Start).gameObject);
 		GameMainController.SharedController.WillSwitchNextScene(pSceneId);
 		for (int i = 0; i < 300 && !GameMainController.SharedController.SceneSwitchTransitionFinished; i++)
@@ -43,7 +47,7 @@ public class SceneTests2 : WorldTest
 		return Object.FindObjectOfType<T>();
 	}
 
-	private static GameUISpriteIDButton Button(GameButtonId pId)
+	internal static GameUISpriteIDButton Button(GameButtonId pId)
 	{
 		return Object.FindObjectsOfType<GameUISpriteIDButton>().First(b => b.buttonId == pId);
 	}

@@ -8,53 +8,31 @@ using Xunit;
 /// <summary>The makeup, creator and spa scenes, each entered through GameMainController.</summary>
 public class SceneTests3 : WorldTest
 {
-	public SceneTests3()
-	{
-		// The dress-up scene (after the spa) keeps its colour slider's controller in a static.
-		ClearStatic(typeof(GameDressColorController), "mColorController");
-	}
-
 	/// <summary>
-	/// As SceneTests2's entry: boots to the title with the dress bundles of pItems, lets pSetUp change the
-	/// main level, presses Start and asks the controller for pSceneId, then runs until that scene plays.
+	/// SceneTests2's entry with the dress bundles of pItems, the morph models of pMorphItems and the
+	/// character's clips; pSetUp may change the main level once the title plays.
 	/// </summary>
 	private T EnterScene<T>(GameSceneId pSceneId, GameObject pPrefab, string[] pItems, string[] pMorphItems, Action pSetUp) where T : GameSceneManagerBase
 	{
-		ScenePrefabs2.RegisterDressBundles(pItems);
-		foreach (string tItem in pMorphItems)
+		return SceneTests2.EnterScene<T>(pSceneId, pPrefab, pItems, () =>
 		{
-			ScenePrefabs3.RegisterMorphModel(tItem);
-		}
-		MainLevels.Register();
-		Resources.Register("UI Root (2D) - Transition", ScenePrefabs2.BuildTransitionPrefab());
-		Resources.Register(pPrefab.name, pPrefab);
-		foreach (string tBackground in new string[] { "princess_role_background", "princess_spa_background", "princess_makeup_background_back", "princess_dress_background" })
+			foreach (string tItem in pMorphItems)
+			{
+				ScenePrefabs3.RegisterMorphModel(tItem);
+			}
+		}, () =>
 		{
-			Resources.Register(tBackground, ScenePrefabs2.Texture(4, 4, Color.gray, Color.gray));
-		}
-		Application.LoadLevel(0);
-		Player.RunFrames(30);
-		// The spa is sold: its purchase is recorded as GameData records a bought product.
-		GameData.SharedData.PurchaseStoreProduct(GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.SceneLimitation_Spa));
-		ScenePrefabs3.AddCharacterClips(GameMainController.SharedController.SceneCharacterTrans);
-		if (pSetUp != null)
-		{
-			pSetUp();
-		}
-		UICamera.Click(Button(GameButtonId.Main_Start).gameObject);
-		GameMainController.SharedController.WillSwitchNextScene(pSceneId);
-		for (int i = 0; i < 300 && !GameMainController.SharedController.SceneSwitchTransitionFinished; i++)
-		{
-			Player.RunFrame();
-		}
-		Player.RunSeconds(3f);
-		Assert.Equal(pSceneId, GameMainController.SharedController.CurSceneId);
-		return UnityEngine.Object.FindObjectOfType<T>();
+			ScenePrefabs3.AddCharacterClips(GameMainController.SharedController.SceneCharacterTrans);
+			if (pSetUp != null)
+			{
+				pSetUp();
+			}
+		});
 	}
 
 	private static GameUISpriteIDButton Button(GameButtonId pId)
 	{
-		return UnityEngine.Object.FindObjectsOfType<GameUISpriteIDButton>().First(b => b.buttonId == pId);
+		return SceneTests2.Button(pId);
 	}
 
 	private static GameObject Face()

@@ -42,6 +42,7 @@ public abstract class WorldTest : IDisposable
 		ClearStatic(typeof(GameData), "mSharedInstance");
 		ClearStatic(typeof(RenreRia.DressOrganization.TallenorDressController), "mSharedController");
 		ClearStatic(typeof(RenreRia.DressOrganization.TallenorDressAssetManager), "mSharedManager");
+		ClearStatic(typeof(GameDressColorController), "mColorController");
 		typeof(GamePluginManager).GetField("mInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 	}
 
