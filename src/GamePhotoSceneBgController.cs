@@ -320,11 +320,11 @@ internal class GamePhotoSceneBgController : MonoBehaviour
     mImageBackgroundScrolledTime = 0f;
     if (bNext)
     {
-      mImageBackgroundScrollTargetDistance += mImageBackgroundSpacingX;
+      mImageBackgroundScrollTargetDistance -= mImageBackgroundSpacingX;
     }
     else
     {
-      mImageBackgroundScrollTargetDistance -= mImageBackgroundSpacingX;
+      mImageBackgroundScrollTargetDistance += mImageBackgroundSpacingX;
     }
 
     StartCoroutine(AutoAlignImageBackground());
@@ -589,7 +589,7 @@ internal class GamePhotoSceneBgController : MonoBehaviour
 
       mImageBackgroundScrolledTime += Time.deltaTime;
       float dis = Mathf.Lerp(mImageBackgroundScrolledDistance, 
-                             mImageBackgroundScrollTargetDistance - 0.0005f, 
+                             mImageBackgroundScrollTargetDistance, 
                              mImageBackgroundScrolledTime / mImageBackgroundScrollTotalTime);
 
       Vector3 deltaPos = new Vector3(dis - mImageBackgroundScrolledDistance, 0, 0);

@@ -358,7 +358,7 @@ public class GamePluginManager : MonoBehaviour
 		TallenorAppShelfIconController.SharedController.transform.parent = transform;
 		
 		RenreRiaAndroid.InitApp();
-		TTUSingleton<ShareManager>.Instance.Init(mAppLinkUrl);
+		TTUSingleton<ShareManager>.Instance.Init(mAppLinkUrl.Substring(mAppLinkUrl.IndexOf("://") + 3));
 		
 		StoreProductInfoIsUpdated = false;
     }

@@ -305,17 +305,7 @@ public class GameStoreSceneManager : GameSceneManagerBase
             return null;
         }
 
-        GameObject tPurchaseObject = null;
-        if (storeProductPurchaseObjectPrefab != null)
-        {
-            tPurchaseObject = Instantiate(storeProductPurchaseObjectPrefab) as GameObject;
-        }
-        else
-        {
-            // no prefab: a purchase without a preview popup.
-            tPurchaseObject = new GameObject("store_product_purchase");
-            tPurchaseObject.AddComponent<GameStoreProductPurchase>();
-        }
+        GameObject tPurchaseObject = Instantiate(storeProductPurchaseObjectPrefab) as GameObject;
         if (tPurchaseObject == null)
         {
             return null;

@@ -14,11 +14,6 @@ using RenreRia.DressOrganization;
 [AddComponentMenu("Game/UI/Sprite Button (Dress Icon)")]
 public class GameUIDressIconSpriteButton : TallenorUISpriteButton, ITallenorUIDressIconWidget
 {
-	public UISprite iconTarget;		//shows the item icon; the button's target sprite when not set
-	public UISprite lockSprite;		//shown while locked without the "get free" offer
-	public UISprite getFreeSprite;	//shown while the "get free" offer is shown
-	public UISprite newSprite;		//shown while the item is new
-	
 	//Properties
 	
 	public TallenorDressIconCategoryItemData ItemData{
@@ -27,10 +22,8 @@ public class GameUIDressIconSpriteButton : TallenorUISpriteButton, ITallenorUIDr
 				if(null != mItemData.linkedIconPackBundleData){
 					mItemData.linkedIconPackBundleData.UnuseUiAtlas(mItemData.itemInfo.iconInUiAtlas);
 				}
-				if(null != IconTarget){
-					IconTarget.atlas = null;
-					IconTarget.spriteName = null;
-				}
+				Target.atlas = null;
+				Target.spriteName = null;
 				
 				mItemData.linkedUiIconItem = null;
 			}
@@ -38,13 +31,11 @@ public class GameUIDressIconSpriteButton : TallenorUISpriteButton, ITallenorUIDr
 			
 			mItemData = value;
 			if(null != mItemData){
-				if(null != IconTarget){
-					if(null != mItemData.linkedIconPackBundleData){
-						IconTarget.atlas = mItemData.linkedIconPackBundleData.UseUiAtlas(mItemData.itemInfo.iconInUiAtlas);
-					}
-					IconTarget.spriteName = mItemData.itemInfo.icon;
-					IconTarget.MakePixelPerfect();
+				if(null != mItemData.linkedIconPackBundleData){
+					Target.atlas = mItemData.linkedIconPackBundleData.UseUiAtlas(mItemData.itemInfo.iconInUiAtlas);
 				}
+				Target.spriteName = mItemData.itemInfo.icon;
+				Target.MakePixelPerfect();
 				
 				mItemData.linkedUiIconItem = this;
 			}
@@ -63,20 +54,13 @@ public class GameUIDressIconSpriteButton : TallenorUISpriteButton, ITallenorUIDr
 		get{return Pressed;}
 	}
 	
-	public bool IsNew{
-		set{
-			mIsNew = value;
-			UpdateMarks();
-		}
-		get{return mIsNew;}
-	}
+	public bool IsNew{set;get;}
 	
 	//Setting it also works out whether "get free" is offered
 	public bool Locked{
 		set{
 			mLocked = value;
 			mIsGetFreeShowed = mLocked && TallenorAdRewardController.SharedController.IsAdReady();
-			UpdateMarks();
 		}
 		get{return mLocked;}
 	}
@@ -99,27 +83,9 @@ public class GameUIDressIconSpriteButton : TallenorUISpriteButton, ITallenorUIDr
 		Locked = tLocked;
 	}
 	
-	//Sprite showing the icon
-	protected UISprite IconTarget{
-		get{return (null != iconTarget) ? iconTarget : Target;}
-	}
-	
-	private void UpdateMarks(){
-		if(null != lockSprite){
-			lockSprite.enabled = mLocked && !mIsGetFreeShowed;
-		}
-		if(null != getFreeSprite){
-			getFreeSprite.enabled = mIsGetFreeShowed;
-		}
-		if(null != newSprite){
-			newSprite.enabled = mIsNew && !mLocked;
-		}
-	}
-	
 	//Variable
 	
 	private TallenorDressIconCategoryItemData mItemData;
-	private bool mIsNew;
 	private bool mLocked;
 	private bool mIsGetFreeShowed;
 }

@@ -80,7 +80,7 @@ public static class ScenePrefabs2
 		tGlobal.skinPackInfos = new TallenorDressGlobalItemInfo[] { Pack("skin_test") };
 		tGlobal.slotPackInfos = new TallenorDressGlobalItemInfo[] { Pack("slot_test") };
 		tGlobal.modelPackInfos = new TallenorDressGlobalItemInfo[] { Pack("model_test_001") };
-		tGlobal.bgInfos = new TallenorDressGlobalItemInfo[] { Pack("bg_1"), Pack("bg_2") };
+		tGlobal.bgInfos = new TallenorDressGlobalItemInfo[] { Pack("bg_1"), Pack("bg_2"), Pack("bg_3"), Pack("bg_4") };
 		TallenorDressSlotPackInfo tSlots = ScriptableObject.CreateInstance<TallenorDressSlotPackInfo>();
 		tSlots.items = new TallenorDressSlotItemInfo[tCategories.Count];
 		tGlobal.categoryInfos = new TallenorDressGlobalCatetoryInfo[tCategories.Count];
@@ -120,8 +120,11 @@ public static class ScenePrefabs2
 		AssetBundle.Register(tModelDir + "model_test_001" + TallenorDressAssetHelper.DressBundleModelExtension, tModelPack);
 
 		string tBgDir = Root + TallenorDressAssetHelper.DressBundleBackgroundDirectory;
-		AssetBundle.Register(tBgDir + "bg_1" + TallenorDressAssetHelper.DressBundleTextureExtension, Texture(4, 4, Color.green, Color.green));
-		AssetBundle.Register(tBgDir + "bg_2" + TallenorDressAssetHelper.DressBundleTextureExtension, Texture(4, 4, Color.yellow, Color.yellow));
+		// Background bg_i is 4 + i pixels wide.
+		for (int i = 1; i <= 4; i++)
+		{
+			AssetBundle.Register(tBgDir + "bg_" + i + TallenorDressAssetHelper.DressBundleTextureExtension, Texture(4 + i, 4, Color.green, Color.green));
+		}
 	}
 
 	private static TallenorDressGlobalItemInfo Pack(string pName)

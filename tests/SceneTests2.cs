@@ -52,12 +52,17 @@ public class SceneTests2 : WorldTest
 		return Object.FindObjectsOfType<GameUISpriteIDButton>().First(b => b.buttonId == pId);
 	}
 
-	/// <summary>The texture of the background image the photo scene's controller shows.</summary>
-	private static Texture PhotoBackground(GamePhotoSceneManager pPhoto)
+	/// <summary>
+	/// The number i of the background bg_i the photo scene's controller shows, once its scroll has ended with
+	/// that image centred where the first one stood.
+	/// </summary>
+	private static int PhotoBackground(GamePhotoSceneManager pPhoto)
 	{
 		Component tController = pPhoto.GetComponent(ScenePrefabs2.PhotoBgControllerType);
+		Assert.False((bool)ScenePrefabs2.PhotoBgControllerType.GetProperty("ImageBackgroundIsMoving").GetValue(tController, null));
 		Transform tTrans = (Transform)ScenePrefabs2.PhotoBgControllerType.GetProperty("CurrImageBackgroundTrans").GetValue(tController, null);
-		return tTrans.GetComponent<UITexture>().mainTexture;
+		Assert.Equal(0f, tTrans.localPosition.x, 4);
+		return tTrans.GetComponent<UITexture>().mainTexture.width - 4;
 	}
 
 	private static void AssertNoException()
@@ -86,14 +91,15 @@ public class SceneTests2 : WorldTest
 	{
 		Resources.Register("common_screenshot_capture", ScenePrefabs2.BuildScreenshotCapturePrefab());
 		GamePhotoSceneManager tPhoto = EnterScene<GamePhotoSceneManager>(GameSceneId.Photo, ScenePrefabs2.BuildPhotoPrefab());
-		Texture tFirst = PhotoBackground(tPhoto);
-		Assert.NotNull(tFirst);
-
-		UICamera.Click(Button(GameButtonId.Photo_ImageNext).gameObject);
-		Player.RunSeconds(2f);
-		Texture tNext = PhotoBackground(tPhoto);
-		Assert.NotNull(tNext);
-		Assert.NotSame(tFirst, tNext);
+		// Next, Next, Prev: of the four backgrounds in a ring, the one after, the one after that, then back.
+		int tShown = PhotoBackground(tPhoto);
+		foreach (int tStep in new int[] { 1, 1, -1 })
+		{
+			UICamera.Click(Button(tStep > 0 ? GameButtonId.Photo_ImageNext : GameButtonId.Photo_ImagePrev).gameObject);
+			Player.RunSeconds(2.5f);
+			tShown = (tShown + 3 + tStep) % 4 + 1;
+			Assert.Equal(tShown, PhotoBackground(tPhoto));
+		}
 
 		string tPath = GameMainController.SharedController.ScreenshotPath;
 		UICamera.Click(Button(GameButtonId.Common_Shoot).gameObject);
@@ -102,6 +108,7 @@ public class SceneTests2 : WorldTest
 		UICamera.Click(Button(GameButtonId.Share_Btn).gameObject);
 		Player.RunSeconds(1f);
 		Assert.Contains(AndroidJavaObject.Calls, c => c.Contains(tPath));
+		Assert.Contains(AndroidJavaObject.Calls, c => c.Contains("\nhttp://play.google.com/store/apps/details?id=com.examplestudio.iceprincess_googleplay)"));
 		AssertNoException();
 	}
 }

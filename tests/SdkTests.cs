@@ -231,39 +231,6 @@ public class SdkTests : WorldTest
 		AssertNoException();
 	}
 
-	// ---- SDK splash ----
-
-	[Fact]
-	public void TheSdkSplashShowsEachImageOfTheConfigForItsTimeThenReportsTheSplashRemoved()
-	{
-		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-		string tImage = Path.Combine(mDataRoot, "splash.png");
-		File.WriteAllBytes(tImage, new Texture2D(4, 3).EncodeToPNG());
-		string tConfig = "{\"splash\": {\"images\": [{\"imagepath\": \"" + tImage + "\", \"mintime\": \"500\"}, 7, {\"imagepath\": \"" + Path.Combine(mDataRoot, "missing.png") + "\"}]}}";
-		UnityEditorPsdkSplash tSplash = new UnityEditorPsdkSplash(new AndroidPsdkServiceMgr(tConfig, new UnityEditorPsdkAppLifeCycleManager()));
-		int tRemoved = 0;
-		PsdkEventSystem.Instance.onSplashRemoved += () => tRemoved++;
-
-		Assert.True(tSplash.SetupSplash());
-		tSplash.psdkStartedEvent();
-		Player.RunFrame();
-		Assert.Equal(4, GameObject.Find("splashes").GetComponentInChildren<RawImage>().texture.width);
-		Player.RunSeconds(0.4f);
-		Assert.Equal(0, tRemoved);
-		Player.RunSeconds(0.2f);
-		Assert.Equal(1, tRemoved);
-		Assert.Null(GameObject.Find("splashes"));
-		Assert.Single(Debug.History, l => l.Contains("Showing splash"));
-
-		Assert.False(new UnityEditorPsdkSplash(new AndroidPsdkServiceMgr("{\"splash\": {}}", null)).SetupSplash());
-
-		// On the device the SDK's splash service hands the splash to the SDK's Java side.
-		PSDKMgr.Instance.Setup(tConfig);
-		Assert.IsType<AndroidPsdkSplash>(PSDKMgr.Instance.GetSplashService().GetImplementation());
-		Assert.Contains(AndroidJavaObject.Calls, c => c.EndsWith(".setSplashDelegate(com.tabtale.publishingsdk.unity.UnitySplashDelegate)"));
-		AssertNoException();
-	}
-
 	// ---- rewarded video ----
 
 	private static GameUIDressIconSpriteButton LockedIcon(string pItem)

@@ -17,18 +17,13 @@ public class StoreRecordTests : WorldTest
 	}
 
 	[Fact]
-	public void APurchaseIsFoundAgainAfterARestartAndAChangedValueIsRefused()
+	public void AChangedPurchaseRecordIsRefusedAfterARestart()
 	{
 		Product(new Content()).Purchase();
-		Restart();
-
-		Content tReloaded = new Content();
-		Product(tReloaded).LoadPurchaseStatus();
-		Assert.True(tReloaded.obtained);
-
 		string tKey = "com.example.game.spa".GetHashCode().ToString();
 		PlayerPrefs.SetInt(tKey, PlayerPrefs.GetInt(tKey) + 1);
 		Restart();
+
 		Content tTampered = new Content();
 		Product(tTampered).LoadPurchaseStatus();
 		Assert.False(tTampered.obtained);

@@ -94,7 +94,9 @@ public class StoreTests : WorldTest
 			AddProductButton(MainLevels.Child(tStoreUi, "product" + i));
 		}
 		GameObject tStore = GameObject.CreatePrefab("scene_manager_store");
-		tStore.AddComponent<GameStoreSceneManager>().uiRootObjectPrefab = tStoreUi;
+		GameStoreSceneManager tStoreManager = tStore.AddComponent<GameStoreSceneManager>();
+		tStoreManager.uiRootObjectPrefab = tStoreUi;
+		tStoreManager.storeProductPurchaseObjectPrefab = tPurchase;
 		Resources.Register("scene_manager_store", tStore);
 	}
 

@@ -16,26 +16,25 @@ namespace UnityEngine
 
 		internal Transform() { }
 
-		public bool hasChanged { get; set; }
 
 		// ---- local values ----
 
 		public Vector3 localPosition
 		{
 			get { return mLocalPosition; }
-			set { mLocalPosition = value; hasChanged = true; }
+			set { mLocalPosition = value; }
 		}
 
 		public Quaternion localRotation
 		{
 			get { return mLocalRotation; }
-			set { mLocalRotation = Quaternion.Normalize(value); hasChanged = true; }
+			set { mLocalRotation = Quaternion.Normalize(value); }
 		}
 
 		public Vector3 localScale
 		{
 			get { return mLocalScale; }
-			set { mLocalScale = value; hasChanged = true; }
+			set { mLocalScale = value; }
 		}
 
 		public Vector3 localEulerAngles
@@ -137,7 +136,6 @@ namespace UnityEngine
 				Vector3 tParentScale = parent != null ? parent.lossyScale : Vector3.one;
 				localScale = Vector3.Scale(tScale, Reciprocal(tParentScale));
 			}
-			hasChanged = true;
 
 			bool tIsActive = gameObject.activeInHierarchy;
 			if (!tWasActive && tIsActive) Lifecycle.Activate(gameObject);
