@@ -27,8 +27,10 @@ public static class Program
 
 public static class MainLevels
 {
+	/// <summary>The levels and the title prefab; the installed app's main expansion file is put in place.</summary>
 	public static void Register()
 	{
+		GooglePlayDownloader.InstallMainExpansionFile();
 		Application.RegisterLevel(0, "Splash", BuildSplashLevel);
 		Application.RegisterLevel(1, "Main", BuildMainLevel);
 		Resources.Register("scene_manager_main", BuildTitlePrefab());
@@ -95,7 +97,7 @@ public static class MainLevels
 		tMask.AddComponent<UITexture>();
 		tMask.AddComponent<BoxCollider>();
 		tMask.AddComponent<TallenorUIScreenMask>().fadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-		Child(tScreenRoot, "UI Root").tag = "UI_Root";
+		Child(tUiCamera, "UI Root").tag = "UI_Root";
 		GameObject tGesturePanel = Child(tScreenRoot, "Gesture Panel");
 		tGesturePanel.tag = "UIPanel_GestureIcon";
 		GameGesturePanel tPanel = tGesturePanel.AddComponent<GameGesturePanel>();

@@ -170,6 +170,8 @@ public class DressTests : WorldTest
 		TallenorDressStylePackInfo tPack = (TallenorDressStylePackInfo)Item("longdress", "longdress_b").linkedIconPackBundleData.IconPackInfo;
 		TallenorDressAssetManager.SharedManager.DressStylePackCancelNewUnlockFlag(tPack, 1);
 
+		// The app goes to the background, where it is closed.
+		Player.SendApplicationPause(true);
 		Restart();
 		PrepareDatas(Boot());
 

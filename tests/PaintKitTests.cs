@@ -179,8 +179,19 @@ public class PaintKitTests : WorldTest
 		AssertColor(Red, Shown(10, 12), 10, 12);
 	}
 
+	/// <summary>A finger rests on a point of the screen for a few frames, then lifts: touches alone.</summary>
+	static void Rest(Vector2 pPoint)
+	{
+		Input.SetTouches(new Touch { position = pPoint, phase = TouchPhase.Began });
+		Player.RunFrames(3);
+		Input.SetTouches(new Touch { position = pPoint, phase = TouchPhase.Ended });
+		Player.RunFrame();
+		Input.SetTouches();
+		Player.RunFrame();
+	}
+
 	[Fact]
-	public void TheMakeupSandboxPaintsTheFaceWhereAFingerRests()
+	public void TheMakeupSandboxPaintsWhereAFingerRestsAndItsPanelStepsOnAndErases()
 	{
 		GameObject tCamera = new GameObject("Main Camera") { tag = "MainCamera" };
 		tCamera.AddComponent<Camera>();
@@ -201,21 +212,30 @@ public class PaintKitTests : WorldTest
 		tSandbox.eyeLash = tLash;
 		tSandbox.characterRootTrans = tFace.transform;
 		tSandbox.showerhead = tShower.AddComponent<TallenorMakeupShowerhead>();
-		tSandbox.makeupStepDatas = new TestMakeupController.MakeupStepData[] { new TestMakeupController.MakeupStepData {
-			stepType = TestMakeupController.MakeupStepType.EyeShadow, layerId = 1, brushMask = Filled(4, 4, Red),
-			eraseMask = Filled(4, 4, Red), patternMask = Filled(1, 1, Red) } };
+		tSandbox.makeupStepDatas = new TestMakeupController.MakeupStepData[] {
+			new TestMakeupController.MakeupStepData { stepType = TestMakeupController.MakeupStepType.EyeShadow, layerId = 1,
+				brushMask = Filled(4, 4, Red), eraseMask = Filled(4, 4, Red), patternMask = Filled(1, 1, Red) },
+			new TestMakeupController.MakeupStepData { stepType = TestMakeupController.MakeupStepType.LipStick, layerId = 2,
+				brushMask = Filled(4, 4, Blue), eraseMask = Filled(4, 4, Blue), patternMask = Filled(1, 1, Blue) } };
 		Player.RunFrames(1);
 
-		Vector3 tCenter = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-		Input.SetMouse(tCenter, true);
-		Player.RunFrames(3);
-		Input.SetMouse(tCenter, false);
-		Player.RunFrames(1);
-
+		Vector2 tCenter = new Vector2(Screen.width / 2f, Screen.height / 2f);
+		Rest(tCenter);
 		Texture2D tCanvas = (Texture2D)tFace.GetComponent<Renderer>().material.mainTexture;
 		Assert.Equal(Red, (Color32)tCanvas.GetPixel(Side / 2, Side / 2));
 		Assert.Equal(Skin, (Color32)tCanvas.GetPixel(0, 0));
 		Assert.Equal(0.3f, tLash.GetComponent<Renderer>().material.GetFloat("_Alpha"));
+
+		// The panel fills the right eighth of the screen, its rows 48 pixels high from the bottom up, 5 apart:
+		// Scene, Paint/Erase, Rest, the step's name, then "<" and ">" side by side.
+		Rest(new Vector2(1322f, 241f));
+		Assert.Equal(1f, tLash.GetComponent<Renderer>().material.GetFloat("_Alpha"));
+		Rest(tCenter);
+		Assert.Equal(Blue, (Color32)tCanvas.GetPixel(Side / 2, Side / 2));
+
+		Rest(new Vector2(1280f, 82f));
+		Rest(tCenter);
+		Assert.Equal(Red, (Color32)tCanvas.GetPixel(Side / 2, Side / 2));
 		Assert.DoesNotContain(Debug.History, l => l.StartsWith("Exception:"));
 	}
 }

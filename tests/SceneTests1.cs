@@ -176,7 +176,19 @@ public class SceneTests1 : WorldTest
 	}
 
 	[Fact]
-	public void ChoosingAPrinceStartsTheDanceWhichUsesAnInvitationAndReturnsToTheMap()
+	public void GoingToTheBackgroundSavesTheRecord()
+	{
+		Boot();
+		GameData.SharedData.InvitationAddRemainingTimes(1);
+		Player.SendApplicationPause(true);
+		Restart();
+		Boot();
+		Assert.Equal(1, GameData.SharedData.InvitationRemainingTimes);
+		AssertNoException();
+	}
+
+	[Fact]
+	public void ChoosingAPrinceStartsTheDanceWhoseSparklesFollowADragAndWhichReturnsToTheMap()
 	{
 		Boot();
 		GameData.SharedData.InvitationAddRemainingTimes(1);
@@ -192,6 +204,10 @@ public class SceneTests1 : WorldTest
 		Assert.Equal("Dance", Application.loadedLevelName);
 		Assert.Equal(0, GameData.SharedData.InvitationRemainingTimes);
 		Assert.Contains(GameMainController.SharedController.SceneCharacterRootTrans.GetComponentsInChildren<SkinnedMeshRenderer>(), r => r.name == ScenePrefabs1.PrinceBody);
+		SceneTests3.Drag(new Vector2(400f, 300f), new Vector2(600f, 350f));
+		Vector3 tSparkles = GameObject.Find("UI Camera").GetComponent<Camera>().WorldToScreenPoint(GameObject.FindWithTag("DanceDragEffect").transform.position);
+		Assert.Equal(600f, tSparkles.x, 2);
+		Assert.Equal(350f, tSparkles.y, 2);
 		Click(GameButtonId.Dance_Camera);
 		Assert.True(Vector3.Distance(GameObject.FindWithTag("Camera2_Pos").transform.position, Camera.main.transform.position) < 0.001f);
 

@@ -111,4 +111,24 @@ public class SceneTests2 : WorldTest
 		Assert.Contains(AndroidJavaObject.Calls, c => c.Contains("\nhttp://play.google.com/store/apps/details?id=com.examplestudio.iceprincess_googleplay)"));
 		AssertNoException();
 	}
+
+	[Fact]
+	public void ThePhotoStudiosCameraModeComesOnlyWhenTheCameraPermissionIsGranted()
+	{
+		GamePhotoSceneManager tPhoto = EnterScene<GamePhotoSceneManager>(GameSceneId.Photo, ScenePrefabs2.BuildPhotoPrefab());
+		Component tController = tPhoto.GetComponent(ScenePrefabs2.PhotoBgControllerType);
+		System.Reflection.PropertyInfo tMode = ScenePrefabs2.PhotoBgControllerType.GetProperty("CurrBackgroundMode");
+		GameObject tSwitch = Object.FindObjectsOfType<GameUISwitchSpriteIDButton>().First(b => b.buttonId == GameButtonId.Photo_ModeSwitch).gameObject;
+
+		UICamera.Click(tSwitch);
+		AndroidPermissionsWrapper.AnswerDialog(false);
+		Player.RunSeconds(4f);
+		Assert.Equal("ImageMode", tMode.GetValue(tController, null).ToString());
+
+		UICamera.Click(tSwitch);
+		AndroidPermissionsWrapper.AnswerDialog(true);
+		Player.RunSeconds(4f);
+		Assert.Equal("CameraMode", tMode.GetValue(tController, null).ToString());
+		AssertNoException();
+	}
 }

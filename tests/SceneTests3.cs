@@ -55,18 +55,20 @@ public class SceneTests3 : WorldTest
 		Assert.DoesNotContain(Debug.History, l => l.StartsWith("Exception:"));
 	}
 
-	/// <summary>A mouse drag from pFrom to pTo in a few frames.</summary>
-	private static void Drag(Vector2 pFrom, Vector2 pTo)
+	/// <summary>A finger dragged from pFrom to pTo in a few frames, by touches alone.</summary>
+	internal static void Drag(Vector2 pFrom, Vector2 pTo)
 	{
-		Input.SetMouse(pFrom, true);
+		Input.SetTouches(new Touch { position = pFrom, phase = TouchPhase.Began });
 		Player.RunFrame();
 		for (int i = 1; i <= 5; i++)
 		{
-			Input.SetMouse(Vector2.Lerp(pFrom, pTo, i / 5f), true);
+			Input.SetTouches(new Touch { position = Vector2.Lerp(pFrom, pTo, i / 5f), phase = TouchPhase.Moved });
 			Player.RunFrame();
 		}
-		Input.SetMouse(pTo, false);
-		Player.RunFrames(2);
+		Input.SetTouches(new Touch { position = pTo, phase = TouchPhase.Ended });
+		Player.RunFrame();
+		Input.SetTouches();
+		Player.RunFrame();
 	}
 
 	[Fact]

@@ -189,6 +189,8 @@ public class SdkTests : WorldTest
 		Assert.False(mAgeGate.gameObject.activeSelf);
 		Assert.Equal(DateTime.Now.Year - 7, ((PsdkAudienceService)PSDKMgr.Instance.GetAudience()).BirthYear);
 
+		// The app goes to the background, where it is closed.
+		Player.SendApplicationPause(true);
 		Restart();
 		Boot(BuildAgeGate);
 		Assert.False(mAgeGate.gameObject.activeSelf);

@@ -22,6 +22,7 @@ public class StoreRecordTests : WorldTest
 		Product(new Content()).Purchase();
 		string tKey = "com.example.game.spa".GetHashCode().ToString();
 		PlayerPrefs.SetInt(tKey, PlayerPrefs.GetInt(tKey) + 1);
+		PlayerPrefs.Save();
 		Restart();
 
 		Content tTampered = new Content();

@@ -3,14 +3,13 @@ using RenreRia.MakeupSalon;
 
 /// <summary>
 /// The brush of a TallenorMakeupPaintKit: the shape of one dab (the alpha of the mask texture), its
-/// size and the colour it mixes into the pattern. Its mask and size are kept in a TallenorMakeupBrushInfo.
+/// size and the colour it mixes into the pattern. Its mask, size and colour are kept in a TallenorMakeupBrushInfo.
 /// </summary>
 public class TallenorMakeupBrush
 {
 	public TallenorMakeupBrush(Texture2D pMask)
 	{
 		this.mBrushInfo = new TallenorMakeupBrushInfo(pMask, null);
-		this.MixColor = Color.gray;
 	}
 
 	/// <summary>
@@ -42,7 +41,16 @@ public class TallenorMakeupBrush
 	/// Mixed into the pattern colour: each channel is multiplied by twice the mix channel, so gray
 	/// (the default) leaves the pattern as it is. The alpha multiplies the strength.
 	/// </summary>
-	public Color MixColor { get; set; }
+	public Color32 MixColor
+	{
+		get {
+			return this.mBrushInfo.BrushColor;
+		}
+
+		set {
+			this.mBrushInfo.BrushColor = value;
+		}
+	}
 
 	/// <summary>
 	/// The dab shape. Only the alpha is kept; no texture means a full square.

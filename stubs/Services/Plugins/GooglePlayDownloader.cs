@@ -1,7 +1,8 @@
-// Stand-in for the Google Play expansion-file (OBB) downloader plug-in. On this stand-in device the
-// app's main expansion file is installed: GetExpansionFilePath gives the expansion folder (under
-// Application.persistentDataPath) holding it, and GetMainOBBPath finds it. FetchOBB, which would
-// download it from Google Play, is only logged: there is no network.
+// Stand-in for the Google Play expansion-file (OBB) downloader plug-in. GetExpansionFilePath gives the
+// expansion folder (under Application.persistentDataPath) and GetMainOBBPath finds the main expansion file
+// there if it is on disk; the installed app's file is put in place by the host (stand-in only:
+// InstallMainExpansionFile). FetchOBB, which would download it from Google Play, is only logged: there is
+// no network.
 using System.IO;
 using UnityEngine;
 
@@ -29,17 +30,17 @@ public static class GooglePlayDownloader
 		Debug.Log("GooglePlayDownloader: Init");
 	}
 
-	/// <summary>The expansion folder; the installed main expansion file is in it.</summary>
+	/// <summary>The expansion folder.</summary>
 	public static string GetExpansionFilePath()
 	{
-		string tFolder = Path.Combine(Path.Combine(Application.persistentDataPath, "Android"), "obb");
-		Directory.CreateDirectory(tFolder);
-		string tMainObb = Path.Combine(tFolder, kMainObbFileName);
-		if (!File.Exists(tMainObb))
-		{
-			File.WriteAllBytes(tMainObb, new byte[0]);
-		}
-		return tFolder;
+		return Path.Combine(Path.Combine(Application.persistentDataPath, "Android"), "obb");
+	}
+
+	/// <summary>Stand-in only: the installed app's main expansion file is put in the expansion folder.</summary>
+	public static void InstallMainExpansionFile()
+	{
+		Directory.CreateDirectory(GetExpansionFilePath());
+		File.WriteAllBytes(Path.Combine(GetExpansionFilePath(), kMainObbFileName), new byte[0]);
 	}
 
 	/// <summary>The main expansion file in the folder, null when it is not there.</summary>

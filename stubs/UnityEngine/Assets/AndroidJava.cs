@@ -113,9 +113,15 @@ namespace UnityEngine
 
 	public class AndroidJavaProxy
 	{
-		/// <summary>With no Java side, nothing calls the proxy.</summary>
 		public AndroidJavaProxy(string javaInterface)
 		{
+		}
+
+		/// <summary>The Java side calls a method of the interface: the proxy's public method of that name runs.</summary>
+		public virtual AndroidJavaObject Invoke(string methodName, object[] args)
+		{
+			GetType().GetMethod(methodName).Invoke(this, args);
+			return null;
 		}
 	}
 }

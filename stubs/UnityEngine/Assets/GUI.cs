@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's immediate-mode GUI (UnityEngine): GUI, GUISkin, GUIStyle,
-// TextAnchor. Nothing is drawn: the calls keep GUI.color and the skin, a button is never clicked
-// and a slider keeps its value.
+// TextAnchor. Nothing is drawn: the calls keep GUI.color and the skin; buttons and sliders answer the
+// stand-in mouse (GUI rects count y from the top of the screen, the mouse from the bottom).
 namespace UnityEngine
 {
 	public enum TextAnchor
@@ -63,18 +63,30 @@ namespace UnityEngine
 		{
 		}
 
+		// True on the pass where the mouse is released inside the rect after being pressed there.
 		public static bool Button(Rect position, string text)
 		{
-			return false;
+			return Input.MouseReleased && position.Contains(GuiPoint(Input.mousePosition)) && position.Contains(GuiPoint(Input.MouseDownPosition));
 		}
 
 		public static void DrawTexture(Rect position, Texture image)
 		{
 		}
 
+		// Follows the mouse held inside the rect: the value by its x across the rect.
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
 		{
-			return value;
+			Vector2 tPoint = GuiPoint(Input.mousePosition);
+			if (!Input.GetMouseButton(0) || !position.Contains(tPoint))
+			{
+				return value;
+			}
+			return Mathf.Lerp(leftValue, rightValue, (tPoint.x - position.x) / position.width);
+		}
+
+		private static Vector2 GuiPoint(Vector3 pMouse)
+		{
+			return new Vector2(pMouse.x, Screen.height - pMouse.y);
 		}
 	}
 }

@@ -168,6 +168,7 @@ namespace UnityEngine
 		{
 			Debug.Log("Application.Quit");
 			QuitRequested = true;
+			PlayerPrefs.Save();
 		}
 
 		// No renderer: the screenshot is a blank image of the screen's size, written as a PNG.

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Input and Touch (UnityEngine): the keys, mouse and touches are what the host
-// sets (stand-in only: SetTouches, SetMouse, PressKey); down/up states are worked out frame to frame.
+// sets (stand-in only: SetTouches, SetMouse, PressKey); down/up states are worked out frame to frame. As on the
+// device, the mouse follows the first touch while one is down.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,6 +20,7 @@ namespace UnityEngine
 		private static bool sMouseButtonBefore;
 		private static bool sMouseDown;
 		private static bool sMouseUp;
+		private static Vector3 sMouseDownPosition;
 		private static readonly List<KeyCode> sPressedForNextFrame = new List<KeyCode>();
 		private static readonly List<KeyCode> sPressedThisFrame = new List<KeyCode>();
 
@@ -28,6 +30,11 @@ namespace UnityEngine
 		public static void SetTouches(params Touch[] touches)
 		{
 			sTouches = touches == null ? new Touch[0] : (Touch[])touches.Clone();
+			if (sTouches.Length > 0)
+			{
+				sMousePosition = sTouches[0].position;
+			}
+			sMouseButton = sTouches.Length > 0 && sTouches[0].phase != TouchPhase.Ended && sTouches[0].phase != TouchPhase.Canceled;
 		}
 
 		// The mouse position and whether its left button is held; GetMouseButtonDown/Up follow from frame to frame.
@@ -47,6 +54,7 @@ namespace UnityEngine
 		{
 			sMouseDown = sMouseButton && !sMouseButtonBefore;
 			sMouseUp = !sMouseButton && sMouseButtonBefore;
+			if (sMouseDown) sMouseDownPosition = sMousePosition;
 			sMouseButtonBefore = sMouseButton;
 			sPressedThisFrame.Clear();
 			sPressedThisFrame.AddRange(sPressedForNextFrame);
@@ -66,6 +74,10 @@ namespace UnityEngine
 			sPressedForNextFrame.Clear();
 			sPressedThisFrame.Clear();
 		}
+
+		// For the GUI stand-in: the mouse was released this frame, and where it went down.
+		internal static bool MouseReleased { get { return Player.sInFrame && sMouseUp; } }
+		internal static Vector3 MouseDownPosition { get { return sMouseDownPosition; } }
 
 		// ---- the engine's API ----
 

@@ -27,7 +27,7 @@ namespace UnityEngine
 			RunFrames(Math.Max(0, (int)Math.Ceiling(s / FrameTime - 1E-03f)));
 		}
 
-		// One frame: time advances; pending Start; Update; coroutines; LateUpdate; end-of-frame coroutines;
+		// One frame: time advances; pending Start; Update; coroutines; LateUpdate; one OnGUI pass; end-of-frame coroutines;
 		// then what was destroyed goes, and a level load asked for during the frame happens.
 		public static void RunFrame()
 		{
@@ -50,6 +50,10 @@ namespace UnityEngine
 				{
 					if (tComponent.mStarted && Lifecycle.IsActiveAndEnabled(tComponent)) Messages.Call(tComponent, "LateUpdate");
 				}
+				foreach (Component tComponent in LiveComponents())
+				{
+					if (tComponent.mStarted && Lifecycle.IsActiveAndEnabled(tComponent)) Messages.Call(tComponent, "OnGUI");
+				}
 				sInEndOfFrame = true;
 				Coroutines.Step(true);
 				Lifecycle.ProcessDestroyQueue();
@@ -60,6 +64,16 @@ namespace UnityEngine
 				sInEndOfFrame = false;
 				sInFrame = false;
 				Input.EndFrame();
+			}
+		}
+
+		// The app leaves the screen (true) or comes back to it (false): OnApplicationPause is sent to the active
+		// behaviours, as the device does.
+		public static void SendApplicationPause(bool pPaused)
+		{
+			foreach (Component tComponent in LiveComponents())
+			{
+				if (Lifecycle.IsActiveAndEnabled(tComponent)) Messages.Call(tComponent, "OnApplicationPause", pPaused, true);
 			}
 		}
 

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's PlayerPrefs (UnityEngine): typed key/value preferences kept in a file under
-// Application.persistentDataPath (written on each change), so a second start reads what the first saved.
+// Application.persistentDataPath, written by Save (and, as the engine does, when the app quits), so a second
+// start reads what the first saved; what was set and not saved is lost when the app is killed.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -68,7 +69,6 @@ namespace UnityEngine
 		{
 			if (pKey == null) throw new ArgumentNullException("key");
 			Values[pKey] = pValue;
-			Write();
 		}
 
 		private static void Write()
