@@ -179,17 +179,6 @@ public class PaintKitTests : WorldTest
 		AssertColor(Red, Shown(10, 12), 10, 12);
 	}
 
-	/// <summary>A finger rests on a point of the screen for a few frames, then lifts: touches alone.</summary>
-	static void Rest(Vector2 pPoint)
-	{
-		Input.SetTouches(new Touch { position = pPoint, phase = TouchPhase.Began });
-		Player.RunFrames(3);
-		Input.SetTouches(new Touch { position = pPoint, phase = TouchPhase.Ended });
-		Player.RunFrame();
-		Input.SetTouches();
-		Player.RunFrame();
-	}
-
 	[Fact]
 	public void TheMakeupSandboxPaintsWhereAFingerRestsAndItsPanelStepsOnAndErases()
 	{
@@ -220,7 +209,7 @@ public class PaintKitTests : WorldTest
 		Player.RunFrames(1);
 
 		Vector2 tCenter = new Vector2(Screen.width / 2f, Screen.height / 2f);
-		Rest(tCenter);
+		SceneTests3.Drag(tCenter, tCenter);
 		Texture2D tCanvas = (Texture2D)tFace.GetComponent<Renderer>().material.mainTexture;
 		Assert.Equal(Red, (Color32)tCanvas.GetPixel(Side / 2, Side / 2));
 		Assert.Equal(Skin, (Color32)tCanvas.GetPixel(0, 0));
@@ -228,13 +217,15 @@ public class PaintKitTests : WorldTest
 
 		// The panel fills the right eighth of the screen, its rows 48 pixels high from the bottom up, 5 apart:
 		// Scene, Paint/Erase, Rest, the step's name, then "<" and ">" side by side.
-		Rest(new Vector2(1322f, 241f));
+		Vector2 tNextStep = new Vector2(1322f, 241f);
+		SceneTests3.Drag(tNextStep, tNextStep);
 		Assert.Equal(1f, tLash.GetComponent<Renderer>().material.GetFloat("_Alpha"));
-		Rest(tCenter);
+		SceneTests3.Drag(tCenter, tCenter);
 		Assert.Equal(Blue, (Color32)tCanvas.GetPixel(Side / 2, Side / 2));
 
-		Rest(new Vector2(1280f, 82f));
-		Rest(tCenter);
+		Vector2 tEraseMode = new Vector2(1280f, 82f);
+		SceneTests3.Drag(tEraseMode, tEraseMode);
+		SceneTests3.Drag(tCenter, tCenter);
 		Assert.Equal(Red, (Color32)tCanvas.GetPixel(Side / 2, Side / 2));
 		Assert.DoesNotContain(Debug.History, l => l.StartsWith("Exception:"));
 	}
