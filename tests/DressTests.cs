@@ -145,6 +145,47 @@ public class DressTests : WorldTest
 	}
 
 	[Fact]
+	public void AnAdditionalItemIsDrawnIntoItsMainItemOnlyWhileThatIsWorn()
+	{
+		TallenorDressController tController = Boot();
+		Transform tCharacter = DressBasic(tController);
+		TallenorDressStyleCategoryItemData tSash = Item("sash", "sash_a");
+
+		Toggle(tController, Item("longdress", "longdress_b"));
+		Toggle(tController, tSash);
+		Assert.False(tController.StyleItemIsDressed("sash_a"));
+
+		Toggle(tController, Item("longdress", "longdress_a"));
+		Toggle(tController, tSash);
+		Assert.True(tController.StyleItemIsDressed("sash_a"));
+		Assert.Equal("tex_sash_a", tCharacter.Find("asset_longdress_a").GetComponent<SkinnedMeshRenderer>().material.GetTexture("_MainTex").name);
+		Assert.DoesNotContain(Debug.History, l => l.StartsWith("Exception:"));
+	}
+
+	[Fact]
+	public void ACharacterKeepsItsSkinAcrossASwitchAndACleanedCharacterIsLetGo()
+	{
+		TallenorDressController tController = Boot();
+		tController.CharacterShadowObjectPrefab = GameObject.CreatePrefab("shadow");
+		Transform tCharacter = DressBasic(tController);
+		string tRootBone = GameData.SharedData.CharacterRootBoneName;
+		Transform tDoll = new GameObject("doll").transform;
+
+		tController.PrepareSwitchSkin((TallenorDressSkinCategoryItemData)TallenorDressAssetManager.SharedManager.SkinCategoryData.ItemDatas["skin_b"]);
+		RunUntil(() => tController.AllWillSwitchSkinItemsIsReady);
+		tController.UpdateDressSkin();
+		tController.SetDressCharacter(tDoll, tRootBone);
+		tController.SetDressCharacter(tCharacter, tRootBone);
+		Assert.True(tController.StyleItemIsSkinned("skin_b"));
+
+		// As a scene that ends while its doll is still the character being dressed.
+		tController.SetDressCharacter(tDoll, tRootBone);
+		tController.CleanDressCharacter(tDoll);
+		Player.RunFrame();
+		Assert.Null(tDoll.GetComponentInChildren<TallenorSceneObjectShadow>(true));
+	}
+
+	[Fact]
 	public void ALockedModelPackStaysLockedUntilTheDressesProductUnlocksIt()
 	{
 		PrepareDatas(Boot());
@@ -188,6 +229,7 @@ public class DressTests : WorldTest
 /// Bundles for the asset manager: a global info with one style, skin, slot and model pack, and the
 /// model, material, texture and UI atlas bundles they name. Two long dresses take the "body" slot;
 /// the crown's "head" slot shares that place on another layer. longdress_b and crown_b make a suit.
+/// sash_a has no mesh: it is drawn into longdress_a's material. skin_b is a second, not basic, skin.
 /// </summary>
 public static class DressBundles
 {
@@ -202,7 +244,8 @@ public static class DressBundles
 		tGlobal.bgInfos = new TallenorDressGlobalItemInfo[0];
 		tGlobal.categoryInfos = new TallenorDressGlobalCatetoryInfo[] {
 			new TallenorDressGlobalCatetoryInfo { name = "longdress", linkedSlot = "body", weight = 10 },
-			new TallenorDressGlobalCatetoryInfo { name = "crown", linkedSlot = "head", weight = 1 } };
+			new TallenorDressGlobalCatetoryInfo { name = "crown", linkedSlot = "head", weight = 1 },
+			new TallenorDressGlobalCatetoryInfo { name = "sash", weight = 1 } };
 		AssetBundle.Register(tRoot + TallenorDressAssetHelper.DressBundleInfoDirectory + TallenorDressAssetHelper.DressBundleInfoName + TallenorDressAssetHelper.DressBundleInfoExtension, tGlobal);
 
 		TallenorDressSlotPackInfo tSlots = Info<TallenorDressSlotPackInfo>("slot_a");
@@ -211,7 +254,8 @@ public static class DressBundles
 
 		TallenorDressSkinPackInfo tSkins = Info<TallenorDressSkinPackInfo>("skin_a");
 		tSkins.iconAtlases = new string[] { "atlas_a" };
-		tSkins.items = new TallenorDressSkinItemInfo[] { new TallenorDressSkinItemInfo { name = "skin_a", isBasic = true, icon = "icon_skin", iconInUiAtlas = "atlas_a" } };
+		tSkins.items = new TallenorDressSkinItemInfo[] { new TallenorDressSkinItemInfo { name = "skin_a", isBasic = true, icon = "icon_skin", iconInUiAtlas = "atlas_a" },
+			new TallenorDressSkinItemInfo { name = "skin_b", icon = "icon_skin", iconInUiAtlas = "atlas_a" } };
 		string tSkinUrl = tRoot + TallenorDressAssetHelper.DressBundleSkinPackDirectory + "skin_a" + TallenorDressAssetHelper.DressBundleInfoExtension;
 		AssetBundle.Register(tSkinUrl, tSkins);
 
@@ -221,7 +265,8 @@ public static class DressBundles
 		tStyles.items = new TallenorDressStyleItemInfo[] {
 			Style(0, "longdress_a", "longdress", true, null),
 			Style(1, "longdress_b", "longdress", false, "suit_b"),
-			Style(2, "crown_b", "crown", true, "suit_b") };
+			Style(2, "crown_b", "crown", true, "suit_b"),
+			Style(3, "sash_a", "sash", false, null) };
 		string tStyleUrl = tRoot + TallenorDressAssetHelper.DressBundleStylePackDirectory + "style_a" + TallenorDressAssetHelper.DressBundleInfoExtension;
 		AssetBundle.Register(tStyleUrl, tStyles);
 		GameObject tAtlas = GameObject.CreatePrefab("atlas_a");
@@ -235,7 +280,7 @@ public static class DressBundles
 		string tFolder = Path.GetDirectoryName(tModelUrl) + "/";
 		List<TallenorDressModelItemInfo> tItems = new List<TallenorDressModelItemInfo>();
 		List<TallenorDressModelAssetInfo> tAssets = new List<TallenorDressModelAssetInfo>();
-		foreach (string tName in new string[] { "longdress_a", "longdress_b", "crown_b" })
+		foreach (string tName in new string[] { "longdress_a", "longdress_b", "crown_b", "sash_a" })
 		{
 			TallenorDressMaterialPropertyInfo tProperties = new TallenorDressMaterialPropertyInfo {
 				texturePropertys = new string[] { "_MainTex" }, textures = new string[] { "tex_" + tName }, textureAnisoLevels = new int[] { 1 } };
@@ -256,6 +301,8 @@ public static class DressBundles
 			tHolder.boneNames = new string[] { "doll Pelvis" };
 			AssetBundle.Register(tFolder + "asset_" + tName + TallenorDressAssetHelper.DressBundleModelExtension, tBundle);
 		}
+		tAssets[3].isAdditional = true;
+		tAssets[3].linkedAsset = "asset_longdress_a";
 		tModels.items = tItems.ToArray();
 		tModels.assets = tAssets.ToArray();
 		AssetBundle.Register(tFolder + "Dress_Cloth" + TallenorDressAssetHelper.DressBundleMaterialExtension, new Material(Shader.Find("Dress/Cloth")));

@@ -158,6 +158,7 @@ namespace RenreRia.DressOrganization
 			{
 				DressCharacterData lData = mDressCharacterDatas[mCharacterTrans];
 				
+				lData.currSkinItemData = mCurrSkinItemData;
 				lData.willSwitchedSkinItemData = mWillSwitchedSkinItemData;
 				
 				mCharacterAnimPlayer = null;
@@ -260,7 +261,10 @@ namespace RenreRia.DressOrganization
 			
 			mCharacterTrans = null;
 			
-			SetDressCharacter(lCharacterTrans, null);
+			if(lCharacterTrans != pCharacterTrans)
+			{
+				SetDressCharacter(lCharacterTrans, null);
+			}
 		}
 		
 		public ParticleSystem MainCharacterSuitEffect
@@ -1238,13 +1242,13 @@ namespace RenreRia.DressOrganization
             {
 				TallenorOneToNObjectHolder<String> lAdditiveItemMap = mCurrMainAdditionalItemMaps[tAdditivePackKey];
 				
+				mCurrMainAdditionalItemMaps.Remove(tAdditivePackKey);
+				
 				foreach(String tItemName in lAdditiveItemMap.NContents)
                 {
                     TallenorDressStyleCategoryItemData tRemoveItemData = mCurrStyleItemDatas[tItemName];
 
                     pWillCleanedBundleDatas.Add(tRemoveItemData.linkedModelPackBundleData);
-                    
-                    mCurrMainAdditionalItemMaps.Remove(tAdditivePackKey);
 					
 					if(tRemoveItemData.linkedUiIconItem != null)
 					{
