@@ -125,8 +125,10 @@ public class TallenorDressAssetManager
     {
         if (mLoadedTextureBundleDatas != null) {
             List<string> removeNames = new List<string>(mLoadedTextureBundleDatas.Count);
-            foreach (TallenorAssetBundleAssetRefData<Texture> refData in mLoadedTextureBundleDatas.Values) {
-                refData.CleanAllUnusedDatas();
+            foreach (KeyValuePair<string, TallenorAssetBundleAssetRefData<Texture>> pair in mLoadedTextureBundleDatas) {
+                if (pair.Value.CleanAllUnusedDatas()) {
+                    removeNames.Add(pair.Key);
+                }
             }
             foreach (string name in removeNames) {
                 mLoadedTextureBundleDatas.Remove(name);
@@ -135,8 +137,10 @@ public class TallenorDressAssetManager
 
         if (mLoadedMaterialBundleDatas != null) {
             List<string> removeNames = new List<string>(mLoadedMaterialBundleDatas.Count);
-            foreach (TallenorAssetBundleAssetRefData<Material> refData in mLoadedMaterialBundleDatas.Values) {
-                refData.CleanAllUnusedDatas();
+            foreach (KeyValuePair<string, TallenorAssetBundleAssetRefData<Material>> pair in mLoadedMaterialBundleDatas) {
+                if (pair.Value.CleanAllUnusedDatas()) {
+                    removeNames.Add(pair.Key);
+                }
             }
             foreach (string name in removeNames) {
                 mLoadedMaterialBundleDatas.Remove(name);
@@ -145,8 +149,10 @@ public class TallenorDressAssetManager
 
         if (mLoadedModelBundleDatas != null) {
             List<string> removeNames = new List<string>(mLoadedModelBundleDatas.Count);
-            foreach (TallenorAssetBundleAssetRefData<TallenorDressModelHolder> refData in mLoadedModelBundleDatas.Values) {
-                refData.CleanAllUnusedDatas();
+            foreach (KeyValuePair<string, TallenorAssetBundleAssetRefData<TallenorDressModelHolder>> pair in mLoadedModelBundleDatas) {
+                if (pair.Value.CleanAllUnusedDatas()) {
+                    removeNames.Add(pair.Key);
+                }
             }
             foreach (string name in removeNames) {
                 mLoadedModelBundleDatas.Remove(name);
@@ -637,7 +643,7 @@ public class TallenorDressAssetManager
                 ++textureLoadedCount;
             }
         }
-        progress += 0.6f * textureLoadedCount / materialTextureNames.Count;
+        progress += (materialTextureNames.Count > 0) ? 0.6f * textureLoadedCount / materialTextureNames.Count : 0.6f;
 
         if (textureLoadedCount < materialTextureNames.Count) {
             return progress;
@@ -856,7 +862,7 @@ public class TallenorDressAssetManager
             pStylePackInfo.itemNewFlags = new byte[flagCount];
         }
         else if (pStylePackInfo.itemNewFlags.Length < flagCount) {
-            pStylePackInfo.itemNewFlags = new byte[flagCount];
+            Array.Resize(ref pStylePackInfo.itemNewFlags, flagCount);
         }
 
         foreach (TallenorDressStyleItemInfo styleItemInfo in pStylePackInfo.items) {

@@ -1833,7 +1833,7 @@ namespace RenreRia.DressOrganization
 			if(!pIsShowed)
 			{
 				mCharacterSuitEffect.Stop();
-				mCharacterSuitEffectId = -1;
+				mCharacterSuitEffectId++;
 				
 				if(mCharacterSuitEffect.GetComponent<AudioSource>() != null)
 				{
