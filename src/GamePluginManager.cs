@@ -1104,6 +1104,10 @@ public class GamePluginManager : MonoBehaviour
 					mProcessResult = ProcessResult.ProcessSucceed;
 				}
 			}
+			else
+			{
+				mProcessResult = ProcessResult.ProcessFailed;
+			}
 
 			while (mProcessResult == ProcessResult.None)
 			{

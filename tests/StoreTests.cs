@@ -177,6 +177,13 @@ public class StoreTests : WorldTest
 		Assert.False(PlayerPrefs.HasKey(BundleId(GameStoreProductId.SceneLimitation_Ballroom).GetHashCode().ToString()));
 		Assert.NotNull(Find<GameMiniStoreManager>());
 
+		// a product the store does not list fails the same way.
+		GamePluginManager.ShareManager.StartCoroutine(GamePluginManager.ShareManager.StoreKitPurchaseProduct("com.example.unlisted"));
+		Player.RunSeconds(1f);
+		Assert.Equal(Localization.Get("txt_prompt_info_store_purchase_failed"), EtceteraAndroid.OpenAlert.Message);
+		EtceteraAndroid.PressAlertButton(EtceteraAndroid.OpenAlert.Buttons[0]);
+		Player.RunSeconds(1f);
+
 		// Close leaves the mini store for the lock mask again.
 		UICamera.Click(ButtonWithId(GameButtonId.Store_Close));
 		Player.RunSeconds(1f);
