@@ -279,6 +279,8 @@ public class TallenorAdRewardController : MonoBehaviour{
             ResetAdsStatus();
             if(!_rewardedAdsService.ShowAd())
             {
+                mIsAdsClosed = true;
+                mResultNotified = true;
                 return;
             }
 			Debug.Log ("2) Is Rewarded Ad playing after show : " + _rewardedAdsService.IsAdPlaying());

@@ -268,6 +268,18 @@ public class SdkTests : WorldTest
 		Assert.Equal(2, tAds.ShowCount);
 		Assert.True(tSkipped.Locked);
 		Assert.False(TallenorDressController.SharedController.DressItemIsRewardUnlocked("dress_skipped"));
+
+		// An ad the SDK refuses to show ends at once, unrewarded, and the next one plays.
+		tAds.ShowFails = true;
+		tUnlock.ShowRewardAdsUnlockItem(tSkipped, null);
+		Player.RunFrames(5);
+		Assert.True(GameMainController.SharedController.MusicIsOn);
+		tAds.ShowFails = false;
+		tAds.WatchToEnd = true;
+		tUnlock.ShowRewardAdsUnlockItem(tSkipped, null);
+		Player.RunFrames(5);
+		Assert.Equal(3, tAds.ShowCount);
+		Assert.False(tSkipped.Locked);
 		AssertNoException();
 	}
 

@@ -166,6 +166,8 @@ namespace TabTale.Plugins.PSDK
 		public bool WatchToEnd = true;
 		/// <summary>Stand-in only: how many ads were shown.</summary>
 		public int ShowCount;
+		/// <summary>Stand-in only: true when the SDK refuses to show a ready ad.</summary>
+		public bool ShowFails;
 
 		private bool mReady;
 		private bool mPlaying;
@@ -192,7 +194,7 @@ namespace TabTale.Plugins.PSDK
 		/// </summary>
 		public bool ShowAd()
 		{
-			if (!IsAdReady())
+			if (!IsAdReady() || ShowFails)
 			{
 				return false;
 			}
