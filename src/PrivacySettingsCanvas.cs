@@ -59,7 +59,7 @@ public class PrivacySettingsCanvas : MonoBehaviour {
         
         Debug.Log("PrivacySettingsCanvas: ShowPrivacySettingsButton: _privacySettingsButton is " + (_privacySettingsButton != null ? "not null" : "null"));
         
-        if (PSDKMgr.Instance.GetConsentService().ShouldShowPrivacyPolicyOption()) {
+        if (PSDKMgr.Instance != null && PSDKMgr.Instance.GetConsentService() != null && PSDKMgr.Instance.GetConsentService().ShouldShowPrivacyPolicyOption()) {
             _privacySettingsButton.gameObject.SetActive(true); 
             _privacySettingsButton.interactable = true;
         } else {

@@ -233,6 +233,15 @@ public class SdkTests : WorldTest
 		AssertNoException();
 	}
 
+	[Fact]
+	public void ThePrivacyButtonStaysHiddenOnTheMapBeforeTheSdkHasAConsentService()
+	{
+		BuildPrivacyCanvas();
+		Player.RunFrames(1);
+		Object.FindObjectOfType<PrivacySettingsCanvas>().RefreshPrivacySettingsButton(GameSceneId.Map);
+		Assert.False(mPrivacyButton.gameObject.activeSelf);
+	}
+
 	// ---- rewarded video ----
 
 	private static GameUIDressIconSpriteButton LockedIcon(string pItem)
