@@ -1,7 +1,8 @@
 /*
  * Defines the share targets as bit flags, the common share interface, and a singleton that
  * forwards screenshot shares to one backend. Init stores the app link that every later share
- * passes on, so sharing before Init passes a null link. Awake always installs the Android backend.
+ * passes on, so sharing before Init passes a null link. Awake installs the backend of the platform:
+ * Android, iOS, or elsewhere (the editor) a dummy that only logs.
  */
 using UnityEngine;
 
@@ -104,7 +105,18 @@ public class ShareManager : TTUSingleton<ShareManager>{
     {
         base.Awake();
         // The backend is created in Awake, so shares work only once the singleton has awoken.
-        _share = new ShareAndroid();
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            _share = new ShareAndroid();
+        }
+        else if (Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            _share = gameObject.AddComponent<ShareIOSDiffusion>();
+        }
+        else
+        {
+            _share = new ShareDummie();
+        }
     }
 
     public void Init(string appUrl){

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// The publisher SDK's parts of the game: the age gate, the privacy button, the SDK splash, rewarded
-/// videos, interstitials, scene analytics and the embedded ads.
+/// videos, interstitials, scene analytics, the share backend and the embedded ads.
 /// </summary>
 public class SdkTests : WorldTest
 {
@@ -336,6 +336,17 @@ public class SdkTests : WorldTest
 		Assert.Equal(tName, tAnalytics.Events[1].Name);
 		Assert.True(tAnalytics.Events[1].Ended);
 		AssertNoException();
+	}
+
+	// ---- share ----
+
+	[Fact]
+	public void OffAndroidAShareGoesToThePlatformsBackendAndNotTheJavaBridge()
+	{
+		Application.SetPlatform(RuntimePlatform.WindowsEditor);
+		TTUSingleton<ShareManager>.Instance.ShareScreenShot("/shot.png", "subject", "text");
+		Assert.Empty(AndroidJavaObject.Calls);
+		Assert.Contains(Debug.History, l => l.Contains("ShareDummie.ShareScreenShot subject,text"));
 	}
 
 	// ---- embedded ads ----
