@@ -104,7 +104,7 @@ public class GamePluginManager : MonoBehaviour
 		Debug.LogWarning("SystemInfo.operatingSystem is:" + SystemInfo.operatingSystem);
 		int tMajorNum = 0;
 		string tTemp = SystemInfo.operatingSystem.Replace("Android OS ", string.Empty);
-		int.TryParse(tTemp.Substring(0, 1), out tMajorNum);
+		int.TryParse(tTemp.Split('.', ' ')[0], out tMajorNum);
 		if (tMajorNum >= 4)
 		{
 			//-> TTS

@@ -37,6 +37,16 @@ public class StartTests : WorldTest
 	}
 
 	[Fact]
+	public void OnAndroidTenTheGameSetsUpTextToSpeech()
+	{
+		SystemInfo.SetOperatingSystem("Android OS 10 / API-29 (QKQ1.190910.002/V11.0.9.0.QFJMIXM)");
+		MainLevels.Register();
+		Application.LoadLevel(1);
+		Player.RunFrames(5);
+		Assert.Contains("Log: EtceteraAndroid: initTTS", Debug.History);
+	}
+
+	[Fact]
 	public void TheTitleSlidesInTheMoreAppsShelfWhoseIconShowsTheSdksAppShelf()
 	{
 		MainLevels.Register();

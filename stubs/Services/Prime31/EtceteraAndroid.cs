@@ -39,6 +39,7 @@ namespace Prime31
 
 		public static void initTTS()
 		{
+			Debug.Log("EtceteraAndroid: initTTS");
 		}
 
 		public static void setAlertDialogTheme(AlertDialogTheme pTheme)

@@ -107,6 +107,7 @@ namespace UnityEngine
 			Resources.ClearRegistry();
 			Input.ResetState();
 			Screen.ResetState();
+			SystemInfo.ResetState();
 			Time.ResetClock();
 			sInFrame = false;
 			sInEndOfFrame = false;

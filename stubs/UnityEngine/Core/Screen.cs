@@ -17,7 +17,22 @@ namespace UnityEngine
 
 	public sealed class SystemInfo
 	{
+		private static string sOperatingSystem;
+
+		static SystemInfo() { ResetState(); }
+
 		public static string deviceModel { get { return "Generic Android Device"; } }
-		public static string operatingSystem { get { return "Android OS 6.0.1 / API-23"; } }
+		public static string operatingSystem { get { return sOperatingSystem; } }
+
+		// Stand-in only: the system the device reports (Android 6 until set; Player.Reset sets it back).
+		public static void SetOperatingSystem(string pOperatingSystem)
+		{
+			sOperatingSystem = pOperatingSystem;
+		}
+
+		internal static void ResetState()
+		{
+			sOperatingSystem = "Android OS 6.0.1 / API-23";
+		}
 	}
 }
