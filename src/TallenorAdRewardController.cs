@@ -182,36 +182,36 @@ public class TallenorAdRewardController : MonoBehaviour{
 	public void ActivitiesNumberCountNotWithPara(string pEvent)
 	{
 		Debug.Log("TallenorAdRewardController -> ActivitiesNumberCountNotWithPara");
-		analyticsService.LogEvent(pEvent, null, false);
+		analyticsService?.LogEvent(pEvent, null, false);
 	}
 
 	public void ActivitiesTimeCountNotWithPara(string pEvent)
 	{
 		Debug.Log("TallenorAdRewardController -> ActivitiesTimeCountNotWithPara");
-		analyticsService.LogEvent(pEvent, null, true);
+		analyticsService?.LogEvent(pEvent, null, true);
 	}
 
 	public void EndActivitiesTimeCountNotWithPara(string pEvent)
 	{
 		Debug.Log("TallenorAdRewardController -> EndActivitiesTimeCountNotWithPara");
-		analyticsService.EndLogEvent(pEvent, empty);
+		analyticsService?.EndLogEvent(pEvent, empty);
 	}
 
 	public void ActivitiesNumberCount(string pEvent, Dictionary<string, string> pPara)
     {
         Debug.Log("TallenorAdRewardController -> ActivitiesNumberCountWithPara");
-		analyticsService.LogEvent(pEvent, pPara, false);
+		analyticsService?.LogEvent(pEvent, pPara, false);
     }
 
     public void ActivitiesTimeCount(string pEvent, Dictionary<string, string> pPara)
     {
         Debug.Log("TallenorAdRewardController -> ActivitiesTimeCountWithPara");
-		analyticsService.LogEvent(pEvent, pPara, true);
+		analyticsService?.LogEvent(pEvent, pPara, true);
     }
 
 	public void EndActivitiesTimeCount(string pEvent, Dictionary<string, string> pPara){
 		Debug.Log("TallenorAdRewardController -> EndActivitiesTimeCountWithPara");
-		analyticsService.EndLogEvent(pEvent, pPara);
+		analyticsService?.EndLogEvent(pEvent, pPara);
 	}
 
 
@@ -344,6 +344,9 @@ public class TallenorAdRewardController : MonoBehaviour{
     public void AppShelfShow(string location = "moreApps")
     {
 		IPsdkLocationManagerService mng = PSDKMgr.Instance.GetLocationManagerService ();
+		if (mng == null) {
+			return;
+		}
 		mng.ReportLocation (location);
 		if (mng.IsLocationReady(location) ) {
 			mng.Show (location);

@@ -271,13 +271,14 @@ namespace TabTale.Plugins.PSDK
                         rectTrandform.offsetMax = Vector2.zero;
                         rectTrandform.offsetMin = Vector2.zero;
                     }
-
+                    rawImageScript = go.GetComponentInChildren<RawImage>();
                 }
 
                 Debug.Log("Showing splash " + splash.Key + " for " + splash.Value/1000.0f + " seconds");
 
                 Texture2D t2d = new Texture2D(Convert.ToInt32(screenWidth), Convert.ToInt32(screenHeight));
                 t2d.LoadImage(File.ReadAllBytes(splash.Key));
+                UnityEngine.Object.Destroy(rawImageScript.texture);
                 rawImageScript.texture = t2d;
 
                 // Converts milliseconds to seconds, so 1500 becomes 1.5 s.
@@ -287,6 +288,10 @@ namespace TabTale.Plugins.PSDK
             // Done is signalled only after every image has been shown, and the canvas is removed
             // after that.
             sendSplashIsDoneMessage();
+            if (null != rawImageScript)
+            {
+                UnityEngine.Object.Destroy(rawImageScript.texture);
+            }
             UnityEngine.Object.Destroy(go);
         }
 
