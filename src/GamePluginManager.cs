@@ -467,7 +467,7 @@ public class GamePluginManager : MonoBehaviour
         		//-> AppFlyer Report
         		if(TallenorAdRewardController.SharedController.AppFlyerService != null)
         		{
-        			string tPricePrefix = Regex.Match(e.PurchasedItem.localizedPriceString.Replace(",", string.Empty), @"[0-9]+(\.[0-9]+)?").Value;
+        			string tPricePrefix = Regex.Match(e.PurchasedItem.localizedPriceString, @"[0-9]+(\.[0-9]+)?").Value;
         			Debug.Log("unibill - appFlyer - " + tPricePrefix + " " + mCurrentPurchaseItem.isoCurrencySymbol);
         			
 					TallenorAdRewardController.SharedController.AppFlyerService.ReportPurchase(tPricePrefix, mCurrentPurchaseItem.isoCurrencySymbol);
