@@ -104,7 +104,7 @@ public class GamePluginManager : MonoBehaviour
 		Debug.LogWarning("SystemInfo.operatingSystem is:" + SystemInfo.operatingSystem);
 		int tMajorNum = 0;
 		string tTemp = SystemInfo.operatingSystem.Replace("Android OS ", string.Empty);
-		int.TryParse(tTemp.Substring(0, 1), out tMajorNum);
+		int.TryParse(tTemp.Split('.', ' ')[0], out tMajorNum);
 		if (tMajorNum >= 4)
 		{
 			//-> TTS
@@ -302,7 +302,7 @@ public class GamePluginManager : MonoBehaviour
 	{
 		get
         {
-			return "<a href=\"" + mAppLinkUrl + "\">" + "(" + Localization.Get("txt_app_display_name") + ")" + "<a>";
+			return "<a href=\"" + mAppLinkUrl + "\">" + "(" + Localization.Get("txt_app_display_name") + ")" + "</a>";
 		}
 	}
 	
@@ -467,7 +467,7 @@ public class GamePluginManager : MonoBehaviour
         		//-> AppFlyer Report
         		if(TallenorAdRewardController.SharedController.AppFlyerService != null)
         		{
-        			string tPricePrefix = Regex.Match(e.PurchasedItem.localizedPriceString, @"[0-9]+\.?[0-9]+").Value;
+        			string tPricePrefix = Regex.Match(e.PurchasedItem.localizedPriceString, @"[0-9]+(\.[0-9]+)?").Value;
         			Debug.Log("unibill - appFlyer - " + tPricePrefix + " " + mCurrentPurchaseItem.isoCurrencySymbol);
         			
 					TallenorAdRewardController.SharedController.AppFlyerService.ReportPurchase(tPricePrefix, mCurrentPurchaseItem.isoCurrencySymbol);
@@ -1103,6 +1103,10 @@ public class GamePluginManager : MonoBehaviour
 				{
 					mProcessResult = ProcessResult.ProcessSucceed;
 				}
+			}
+			else
+			{
+				mProcessResult = ProcessResult.ProcessFailed;
 			}
 
 			while (mProcessResult == ProcessResult.None)

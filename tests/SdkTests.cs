@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// The publisher SDK's parts of the game: the age gate, the privacy button, the SDK splash, rewarded
-/// videos, interstitials, scene analytics and the embedded ads.
+/// videos, interstitials, scene analytics, the share backend and the embedded ads.
 /// </summary>
 public class SdkTests : WorldTest
 {
@@ -233,6 +233,15 @@ public class SdkTests : WorldTest
 		AssertNoException();
 	}
 
+	[Fact]
+	public void ThePrivacyButtonStaysHiddenOnTheMapBeforeTheSdkHasAConsentService()
+	{
+		BuildPrivacyCanvas();
+		Player.RunFrames(1);
+		Object.FindObjectOfType<PrivacySettingsCanvas>().RefreshPrivacySettingsButton(GameSceneId.Map);
+		Assert.False(mPrivacyButton.gameObject.activeSelf);
+	}
+
 	// ---- rewarded video ----
 
 	private static GameUIDressIconSpriteButton LockedIcon(string pItem)
@@ -268,6 +277,18 @@ public class SdkTests : WorldTest
 		Assert.Equal(2, tAds.ShowCount);
 		Assert.True(tSkipped.Locked);
 		Assert.False(TallenorDressController.SharedController.DressItemIsRewardUnlocked("dress_skipped"));
+
+		// An ad the SDK refuses to show ends at once, unrewarded, and the next one plays.
+		tAds.ShowFails = true;
+		tUnlock.ShowRewardAdsUnlockItem(tSkipped, null);
+		Player.RunFrames(5);
+		Assert.True(GameMainController.SharedController.MusicIsOn);
+		tAds.ShowFails = false;
+		tAds.WatchToEnd = true;
+		tUnlock.ShowRewardAdsUnlockItem(tSkipped, null);
+		Player.RunFrames(5);
+		Assert.Equal(3, tAds.ShowCount);
+		Assert.False(tSkipped.Locked);
 		AssertNoException();
 	}
 
@@ -315,6 +336,17 @@ public class SdkTests : WorldTest
 		Assert.Equal(tName, tAnalytics.Events[1].Name);
 		Assert.True(tAnalytics.Events[1].Ended);
 		AssertNoException();
+	}
+
+	// ---- share ----
+
+	[Fact]
+	public void OffAndroidAShareGoesToThePlatformsBackendAndNotTheJavaBridge()
+	{
+		Application.SetPlatform(RuntimePlatform.WindowsEditor);
+		TTUSingleton<ShareManager>.Instance.ShareScreenShot("/shot.png", "subject", "text");
+		Assert.Empty(AndroidJavaObject.Calls);
+		Assert.Contains(Debug.History, l => l.Contains("ShareDummie.ShareScreenShot subject,text"));
 	}
 
 	// ---- embedded ads ----
