@@ -27,6 +27,10 @@ public class GameSceneContentAutoEvade : MonoBehaviour
         {
             EvadedRootTrans = transform;
         }
+        else if (mEvadedRootInCamera == null)
+        {
+            EvadedRootTrans = evadedRootTrans;
+        }
     }
 
     public Transform EvadedRootTrans

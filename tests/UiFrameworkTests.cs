@@ -136,6 +136,25 @@ public class UiFrameworkTests : WorldTest
 		AssertNoException();
 	}
 
+	[Fact]
+	public void AnAutoEvadeMovesTheRootSetInItsInspectorByItsViewportOffset()
+	{
+		Boot();
+		GameObject tRoot = new GameObject("content");
+		tRoot.transform.position = new Vector3(0f, 0f, 5f);
+		GameSceneContentAutoEvade tEvade = new GameObject("panel").AddComponent<GameSceneContentAutoEvade>();
+		tEvade.evadedRootTrans = tRoot.transform;
+		tEvade.evadedHorizontally = true;
+		Player.RunFrame();
+		Camera tCamera = NGUITools.FindCameraForLayer(tRoot.layer);
+		float tOriginX = tCamera.WorldToViewportPoint(tRoot.transform.position).x;
+
+		tEvade.evadedOffset = new Vector2(0.25f, 0f);
+		Player.RunFrame();
+		Assert.Equal(tOriginX + 0.25f, tCamera.WorldToViewportPoint(tRoot.transform.position).x, 3);
+		AssertNoException();
+	}
+
 	/// <summary>A character as the main level has it: an Animation with named clips and the idle player.</summary>
 	static TallenorRoleIdleAnimationPlayer NewCharacter(params string[] pClips)
 	{
