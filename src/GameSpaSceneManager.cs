@@ -866,9 +866,9 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		
 		if(mCurrItemDataName == "cleanser" || mCurrItemDataName == "mask")
 		{
-			mMakeupKit.IsEraseMode = true;
 			tCurIndex = mData.GetDressMakeUpIndex(mCurrItemDataName);
 			SwitchMakeupStep(tCurIndex);
+			mMakeupKit.IsEraseMode = true;
 			mMakeupKit.CurrentBrush.Size =  512; 
 			mMakeupKit.Paint(new Vector2(0.5f, 0.5f));
 			mMakeupKit.PaintEnd();
