@@ -10,6 +10,7 @@ internal class SceneImageBackground
   private LinkedListNode<TallenorAssetRefData> mLinkedAssetDataNode;
 
   private bool mIsCleaned;
+  private int mLoadCount;
 
   private GamePhotoSceneBgController mPhotoBgController;
 
@@ -26,6 +27,7 @@ internal class SceneImageBackground
 
   public void CleanBackground()
   {
+    mIsCleaned = true;
     if (mUiBackground.mainTexture == null)
       return;
     
@@ -46,7 +48,6 @@ internal class SceneImageBackground
       }
       assetData.CleanAllUnusedDatas();
     }
-    mIsCleaned = true;
   }
 
   public UITexture UiBackground
@@ -79,6 +80,7 @@ internal class SceneImageBackground
 
   private IEnumerator LoadBackgroundTexture()
   {
+    int loadCount = ++mLoadCount;
     if (mLinkedAssetDataNode == null)
       yield break;
 
@@ -91,7 +93,7 @@ internal class SceneImageBackground
       yield return new WaitForEndOfFrame();
     }
 
-    if (!mIsCleaned)
+    if (!mIsCleaned && loadCount == mLoadCount)
     {
       UpdateBackgroundTexture();
     }

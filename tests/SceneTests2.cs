@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using RenreRia.DressOrganization;
@@ -109,6 +110,38 @@ public class SceneTests2 : WorldTest
 		Player.RunSeconds(1f);
 		Assert.Contains(AndroidJavaObject.Calls, c => c.Contains(tPath));
 		Assert.Contains(AndroidJavaObject.Calls, c => c.Contains("\nhttp://play.google.com/store/apps/details?id=com.examplestudio.iceprincess_googleplay)"));
+		AssertNoException();
+	}
+
+	[Fact]
+	public void APhotoBackgroundCleanedOrSwitchedBeforeItsImageCameKeepsNoUseOfAnImage()
+	{
+		GamePhotoSceneManager tPhoto = EnterScene<GamePhotoSceneManager>(GameSceneId.Photo, ScenePrefabs2.BuildPhotoPrefab());
+		Component tController = tPhoto.GetComponent(ScenePrefabs2.PhotoBgControllerType);
+		System.Type tType = ScenePrefabs2.PhotoBgControllerType.Assembly.GetType("SceneImageBackground");
+		Texture2D[] tTextures = new Texture2D[3];
+		TallenorAssetBundleAssetRefData<Texture2D>[] tImages = new TallenorAssetBundleAssetRefData<Texture2D>[3];
+		for (int i = 0; i < 3; i++)
+		{
+			tTextures[i] = ScenePrefabs2.Texture(2, 2, Color.green, Color.green);
+			AssetBundle.Register("file:///photo/image_" + i, tTextures[i]);
+			tImages[i] = new TallenorAssetBundleAssetRefData<Texture2D>("file:///photo/image_" + i, -1);
+		}
+		// One background is cleaned, another switched to the third image, each before its image has come.
+		UITexture tCleanedUi = new GameObject("cleaned").AddComponent<UITexture>();
+		object tCleaned = System.Activator.CreateInstance(tType, tController, tCleanedUi, new LinkedListNode<TallenorAssetRefData>(tImages[0]));
+		tType.GetMethod("CleanBackground").Invoke(tCleaned, null);
+		UITexture tSwitchedUi = new GameObject("switched").AddComponent<UITexture>();
+		object tSwitched = System.Activator.CreateInstance(tType, tController, tSwitchedUi, new LinkedListNode<TallenorAssetRefData>(tImages[1]));
+		tType.GetMethod("SwitchLinkedAssetDataNode").Invoke(tSwitched, new object[] { new LinkedListNode<TallenorAssetRefData>(tImages[2]) });
+		Player.RunFrames(3);
+
+		Assert.Null(tCleanedUi.mainTexture);
+		Assert.True(tImages[0].CleanAllUnusedDatas());
+		// Cleaning the switched one gives back its one use: the unused image is let go, to be loaded again.
+		Assert.Same(tTextures[2], tSwitchedUi.mainTexture);
+		tType.GetMethod("CleanBackground").Invoke(tSwitched, null);
+		Assert.False(tImages[2].IsDownloaded);
 		AssertNoException();
 	}
 
