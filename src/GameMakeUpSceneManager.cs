@@ -661,7 +661,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		}
 
 
-		if (mMakeUpMode) {
+		if (mMakeUpMode && resTarget != null) {
 			RaycastHit raycastHit3D = pTapGesture.Raycast.Hit3D;
 			if (raycastHit3D.collider == null || raycastHit3D.collider.gameObject != MakeupKit.Target) {
 				return false;
