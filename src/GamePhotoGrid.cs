@@ -34,17 +34,21 @@ public class GamePhotoGrid : MonoBehaviour
 		mLineLeft.height = Screen.height * lParent.manualHeight / Screen.height ;
 		mLineRight.height = Screen.height * lParent.manualHeight / Screen.height ;
 		
-		Vector3 lLocalPos = mLineLeft.transform.position;		
+		Vector3 lLocalPos = mLineLeft.transform.localPosition;		
 		lLocalPos.x = -(Screen.width * lParent.manualHeight / Screen.height) / 6 ;
+		mLineLeft.transform.localPosition = lLocalPos;
 
-		lLocalPos = mLineRight.transform.position;		
+		lLocalPos = mLineRight.transform.localPosition;		
 		lLocalPos.x = Screen.width * lParent.manualHeight / Screen.height / 6;	
+		mLineRight.transform.localPosition = lLocalPos;
 
-		lLocalPos = mLineTop.transform.position;		
+		lLocalPos = mLineTop.transform.localPosition;		
 		lLocalPos.y = -(Screen.height * lParent.manualHeight / Screen.height) / 6;
+		mLineTop.transform.localPosition = lLocalPos;
 
-		lLocalPos = mLineBottom.transform.position;		
+		lLocalPos = mLineBottom.transform.localPosition;		
 		lLocalPos.y = Screen.height * lParent.manualHeight / Screen.height / 6;		
+		mLineBottom.transform.localPosition = lLocalPos;
 	}
 	
 	/// <summary>

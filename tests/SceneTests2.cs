@@ -146,6 +146,36 @@ public class SceneTests2 : WorldTest
 	}
 
 	[Fact]
+	public void ThePhotoGridPutsItsLinesAtTheThirdsOfTheScreen()
+	{
+		GameObject tRoot = new GameObject("UI Root");
+		tRoot.AddComponent<UIRoot>().manualHeight = 720;
+		GameObject tGridObject = new GameObject("Grid");
+		tGridObject.transform.parent = tRoot.transform;
+		GamePhotoGrid tGrid = tGridObject.AddComponent<GamePhotoGrid>();
+		UISprite[] tSprites = new UISprite[8];
+		for (int i = 0; i < 8; i++)
+		{
+			tSprites[i] = MainLevels.Child(tGridObject, "Sprite " + i).AddComponent<UISprite>();
+		}
+		tGrid.mShadowLeft = tSprites[0];
+		tGrid.mShadowRight = tSprites[1];
+		tGrid.mShadowTop = tSprites[2];
+		tGrid.mShadowBottom = tSprites[3];
+		tGrid.mLineLeft = tSprites[4];
+		tGrid.mLineRight = tSprites[5];
+		tGrid.mLineTop = tSprites[6];
+		tGrid.mLineBottom = tSprites[7];
+		Player.RunFrame();
+
+		// The 1366 x 768 screen is 1280 x 720 in the root's units: the lines stand a sixth of that from the middle.
+		Assert.Equal(new Vector3(-213f, 0f, 0f), tGrid.mLineLeft.transform.localPosition);
+		Assert.Equal(new Vector3(213f, 0f, 0f), tGrid.mLineRight.transform.localPosition);
+		Assert.Equal(new Vector3(0f, -120f, 0f), tGrid.mLineTop.transform.localPosition);
+		Assert.Equal(new Vector3(0f, 120f, 0f), tGrid.mLineBottom.transform.localPosition);
+	}
+
+	[Fact]
 	public void ThePhotoStudiosCameraModeComesOnlyWhenTheCameraPermissionIsGranted()
 	{
 		GamePhotoSceneManager tPhoto = EnterScene<GamePhotoSceneManager>(GameSceneId.Photo, ScenePrefabs2.BuildPhotoPrefab());
