@@ -175,6 +175,7 @@ public class GameData
         InitStoreProductInfos();
         InitSceneAnimFlowInfos();
 		InitSceneSignAnimInfos();
+        InitAwardSceneNpcNameInfo();
         LoadRecord();
 
 

@@ -16,6 +16,7 @@ public class StartTests : WorldTest
 		Assert.NotNull(GameMainController.SharedController);
 		Assert.Equal(GameSceneId.Main, GameMainController.SharedController.CurSceneId);
 		Assert.NotNull(Object.FindObjectOfType<GameMainSceneManager>());
+		Assert.Equal(15, GameData.SharedData.CharacterNpcNames.Count);
 		Assert.DoesNotContain(Debug.History, l => l.StartsWith("Exception:"));
 	}
 
