@@ -244,8 +244,8 @@ public class GameChangeFace:MonoBehaviour
 			// The slider position d picks a column across the palette sprite, and the row is the
 			// sprite's vertical middle. Y is flipped because the atlas sprite's y is measured from
 			// the top, while GetPixel counts from the bottom. For a sprite at x=100 with width
-			// 200, d=0.25 reads column 150.
-			int textureX = (int)(mUiSpriteData.x + mUiSpriteData.width * d);
+			// 201, d=0.25 reads column 150 and d=1 its last column, 300.
+			int textureX = (int)(mUiSpriteData.x + (mUiSpriteData.width - 1) * d);
 			int textureY = (int)(mTexture.height - (mUiSpriteData.y + mUiSpriteData.height * 0.5));
 			Color c = mTexture.GetPixel (textureX, textureY);
 			
@@ -264,7 +264,7 @@ public class GameChangeFace:MonoBehaviour
 			float lValue = UIProgressBar.current.value;
 			// Uses the same palette sampling as the hair case. One colour goes to both face and
 			// body, so the skin is uniform, and the face slider sprite shows it.
-			int lTextureX = (int)(mUiSpriteData.x + mUiSpriteData.width * lValue);
+			int lTextureX = (int)(mUiSpriteData.x + (mUiSpriteData.width - 1) * lValue);
 			int lTextureY = (int)(mTexture.height - (mUiSpriteData.y + mUiSpriteData.height * 0.5));
 			Color lColor = mTexture.GetPixel (lTextureX, lTextureY);
 			
