@@ -55,7 +55,7 @@ public class GameGesturePanel : MonoBehaviour
 			return;
 		}
 		// An icon that is already hidden is left as it is, so the layout is not restarted.
-		if(!GestureIconMaps[pGestureType].gameObject.activeInHierarchy)
+		if(!GestureIconMaps[pGestureType].gameObject.activeSelf)
 		{
 			return;
 		}
