@@ -738,7 +738,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 						} else if (GetComponent<AudioSource> ().loop) {
 								GetComponent<AudioSource> ().loop = false;
 						} else {
-								GetComponent<AudioSource> ().loop = true;
+								GetComponent<AudioSource> ().loop = pIsLooped;
 								if (!GetComponent<AudioSource> ().isPlaying && MusicIsOn)
 										GetComponent<AudioSource> ().Play ();
 						}
