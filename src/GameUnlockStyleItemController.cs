@@ -75,7 +75,7 @@ public class GameUnlockStyleItemController : MonoBehaviour
             effectObj.transform.localScale = Vector3.one;
         }
 
-        ParticleSystem unlockEffect = pIconItem.GetComponentInChildren<ParticleSystem>();
+        ParticleSystem unlockEffect = effectObj != null ? effectObj.GetComponentInChildren<ParticleSystem>() : null;
 
 		if (unlockEffect == null) {
 			Debug.LogWarning ("GameUnlockStyleItemController->DressShowUnlockEffect: unlock effect object not be set, will not show any effect.");
