@@ -185,7 +185,7 @@ public class GameMiniStoreManager : MonoBehaviour
 				lSingleProductItem = lData;
 				if (lUnlockSinglePanel == null)
 				{
-					break;
+					continue;
 				}
 				if (lSingleBundleId == lSceneBallroom)
 				{
