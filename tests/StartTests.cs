@@ -20,6 +20,22 @@ public class StartTests : WorldTest
 	}
 
 	[Fact]
+	public void WithoutTheExpansionFileTheSplashWaitsForTheDownloaderAndQuitsWhenTheAppComesBackWithoutIt()
+	{
+		Application.RegisterLevel(0, "Splash", MainLevels.BuildSplashLevel);
+		Application.LoadLevel(0);
+		Player.RunFrames(60);
+		Assert.False(Application.QuitRequested);
+
+		// The downloader's screen covers the app; its download fails and the app is back on the screen.
+		Player.SendApplicationPause(true);
+		Player.SendApplicationPause(false);
+		Player.RunFrames(30);
+		Assert.True(Application.QuitRequested);
+		Assert.Equal(0, Application.loadedLevel);
+	}
+
+	[Fact]
 	public void TheDeviceLanguagePicksTheTextsTheGameShows()
 	{
 		MainLevels.Register();

@@ -227,6 +227,12 @@ namespace RenreRia.GlobalCommon
 			}
         }
 
+        /// <summary>
+        /// Set while the expansion downloader's screen is in front; the splash clears it when the app
+        /// comes back.
+        /// </summary>
+        public static bool ExpansionDownloaderIsShown { get; set; }
+
         public static IEnumerator DownloadExpansion(System.Action<bool> pEndAction)
         {
             bool result = false;
@@ -241,14 +247,17 @@ namespace RenreRia.GlobalCommon
                     {
                         if (string.IsNullOrEmpty(GooglePlayDownloader.GetMainOBBPath(expansionFilePath)))
                         {
+                            ExpansionDownloaderIsShown = true;
                             GooglePlayDownloader.FetchOBB();
 
-                            while (string.IsNullOrEmpty(GooglePlayDownloader.GetMainOBBPath(expansionFilePath)))
+                            // The downloader's screen covers the app until the file is there or the
+                            // download has failed or been cancelled; the app's return ends the wait.
+                            while (ExpansionDownloaderIsShown && string.IsNullOrEmpty(GooglePlayDownloader.GetMainOBBPath(expansionFilePath)))
                             {
                                 yield return new WaitForSeconds(0.5f);                                
                             }
                         }
-                        result = true;
+                        result = !string.IsNullOrEmpty(GooglePlayDownloader.GetMainOBBPath(expansionFilePath));
                     }
                 }
             }
@@ -330,6 +339,14 @@ public class TallenorGlobalSplash : MonoBehaviour
     private void OnDestroy()
     {
         CleanUI();
+    }
+
+    private void OnApplicationPause(bool pPaused)
+    {
+        if (!pPaused)
+        {
+            TallenorPlatformSpecialSettings.ExpansionDownloaderIsShown = false;
+        }
     }
 
     private IEnumerator ShowSplash()
