@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using Prime31;
@@ -333,6 +334,44 @@ public class UiFrameworkTests : WorldTest
 		Assert.Equal(1, tEnds);
 		Assert.False(tGirl.RoleAnimation.isPlaying);
 		Assert.Null(GameObject.Find("anim_flow_camera_follower_0"));
+		AssertNoException();
+	}
+
+	/// <summary>A title whose UI takes two seconds to leave.</summary>
+	public class SlowLeavingTitle : GameMainSceneManager
+	{
+		protected override IEnumerator UITransition(bool pShow)
+		{
+			return pShow ? base.UITransition(true) : Leave();
+		}
+
+		private IEnumerator Leave()
+		{
+			yield return new WaitForSeconds(2f);
+			mHidedSceneElementTypes |= SceneElementType.UI;
+		}
+	}
+
+	[Fact]
+	public void ALeavingSceneIsCleanedOnlyOnceItsUiTransitionHasEnded()
+	{
+		ScenePrefabs1.Register();
+		GameObject tTitle = GameObject.CreatePrefab("scene_manager_main");
+		tTitle.AddComponent<SlowLeavingTitle>().uiRootObjectPrefab = MainLevels.BuildTitlePrefab().GetComponent<GameMainSceneManager>().uiRootObjectPrefab;
+		Resources.Register("scene_manager_main", tTitle);
+		Application.LoadLevel(1);
+		Player.RunFrames(30);
+		GameMainController tController = GameMainController.SharedController;
+		Assert.Equal(GameSceneId.Main, tController.CurSceneId);
+
+		UICamera.Click(GameObject.Find("Start"));
+		Player.RunSeconds(1.5f);
+		Assert.NotNull(GameObject.Find("Start"));
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<SlowLeavingTitle>());
+
+		Player.RunSeconds(2f);
+		Assert.Null(GameObject.Find("Start"));
+		Assert.Equal(GameSceneId.Map, tController.CurSceneId);
 		AssertNoException();
 	}
 }

@@ -87,15 +87,15 @@ namespace RenreRia.SceneManagement
 				
 				// start transition for all scene elements;
 				if (ContainElementCategory(mHidedSceneElementTypes, SceneElementType.Background)) {
-					RemoveElementCategory(mHidedSceneElementTypes, SceneElementType.Background);
+					RemoveElementCategory(ref mHidedSceneElementTypes, SceneElementType.Background);
 					StartCoroutine(BackgroundTransition(true));
 				}
 				if (ContainElementCategory(mHidedSceneElementTypes, SceneElementType.Content)) {
-					RemoveElementCategory(mHidedSceneElementTypes, SceneElementType.Content);
+					RemoveElementCategory(ref mHidedSceneElementTypes, SceneElementType.Content);
 					StartCoroutine(ContentTransition(true));
 				}
 				if (ContainElementCategory(mHidedSceneElementTypes, SceneElementType.UI)) {
-					RemoveElementCategory(mHidedSceneElementTypes, SceneElementType.UI);
+					RemoveElementCategory(ref mHidedSceneElementTypes, SceneElementType.UI);
 					StartCoroutine(UITransition(true));
 				}
 				break;
@@ -130,16 +130,16 @@ namespace RenreRia.SceneManagement
 				// start transition for all scene elements;
 				if (IsSceneRetained == false) {
 					if (ContainElementCategory(mShowedSceneElementTypes, SceneElementType.Background)) {
-						RemoveElementCategory(mShowedSceneElementTypes, SceneElementType.Background);
+						RemoveElementCategory(ref mShowedSceneElementTypes, SceneElementType.Background);
 						StartCoroutine(BackgroundTransition(false));
 					}
 					if (ContainElementCategory(mShowedSceneElementTypes, SceneElementType.Content)) {
-						RemoveElementCategory(mShowedSceneElementTypes, SceneElementType.Content);
+						RemoveElementCategory(ref mShowedSceneElementTypes, SceneElementType.Content);
 						StartCoroutine(ContentTransition(false));
 					}
 				}
 				if (ContainElementCategory(mShowedSceneElementTypes, SceneElementType.UI)) {
-					RemoveElementCategory(mShowedSceneElementTypes, SceneElementType.UI);
+					RemoveElementCategory(ref mShowedSceneElementTypes, SceneElementType.UI);
 					StartCoroutine(UITransition(false));
 				}
 				break;
@@ -167,6 +167,7 @@ namespace RenreRia.SceneManagement
 			if (mMainController == null) {
 				Debug.LogError(GetType() + "(" + name + ")->Init: I need a Main Controller!!");
 				Destroy(this);
+				return;
 			}
 			
 			InitSceneElementTypes();
@@ -179,7 +180,11 @@ namespace RenreRia.SceneManagement
 		}
 		
 		protected virtual void Clean() {
-			if (mSceneStatus != SceneStatus.SceneEnd)
+			if (mSceneStatus == SceneStatus.ScenePlay) {
+				UnregisterTouchEvents();
+			}
+			// before InitScene nothing of the scene is set up, nor are the roots' defaults recorded;
+			if (mSceneStatus > SceneStatus.SceneInit && mSceneStatus != SceneStatus.SceneEnd)
 			{
 				IsSceneRetained = false;
 				CleanScene();
@@ -204,7 +209,7 @@ namespace RenreRia.SceneManagement
 			return ((pTypes & pSpecialCategory) == pSpecialCategory);
 		}
 		
-		protected void RemoveElementCategory(SceneElementType pTypes, SceneElementType pSpecialCategory) {
+		protected void RemoveElementCategory(ref SceneElementType pTypes, SceneElementType pSpecialCategory) {
 			pTypes &= ~pSpecialCategory;
 		}
 		
@@ -332,7 +337,7 @@ namespace RenreRia.SceneManagement
 				Destroy(mUiRootTrans.gameObject);
 				mUiRootTrans = null;
 			}
-			RemoveElementCategory(mOwnedSceneElementTypes, SceneElementType.UI);
+			RemoveElementCategory(ref mOwnedSceneElementTypes, SceneElementType.UI);
 		}
 		
 		protected virtual IEnumerator UITransition(bool pShow) {
@@ -351,7 +356,7 @@ namespace RenreRia.SceneManagement
 		}
 
 		protected virtual void CleanContent() {
-			RemoveElementCategory(mOwnedSceneElementTypes, SceneElementType.Content);
+			RemoveElementCategory(ref mOwnedSceneElementTypes, SceneElementType.Content);
 		}
 
 		// use this function to make sure, transition effection happens after content being initialized;
@@ -377,7 +382,7 @@ namespace RenreRia.SceneManagement
 			if (mBackgroundRootTrans != null) {
 				mBackgroundRootTrans.GetComponent<Collider>().enabled = false;
 			}
-			RemoveElementCategory(mOwnedSceneElementTypes, SceneElementType.Background);
+			RemoveElementCategory(ref mOwnedSceneElementTypes, SceneElementType.Background);
 		}
 
 		protected virtual IEnumerator BackgroundTransition(bool pShow) {
