@@ -337,6 +337,65 @@ public class UiFrameworkTests : WorldTest
 		AssertNoException();
 	}
 
+	[Fact]
+	public void AClipPlaysEveryEntryItPicksAndTheNextClipKeepsItsAnimation()
+	{
+		TallenorAnimationFlowRole tGirl = NewRole("girl", "carpetShow_001", 1f, "carpetPOSS_006", 1f, "carpetWave", 1f);
+		NewPath("focus", new Vector3(0f, 1f, 0f), new Vector3(0f, 1f, 5f));
+		NewPath("rig", new Vector3(0f, 2f, -5f), new Vector3(5f, 2f, -5f));
+		Camera tCamera = MainLevels.Child(new GameObject("camera parent"), "Main Camera").AddComponent<Camera>();
+		TallenorSceneRoleAnimationFlowController tFlow = new GameObject("scene").AddComponent<TallenorSceneRoleAnimationFlowController>();
+		int tEnds = 0;
+		List<bool> tClipChanges = new List<bool>();
+		TallenorSceneRoleAnimFlowFollowInfoBase[] tRig = { new TallenorSceneRoleAnimFlowFollowInfoByPath("rig") };
+
+		// The first two clips pick their one entry twice: one focus follows the girl, the other a path.
+		InFrame(() => tFlow.AnimFlowPlay(new[] { tGirl }, tCamera, new[] {
+			new TallenorSceneRoleAnimFlowClipInfo(new[] { new TallenorSceneRoleAnimClipInfo(new[] { "carpetShow_001" }, new TallenorSceneRoleAnimFlowFollowInfoByRole("girl", "Bip01", Vector3.zero), 1f) }, tRig, 2, 2),
+			new TallenorSceneRoleAnimFlowClipInfo(new[] { new TallenorSceneRoleAnimClipInfo(new[] { "carpetPOSS_006" }, new TallenorSceneRoleAnimFlowFollowInfoByPath("focus"), 1f) }, tRig, 2, 2),
+			Clip("carpetWave", null, tRig[0]),
+		}, false, false, () => tEnds++, tClipChanges.Add));
+
+		Player.RunSeconds(1.5f);
+		Assert.True(tGirl.RoleAnimation.IsPlaying("carpetShow_001"));
+		Assert.Single(tClipChanges);
+		Player.RunSeconds(2f);
+		Assert.True(tGirl.RoleAnimation.IsPlaying("carpetPOSS_006"));
+		Assert.Equal(2, tClipChanges.Count);
+
+		// The second clip's coroutine ends with its clip and leaves the third clip's animation playing.
+		Player.RunSeconds(1f);
+		Assert.True(tGirl.RoleAnimation.IsPlaying("carpetWave"));
+		Assert.Equal(3, tClipChanges.Count);
+		Player.RunSeconds(1f);
+		Assert.Equal(1, tEnds);
+		AssertNoException();
+	}
+
+	[Fact]
+	public void ARigFollowsTheBoneItNamesAndACameraWithoutParentOutlastsTheFlow()
+	{
+		TallenorAnimationFlowRole tGirl = NewRole("girl", "carpetShow_001", 1f);
+		Transform tHand = MainLevels.Child(tGirl.RoleBone.gameObject, "Bip01 R Hand").transform;
+		tHand.localPosition = new Vector3(0.5f, 1.2f, 0f);
+		NewPath("focus", new Vector3(0f, 1f, 0f), new Vector3(0f, 1f, 5f));
+		Camera tCamera = new GameObject("Main Camera").AddComponent<Camera>();
+		TallenorSceneRoleAnimationFlowController tFlow = new GameObject("scene").AddComponent<TallenorSceneRoleAnimationFlowController>();
+		int tEnds = 0;
+		InFrame(() => tFlow.AnimFlowPlay(new[] { tGirl }, tCamera, new[] {
+			Clip("carpetShow_001", null, new TallenorSceneRoleAnimFlowFollowInfoByRole("girl", "Bip01 R Hand", new Vector3(0f, 0f, -2f), false)),
+		}, false, false, () => tEnds++, null));
+
+		Player.RunSeconds(0.5f);
+		Assert.Equal(tHand.position + new Vector3(0f, 0f, -2f), tCamera.transform.position);
+
+		Player.RunSeconds(1f);
+		Assert.Equal(1, tEnds);
+		Assert.NotNull(GameObject.Find("Main Camera"));
+		Assert.Null(tCamera.transform.parent);
+		AssertNoException();
+	}
+
 	/// <summary>A title whose UI takes two seconds to leave.</summary>
 	public class SlowLeavingTitle : GameMainSceneManager
 	{

@@ -7,7 +7,7 @@
  * at the focus object. The focus object's completion callback, OnAnimFlowFocusFollowCompleted,
  * stops the rigs, restores the camera's parent and moves on to the next clip; after the last clip
  * the end action runs. All coroutines share mAnimFlowIsRunning and mAnimFlowIsPaused and poll them
- * every frame to exit or to freeze their timers.
+ * every frame to exit or to freeze their timers; they also exit once the clip they belong to is over.
  */
 using UnityEngine;
 using System;
@@ -302,8 +302,10 @@ namespace RenreRia.GlobalCommon
             // --- switch to one of the camera followers ---
             mCurrVisibleCameraIndex = UnityEngine.Random.Range(0, mCameraFollowers.Count);
             // A random rig gets the camera at the start of every clip. Random.Range with int
-            // bounds excludes the maximum, so the index runs from 0 to Count - 1.
-            AnimFlowAttachCameraToFollower(mCameraFollowers[mCurrVisibleCameraIndex]);
+            // bounds excludes the maximum, so the index runs from 0 to Count - 1. A clip without
+            // rigs leaves the camera where it is.
+            if (mCameraFollowers.Count > 0)
+                AnimFlowAttachCameraToFollower(mCameraFollowers[mCurrVisibleCameraIndex]);
 
             // The flag tells listeners whether switching views can change anything during this
             // clip.
@@ -340,6 +342,7 @@ namespace RenreRia.GlobalCommon
         /// </summary>
         private IEnumerator AnimFlowPlayRoleAnimations(Animation[] pRoleAnims, GameObject pFocusFollower, TallenorSceneRoleAnimClipInfo[] pAnimInfos, bool pEasingOnStart, bool pEasingOnEnd)
         {
+            int clipIndex = mCurrAnimFlowClipIndex;
             for (int i = 0; i < pAnimInfos.Length; ++i)
             {
                 mCurrRoleAnimNames = pAnimInfos[i].Animations;
@@ -358,9 +361,9 @@ namespace RenreRia.GlobalCommon
                     }
                 }
 
-                // Completion of the focus object's follow is what calls
+                // Completion of the last entry's focus follow is what calls
                 // OnAnimFlowFocusFollowCompleted, and so moves the flow on to the next clip.
-                AnimFlowLaunchFollower(pFocusFollower, pAnimInfos[i].FocusFollowInfo, animLength, null, "OnAnimFlowFocusFollowCompleted");
+                AnimFlowLaunchFollower(pFocusFollower, pAnimInfos[i].FocusFollowInfo, animLength, null, i == pAnimInfos.Length - 1 ? "OnAnimFlowFocusFollowCompleted" : null);
 
                 float time = 0f;
                 if (pEasingOnStart && i == 0)
@@ -373,9 +376,9 @@ namespace RenreRia.GlobalCommon
                 while (time < animLength)
                 {
                     yield return new WaitForEndOfFrame();
-                    // Leaves the coroutine at once when the running flag is false, which skips the
-                    // stop step below.
-                    if (!mAnimFlowIsRunning)
+                    // Leaves the coroutine at once when the running flag is false or the next clip
+                    // has started, which skips the stop step below.
+                    if (!mAnimFlowIsRunning || clipIndex != mCurrAnimFlowClipIndex)
                         yield break;
 
                     if (!mAnimFlowIsPaused)
@@ -420,7 +423,8 @@ namespace RenreRia.GlobalCommon
         /// Shared end-of-clip handler, reached through the focus follow's oncomplete or
         /// SendMessage, and also from AnimFlowStop. It stops the rig tweens, clears the run state
         /// and returns the camera to its saved parent before advancing. Rig coroutines that follow
-        /// a role exit by themselves once they see the running flag false.
+        /// a role exit by themselves once they see the running flag false or the clip index moved
+        /// on.
         /// </summary>
         private void OnAnimFlowFocusFollowCompleted()
         {
@@ -431,7 +435,7 @@ namespace RenreRia.GlobalCommon
             }
 
             mAnimFlowIsRunning = false;
-            if (mCamera != null && mCameraOriginParent != null)
+            if (mCamera != null)
                 mCamera.transform.parent = mCameraOriginParent;
             mCurrVisibleCameraIndex = -1;
             mCurrRoleAnimNames = null;
@@ -487,13 +491,15 @@ namespace RenreRia.GlobalCommon
                     // Roles are matched by GameObject name, and the first match wins.
                     if (roleObj.name == followInfo.FollowRole)
                     {
-                        pFollower.transform.position = role.RoleBone.position;
+                        // The named bone under the role, or its root bone when none has that name.
+                        Transform followBone = Array.Find(roleObj.GetComponentsInChildren<Transform>(true), trans => trans.name == followInfo.FollowBone) ?? role.RoleBone;
+                        pFollower.transform.position = followBone.position;
                         if (pLookTarget != null)
                         {
                             pFollower.transform.LookAt(pLookTarget);
                         }
 
-                        StartCoroutine(AnimFlowLaunchRoleFollower(pFollower, role.RoleBone, followInfo.FollowOffset, followInfo.IsLocal, pFollowDuration, pLookTarget, pOnEndCallback));
+                        StartCoroutine(AnimFlowLaunchRoleFollower(pFollower, followBone, followInfo.FollowOffset, followInfo.IsLocal, pFollowDuration, pLookTarget, pOnEndCallback));
                         break;
                     }
                 }
@@ -508,6 +514,7 @@ namespace RenreRia.GlobalCommon
         /// </summary>
         private IEnumerator AnimFlowLaunchRoleFollower(GameObject pFollower, Transform pRoleBone, Vector3 pOffset, bool pIsLocal, float pFollowDuration, Transform pLookTarget, string pOnEndCallback)
         {
+            int clipIndex = mCurrAnimFlowClipIndex;
             Transform followerTrans = pFollower.transform;
             if (pIsLocal)
             {
@@ -530,7 +537,7 @@ namespace RenreRia.GlobalCommon
             while (time < pFollowDuration)
             {
                 yield return new WaitForEndOfFrame();
-                if (!mAnimFlowIsRunning)
+                if (!mAnimFlowIsRunning || clipIndex != mCurrAnimFlowClipIndex)
                     yield break;
 
                 if (!mAnimFlowIsPaused)
@@ -760,6 +767,7 @@ namespace RenreRia.GlobalCommon
     {
         #region members...
         private string mFollowRole = null;
+        private string mFollowBone = null;
         private Vector3 mFollowOffset = Vector3.zero;
         private bool mIsLocal = false;
         #endregion
@@ -772,6 +780,7 @@ namespace RenreRia.GlobalCommon
         public TallenorSceneRoleAnimFlowFollowInfoByRole(string pFollowRole, string pFollowBone, Vector3 pFollowOffset, bool pIsLocal = true)
         {
             mFollowRole = pFollowRole;
+            mFollowBone = pFollowBone;
             mFollowOffset = pFollowOffset;
             mIsLocal = pIsLocal;
         }
@@ -779,6 +788,7 @@ namespace RenreRia.GlobalCommon
 
         #region properties...
         public string FollowRole { get { return mFollowRole; } }
+        public string FollowBone { get { return mFollowBone; } }
         public Vector3 FollowOffset { get { return mFollowOffset; } }
         public bool IsLocal { get { return mIsLocal; } }
         #endregion
