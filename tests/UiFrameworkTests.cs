@@ -433,6 +433,43 @@ public class UiFrameworkTests : WorldTest
 		Assert.Equal(GameSceneId.Map, tController.CurSceneId);
 		AssertNoException();
 	}
+
+	[Fact]
+	public void FrameButtonsWithoutDataKeepTheirFrameAndOneWithOnlyAFrameTakesADepth()
+	{
+		GameObject tButton = new GameObject("button");
+		UISprite tFrame = tButton.AddComponent<UISprite>();
+		tFrame.spriteName = "frame_normal";
+		tButton.AddComponent<TallenorUIFrameSpriteButton>();
+		MainLevels.Child(tButton, "icon").AddComponent<UISprite>().spriteName = "icon";
+		GameObject tIconOnly = new GameObject("icon only");
+		MainLevels.Child(tIconOnly, "icon").AddComponent<UISprite>().spriteName = "icon";
+		tIconOnly.AddComponent<TallenorUIFrameSpriteButton>();
+		GameObject tFrameOnly = new GameObject("frame only");
+		UISprite tOnlyFrame = tFrameOnly.AddComponent<UISprite>();
+		TallenorUIFrameSpriteButton tFrameOnlyButton = tFrameOnly.AddComponent<TallenorUIFrameSpriteButton>();
+		Player.RunFrame();
+
+		Assert.Equal("frame_normal", tFrame.spriteName);
+		tFrameOnlyButton.Depth = 4;
+		Assert.Equal(4, tOnlyFrame.depth);
+		AssertNoException();
+	}
+
+	[Fact]
+	public void PickingSkipsTheLayersOutsideTheGivenMask()
+	{
+		Camera tCamera = new GameObject("camera").AddComponent<Camera>();
+		GameObject tNear = new GameObject("near") { layer = 8 };
+		tNear.AddComponent<BoxCollider>();
+		tNear.transform.position = new Vector3(0f, 0f, 5f);
+		GameObject tFar = new GameObject("far");
+		tFar.AddComponent<BoxCollider>();
+		tFar.transform.position = new Vector3(0f, 0f, 10f);
+
+		Assert.Same(tFar, TallenorGlobalDefs.PickObject(tCamera, new Vector2(Screen.width / 2f, Screen.height / 2f), ~(1 << 8)));
+		Assert.Same(tFar, TallenorGlobalDefs.PickObjectFromViewport(tCamera, new Vector2(0.5f, 0.5f), ~(1 << 8)));
+	}
 }
 
 /// <summary>Makes one call from its first Update.</summary>

@@ -44,7 +44,7 @@ namespace RenreRia.GlobalCommon
         {
             var ray = pCamera.ScreenPointToRay(pScreenPos);
             RaycastHit hitInfo;
-            if (Physics.Raycast(ray, out hitInfo, Mathf.Infinity, pCamera.cullingMask))
+            if (Physics.Raycast(ray, out hitInfo, Mathf.Infinity, layerMask))
             {
                 return hitInfo.collider.gameObject;
             }
@@ -62,7 +62,7 @@ namespace RenreRia.GlobalCommon
         {
             var ray = pCamera.ViewportPointToRay(pViewportPos);
             RaycastHit hitInfo;
-            if (Physics.Raycast(ray, out hitInfo, Mathf.Infinity, pCamera.cullingMask))
+            if (Physics.Raycast(ray, out hitInfo, Mathf.Infinity, layerMask))
             {
                 return hitInfo.collider.gameObject;
             }

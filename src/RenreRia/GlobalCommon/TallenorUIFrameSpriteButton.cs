@@ -52,7 +52,10 @@ namespace RenreRia.GlobalCommon
                 if (FrameTarget != null)
                 {
                     FrameTarget.depth = value;
-                    Target.depth = value + 1;
+                    if (Target != null)
+                    {
+                        Target.depth = value + 1;
+                    }
                 }
             }
         }
@@ -63,10 +66,13 @@ namespace RenreRia.GlobalCommon
 
             if (contentData == null)
             {
-                contentData = new TallenorUIFrameSpriteButtonData(Target != null ? Target.spriteName : string.Empty, string.Empty, string.Empty);
+                contentData = new TallenorUIFrameSpriteButtonData(Target != null ? Target.spriteName : string.Empty, FrameTarget != null ? FrameTarget.spriteName : string.Empty, string.Empty);
             }
 
-            FrameTarget.spriteName = contentData.frameNormalSprite;
+            if (FrameTarget != null)
+            {
+                FrameTarget.spriteName = contentData.frameNormalSprite;
+            }
 
             Pressed = mIsPressed;
         }

@@ -265,7 +265,7 @@ namespace RenreRia.GlobalCommon
 		}
 	}
 
-	[AddComponentMenu("RenreRia/Global Common/UI/Sprite Button")]
+	[AddComponentMenu("RenreRia/Global Common/UI/Sprite Button (String ID)")]
 	public class TallenorUISpriteButtonWithStringID : TallenorUISpriteButton, ITallenorUIStringIdentifier
 	{
 		public string stringId;
@@ -288,7 +288,7 @@ namespace RenreRia.GlobalCommon
 		}
 	}
 
-	[AddComponentMenu("RenreRia/Global Common/UI/Sprite Button")]
+	[AddComponentMenu("RenreRia/Global Common/UI/Sprite Button - Switch (String ID)")]
 	public class TallenorUISwitchSpriteButtonWithStringID : TallenorUISwitchSpriteButton, ITallenorUIStringIdentifier
 	{
 		public string stringId;
