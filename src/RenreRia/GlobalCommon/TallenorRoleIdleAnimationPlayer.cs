@@ -351,8 +351,12 @@ namespace RenreRia.GlobalCommon
 		void OnDestroy () 
 		{
 			// Effects are destroyed at once because a fade-out coroutine would stop along with
-			// this component.
+			// this component; so are the detached ones still fading out.
 			CleanAppendObjectFromTargets (true);
+			foreach (GameObject fadingObj in mFadingObjects)
+			{
+				Destroy(fadingObj);
+			}
 		}
 		
         void Update () 
@@ -670,9 +674,8 @@ namespace RenreRia.GlobalCommon
 										, typeof(GameObject)) as GameObject;
 				if (appendObj == null)
 				{
-					// A missing resource also ends the loop, so the entries after it are not added
-					// either.
-					break;
+					// A missing resource is skipped; the entries after it are still added.
+					continue;
 				}
 				
 				// AppendTargets maps an Animation object's name to bone names. One copy of the
@@ -755,6 +758,7 @@ namespace RenreRia.GlobalCommon
 				// Detached so the effect stays in place and is not hidden or destroyed along with
 				// its bone.
 				pGo.transform.parent = null;
+				mFadingObjects.Add(pGo);
 				
 				foreach(ParticleSystem parSys in goParticleSystems)
 				{
@@ -781,6 +785,7 @@ namespace RenreRia.GlobalCommon
 				}
 			}
 			
+			mFadingObjects.Remove(pGo);
 			Destroy(pGo);
 		}
 		
@@ -807,6 +812,10 @@ namespace RenreRia.GlobalCommon
 		/// Effect instances spawned for the current clip; null when there are none.
 		/// </summary>
 		private List<GameObject> mAppendedObjects;
+		/// <summary>
+		/// Detached effects whose fade-out coroutine is still running.
+		/// </summary>
+		private List<GameObject> mFadingObjects = new List<GameObject>();
 	}
 	#endregion
 }

@@ -69,7 +69,11 @@ namespace RenreRia.GlobalCommon
 					// Example: the starting offset y is -1; the root rises by 1, so the current
 					// offset is -2 and the scale becomes |-1/-2| = 0.5, shrinking the shadow as
 					// the root rises.
-					transform.localScale = Vector3.one * Mathf.Abs(mShadowOffsetPos.y / objPosYOffset);
+					// At the shadow's own height there is no ratio, so the scale is kept.
+					if (objPosYOffset != 0f)
+					{
+						transform.localScale = Vector3.one * Mathf.Abs(mShadowOffsetPos.y / objPosYOffset);
+					}
 					
 					// The shadow keeps its own height; only x and z follow the root.
 					shadowPos.y = transform.localPosition.y;
