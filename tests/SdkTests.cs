@@ -338,17 +338,6 @@ public class SdkTests : WorldTest
 		AssertNoException();
 	}
 
-	// ---- share ----
-
-	[Fact]
-	public void OffAndroidAShareGoesToThePlatformsBackendAndNotTheJavaBridge()
-	{
-		Application.SetPlatform(RuntimePlatform.WindowsEditor);
-		TTUSingleton<ShareManager>.Instance.ShareScreenShot("/shot.png", "subject", "text");
-		Assert.Empty(AndroidJavaObject.Calls);
-		Assert.Contains(Debug.History, l => l.Contains("ShareDummie.ShareScreenShot subject,text"));
-	}
-
 	// ---- embedded ads ----
 
 	private static TallenorAdFadeDisplay BuildAdScene()

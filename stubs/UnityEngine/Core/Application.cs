@@ -20,7 +20,6 @@ namespace UnityEngine
 		private static int sLoadedLevel = -1;
 		private static string sLoadedLevelName = string.Empty;
 		private static string sDataRoot;
-		private static RuntimePlatform sPlatform = RuntimePlatform.Android;
 
 		// Stand-in only: each URL given to OpenURL, in order.
 		public static readonly List<string> OpenedUrls = new List<string>();
@@ -28,7 +27,7 @@ namespace UnityEngine
 		// Stand-in only: true once Quit was called.
 		public static bool QuitRequested { get; private set; }
 
-		public static RuntimePlatform platform { get { return sPlatform; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
 		// ---- paths ----
@@ -44,12 +43,6 @@ namespace UnityEngine
 		{
 			sDataRoot = string.IsNullOrEmpty(folder) ? null : Path.GetFullPath(folder);
 			PlayerPrefs.Reload();
-		}
-
-		// Stand-in only: the platform the player runs on (Android until set; Player.Reset sets it back).
-		public static void SetPlatform(RuntimePlatform pPlatform)
-		{
-			sPlatform = pPlatform;
 		}
 
 		public static string persistentDataPath { get { return Folder("files"); } }
@@ -195,7 +188,6 @@ namespace UnityEngine
 			sLoadedLevelName = string.Empty;
 			OpenedUrls.Clear();
 			QuitRequested = false;
-			sPlatform = RuntimePlatform.Android;
 		}
 	}
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
 
 		internal Transform() { }
 
-
 		// ---- local values ----
 
 		public Vector3 localPosition
