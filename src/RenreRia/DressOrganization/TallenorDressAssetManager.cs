@@ -906,16 +906,16 @@ public class TallenorDressAssetManager
             return;
         }
 
-        int iY = pItemId / 8;
-        if (pStylePackInfo.itemNewFlags.Length <= iY) {
+        int flagIndex = pItemId / 8;
+        if (pStylePackInfo.itemNewFlags.Length <= flagIndex) {
             return;
         }
 
-        byte flag = (byte)(1 << (pItemId % 8));
-        if ((pStylePackInfo.itemNewFlags[iY] & flag) == 0) {
+        byte itemFlag = (byte)(1 << (pItemId % 8));
+        if ((pStylePackInfo.itemNewFlags[flagIndex] & itemFlag) == 0) {
             return;
         }
-        pStylePackInfo.itemNewFlags[iY] &= (byte)(byte.MaxValue ^ flag);
+        pStylePackInfo.itemNewFlags[flagIndex] &= (byte)(byte.MaxValue ^ itemFlag);
 
         DressStylePackSaveItemNewUnlockFlags(pStylePackInfo);
     }
