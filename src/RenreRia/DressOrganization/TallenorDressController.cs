@@ -1283,11 +1283,11 @@ namespace RenreRia.DressOrganization
 				
                 for(int i = 0; i < pItemData.linkedAssetItemInfo.OffsetLinkAsset.Length; i++)
                 {
-                    string oA = pItemData.linkedAssetItemInfo.OffsetLinkAsset[i];
+                    string tLinkAssetName = pItemData.linkedAssetItemInfo.OffsetLinkAsset[i];
 					
 					foreach(KeyValuePair<String, TallenorDressStyleCategoryItemData> tEntry in mCurrStyleItemDatas)
 					{
-						if(oA == tEntry.Value.linkedAssetItemInfo.name)
+						if(tLinkAssetName == tEntry.Value.linkedAssetItemInfo.name)
 						{
 							mDressedSytleItemLinkedRenderers[pItemData.itemInfo.name].material.SetVector("_PosOffset", pItemData.linkedAssetItemInfo.Offsets[i]);
 							
@@ -1307,17 +1307,17 @@ namespace RenreRia.DressOrganization
 				{
 					foreach(KeyValuePair<String, TallenorDressStyleCategoryItemData> tEntry in mCurrStyleItemDatas)
 					{
-						TallenorDressStyleCategoryItemData oItemData = tEntry.Value;
+						TallenorDressStyleCategoryItemData tOtherItemData = tEntry.Value;
 						
-						if(oItemData.linkedAssetItemInfo.OffsetLinkAsset != null)
+						if(tOtherItemData.linkedAssetItemInfo.OffsetLinkAsset != null)
 						{
-		                    for(int i = 0; i < oItemData.linkedAssetItemInfo.OffsetLinkAsset.Length; i++)
+		                    for(int i = 0; i < tOtherItemData.linkedAssetItemInfo.OffsetLinkAsset.Length; i++)
 		                    {
-		                        String oA = oItemData.linkedAssetItemInfo.OffsetLinkAsset[i];
+		                        String tLinkAssetName = tOtherItemData.linkedAssetItemInfo.OffsetLinkAsset[i];
 						
-								if(oA == pItemData.linkedAssetItemInfo.name )
+								if(tLinkAssetName == pItemData.linkedAssetItemInfo.name )
 								{
-									mDressedSytleItemLinkedRenderers[oItemData.itemInfo.name].material.SetVector("_PosOffset", oItemData.linkedAssetItemInfo.Offsets[i]);
+									mDressedSytleItemLinkedRenderers[tOtherItemData.itemInfo.name].material.SetVector("_PosOffset", tOtherItemData.linkedAssetItemInfo.Offsets[i]);
 									
 									tIsFind = true;
 									
