@@ -50,7 +50,7 @@ public class DressCharacterData
                 tRootBoneTrans = pCharacterTrans;
             }
 
-            GameObject tShadowObj = (GameObject)Object.Instantiate(pShadowPrefab);
+            GameObject tShadowObj = Object.Instantiate(pShadowPrefab);
             tShadowObj.transform.parent = (tRootBoneTrans.parent != null) ? tRootBoneTrans.parent : pCharacterTrans;
             tShadowObj.transform.localPosition = pShadowPrefab.transform.localPosition;
             tShadowObj.transform.localRotation = pShadowPrefab.transform.localRotation;

@@ -1792,7 +1792,7 @@ namespace RenreRia.DressOrganization
 				}
 			}
 			
-			GameObject tObj = Instantiate(DressLightEffectObjectPrefab) as GameObject;
+			GameObject tObj = Instantiate(DressLightEffectObjectPrefab);
 			
 			if(tObj != null)
 			{
