@@ -1543,7 +1543,7 @@ namespace RenreRia.DressOrganization
 		{
 			TallenorDressSlotItemInfo lInfo = new TallenorDressSlotItemInfo();
 			lInfo.slotMaskCode = 0;
-			lInfo.slotLayerMaskCodes = new byte[32]; // For slot layer codes, default is enough.
+			lInfo.slotLayerMaskCodes = new byte[TallenorDressSlotItemInfo.SlotCount]; // For slot layer codes, default is enough.
 			
 			if(pUICategoryData == null)
 			{

@@ -12,7 +12,7 @@ namespace RenreRia.DressOrganization
 [Serializable]
 public class TallenorDressSlotItemInfo
 {
-    private const int SlotCount = 32;
+    public const int SlotCount = 32;
 
     public string name;
     public int slotMaskCode;
