@@ -2053,12 +2053,12 @@ namespace RenreRia.DressOrganization
 		/// Currs the style item data.
 		/// </summary>
 		/// <returns>The style item data.</returns>
-		/// <param name="itemName">Item name.</param>
-		public TallenorDressStyleCategoryItemData CurrStyleItemData(String itemName)
+		/// <param name="pItemName">P item name.</param>
+		public TallenorDressStyleCategoryItemData CurrStyleItemData(String pItemName)
 		{
-			if(mCurrStyleItemDatas.ContainsKey(itemName))
+			if(mCurrStyleItemDatas.ContainsKey(pItemName))
 			{
-				return mCurrStyleItemDatas[itemName];
+				return mCurrStyleItemDatas[pItemName];
 			}
 			
 			return null;
