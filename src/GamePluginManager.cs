@@ -103,8 +103,8 @@ public class GamePluginManager : MonoBehaviour
 		
 		Debug.LogWarning("SystemInfo.operatingSystem is:" + SystemInfo.operatingSystem);
 		int tMajorNum = 0;
-		string tTemp = SystemInfo.operatingSystem.Replace("Android OS ", string.Empty);
-		int.TryParse(tTemp.Split('.', ' ')[0], out tMajorNum);
+		string tOsVersion = SystemInfo.operatingSystem.Replace("Android OS ", string.Empty);
+		int.TryParse(tOsVersion.Split('.', ' ')[0], out tMajorNum);
 		if (tMajorNum >= 4)
 		{
 			//-> TTS
@@ -858,25 +858,25 @@ public class GamePluginManager : MonoBehaviour
 		mProcessResult = ProcessResult.None;
 		mProcessResultInfo = string.Empty;
 		
-		bool res = EtceteraAndroid.saveImageToGallery(pImagePath, Path.GetFileNameWithoutExtension(pImagePath));
+		bool tIsSaved = EtceteraAndroid.saveImageToGallery(pImagePath, Path.GetFileNameWithoutExtension(pImagePath));
 		
 		//-> Wait a Frame
         yield return null;
         
-        mProcessResult = res ? ProcessResult.ProcessSucceed : ProcessResult.ProcessFailed;
+        mProcessResult = tIsSaved ? ProcessResult.ProcessSucceed : ProcessResult.ProcessFailed;
 		
-		string msg = string.Empty;
+		string tMessage = string.Empty;
 		
 		if (mProcessResult == ProcessResult.ProcessSucceed)
 		{
-			msg = Localization.Get("txt_prompt_info_share_photo_album_succeed");
+			tMessage = Localization.Get("txt_prompt_info_share_photo_album_succeed");
 		}
 		else
 		{
-			msg = Localization.Get("txt_prompt_info_share_photo_album_failed") + "\n" + mProcessResultInfo;
+			tMessage = Localization.Get("txt_prompt_info_share_photo_album_failed") + "\n" + mProcessResultInfo;
 		}
 		
-		ShowPromptMessage(msg, 1.5f);
+		ShowPromptMessage(tMessage, 1.5f);
 	}
     
     public IEnumerator PhotoAlbumPickImage(Vector2 pPosition, Action<TallenorTextureRefData> pPhotoAlbumImagePicked)
