@@ -39,7 +39,7 @@ public class TallenorAdRewardController : MonoBehaviour{
 
 	private IPsdkRewardedAds _rewardedAdsService;
 	private IPsdkLocationManagerService _locationManager;
-	private bool _logMgrVisible=false;
+	private bool _locationViewVisible=false;
 	private IPsdkAnalytics analyticsService = null;
 	private IPsdkAppsFlyer appFlyerService=null;
 
@@ -67,8 +67,8 @@ public class TallenorAdRewardController : MonoBehaviour{
         {
             mIsAdPlaying = true;
 
-            bool pIsMusicOn = mGameMainController.MusicIsOn;
-            if (pIsMusicOn)
+            bool isMusicOn = mGameMainController.MusicIsOn;
+            if (isMusicOn)
             {
                 mGameMainController.MusicIsOn = false;
             }
@@ -80,7 +80,7 @@ public class TallenorAdRewardController : MonoBehaviour{
                 yield return new WaitForEndOfFrame();
             }
 
-            mGameMainController.MusicIsOn = pIsMusicOn;
+            mGameMainController.MusicIsOn = isMusicOn;
 
             while (!mResultNotified)
             {
@@ -466,13 +466,13 @@ public class TallenorAdRewardController : MonoBehaviour{
 
     public void OnShown(string location, long attributes)
     {
-        _logMgrVisible = true;
+        _locationViewVisible = true;
         Debug.Log("AppShelf : UnityLocationMgrDelegate::OnShown " + location);
     }
 
     public void OnClosed(string location, long attributes)
     {
-        _logMgrVisible = false;
+        _locationViewVisible = false;
         Debug.Log("AppShelf : UnityLocationMgrDelegate::OnClosed " + location);
         if (location == kInterstitialKey)
         {
@@ -482,8 +482,8 @@ public class TallenorAdRewardController : MonoBehaviour{
 
         if (location == kSessionStartKey)
         {
-            UICamera[] allObjects = FindObjectsOfType<UICamera>();
-            foreach (var uiCamera in allObjects)
+            UICamera[] allUICameras = FindObjectsOfType<UICamera>();
+            foreach (var uiCamera in allUICameras)
             {
                 uiCamera.useTouch = true;
                 uiCamera.useMouse = true;
@@ -525,20 +525,20 @@ public class TallenorAdRewardController : MonoBehaviour{
 	/// <summary>
 	/// Raises the appLifeCycle resume event.
 	/// </summary>
-	/// <param name="rs">Rs.</param>
-	private void onPsdkResumeEvent(AppLifeCycleResumeState rs)
+	/// <param name="resumeState">The state the app resumed in.</param>
+	private void onPsdkResumeEvent(AppLifeCycleResumeState resumeState)
 	{
-		Debug.Log ("PSDK resumed with state: " + rs);
+		Debug.Log ("PSDK resumed with state: " + resumeState);
 		PSDKMgr.Instance.AppIsReady ();
-        Debug.LogWarning("PSDK resumed with state1: " + rs);
+        Debug.LogWarning("PSDK resumed with state1: " + resumeState);
 
-		if (rs == AppLifeCycleResumeState.ALCRS_NEW_SESSION ||
-            rs == AppLifeCycleResumeState.ALCRS_RESTART_APP)
+		if (resumeState == AppLifeCycleResumeState.ALCRS_NEW_SESSION ||
+            resumeState == AppLifeCycleResumeState.ALCRS_RESTART_APP)
 		{
-            Debug.LogWarning("PSDK resumed with state2: " + rs);
+            Debug.LogWarning("PSDK resumed with state2: " + resumeState);
             if (GameData.SharedData.AdsIsRemoved==false)
             {
-                Debug.LogWarning("PSDK resumed with state3: " + rs);
+                Debug.LogWarning("PSDK resumed with state3: " + resumeState);
             }
 		}
 	}
