@@ -341,7 +341,7 @@ public class TallenorAdRewardController : MonoBehaviour{
 
 
     //------------------------- CROSS PROMOTION INTERSTITIAL --------------------
-    public void AppShelfShow(string location = "moreApps")
+    public void AppShelfShow(string location = kMoreAppsKey)
     {
 		IPsdkLocationManagerService mng = PSDKMgr.Instance.GetLocationManagerService ();
 		if (mng == null) {
@@ -367,7 +367,7 @@ public class TallenorAdRewardController : MonoBehaviour{
         }
     }
 
-    public bool InterstitialShow(string location = "sceneTransitions")
+    public bool InterstitialShow(string location = kInterstitialKey)
     {
         if (GameData.SharedData.AdsIsRemoved)
         {
@@ -410,7 +410,7 @@ public class TallenorAdRewardController : MonoBehaviour{
 
     }
 
-	public bool AppShelfLocationIsReady(string location = "moreApps")
+	public bool AppShelfLocationIsReady(string location = kMoreAppsKey)
 	{
 		if (_locationManager == null){
 			Debug.LogError("Null -- appShelf");
