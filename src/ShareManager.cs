@@ -77,7 +77,7 @@ public enum DiffusionPlatform
     Vimeo    = 0x1000,
     
     /**
-     The item will be shared using Weibo (同微博).
+     The item will be shared using Tencent Weibo (腾讯微博).
      */
     TencentWeibo    = 0x2000,
     
