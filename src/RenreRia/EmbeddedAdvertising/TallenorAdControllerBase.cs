@@ -299,7 +299,7 @@ namespace RenreRia.EmbeddedAdvertising
 				return;
 			}
 
-            RenreRia.GlobalCommon.TallenorPlatformSpecialSettings.ShowAppInStore(mCurrAppData.PromotionUrl, mCurrAppData.PromotionUrlDeep, mCurrAppData.Id);
+            TallenorPlatformSpecialSettings.ShowAppInStore(mCurrAppData.PromotionUrl, mCurrAppData.PromotionUrlDeep, mCurrAppData.Id);
 
         }
     }
