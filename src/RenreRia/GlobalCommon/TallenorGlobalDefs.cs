@@ -40,11 +40,11 @@ namespace RenreRia.GlobalCommon
             return ray.GetPoint(distance);
         }
 
-        public static GameObject PickObject(Camera pCamera, Vector2 pScreenPos, int layerMask = ~(1 << 2))
+        public static GameObject PickObject(Camera pCamera, Vector2 pScreenPos, int pLayerMask = Physics.DefaultRaycastLayers)
         {
             var ray = pCamera.ScreenPointToRay(pScreenPos);
             RaycastHit hitInfo;
-            if (Physics.Raycast(ray, out hitInfo, Mathf.Infinity, layerMask))
+            if (Physics.Raycast(ray, out hitInfo, Mathf.Infinity, pLayerMask))
             {
                 return hitInfo.collider.gameObject;
             }
@@ -58,11 +58,11 @@ namespace RenreRia.GlobalCommon
             return ray.GetPoint(distance);
         }
 
-        public static GameObject PickObjectFromViewport(Camera pCamera, Vector2 pViewportPos, int layerMask = ~(1 << 2))
+        public static GameObject PickObjectFromViewport(Camera pCamera, Vector2 pViewportPos, int pLayerMask = Physics.DefaultRaycastLayers)
         {
             var ray = pCamera.ViewportPointToRay(pViewportPos);
             RaycastHit hitInfo;
-            if (Physics.Raycast(ray, out hitInfo, Mathf.Infinity, layerMask))
+            if (Physics.Raycast(ray, out hitInfo, Mathf.Infinity, pLayerMask))
             {
                 return hitInfo.collider.gameObject;
             }
