@@ -150,12 +150,12 @@ namespace RenreRia.GlobalCommon
 
             for (int i = 0; i < mAnimFlowRoles.Length; ++i)
             {
-                Animation animaion = mAnimFlowRoles[i].RoleAnimation;
+                Animation roleAnimation = mAnimFlowRoles[i].RoleAnimation;
                 // Only the states named for the current entry change speed; a role with an empty
                 // name, or past the end of the names array, keeps its speed.
-                if (animaion.isPlaying && i < mCurrRoleAnimNames.Length && !string.IsNullOrEmpty(mCurrRoleAnimNames[i]))
+                if (roleAnimation.isPlaying && i < mCurrRoleAnimNames.Length && !string.IsNullOrEmpty(mCurrRoleAnimNames[i]))
                 {
-                    animaion[mCurrRoleAnimNames[i]].speed = roleAnimSpeed;
+                    roleAnimation[mCurrRoleAnimNames[i]].speed = roleAnimSpeed;
                 }
             }
 
