@@ -617,13 +617,13 @@ namespace RenreRia.GlobalCommon
                 GetComponent<AudioSource>().clip = null;
 			}
 			
-			AudioClip plunk = Resources.Load(pAudioData.AudioResourceName, typeof(AudioClip)) as AudioClip;
-			if (plunk == null)
+			AudioClip audioClip = Resources.Load(pAudioData.AudioResourceName, typeof(AudioClip)) as AudioClip;
+			if (audioClip == null)
 			{
 				return;
 			}
 			
-			GetComponent<AudioSource>().clip = plunk;
+			GetComponent<AudioSource>().clip = audioClip;
 			GetComponent<AudioSource>().loop = pAudioData.AudioIsLoop;
 			GetComponent<AudioSource>().Play();
 		}
