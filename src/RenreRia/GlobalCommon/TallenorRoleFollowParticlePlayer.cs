@@ -42,18 +42,18 @@ namespace RenreRia.GlobalCommon
 				return;
 			}
 			
-			Vector3 currPartile_Pos = Vector3.zero;
+			Vector3 currParticlePos = Vector3.zero;
 			foreach(Transform rolePivotTrans in rolePivotTranses)
 			{
-				currPartile_Pos += rolePivotTrans.position;
+				currParticlePos += rolePivotTrans.position;
 			}
 			// Mean of the pivot positions: pivots at x=0 and x=4 give x=2. The length checks above
 			// keep this from dividing by zero.
-			currPartile_Pos /= rolePivotTranses.Length;
+			currParticlePos /= rolePivotTranses.Length;
 			// The height is replaced, not averaged, so the effect stays at emittPosY whatever the
 			// pivots' heights.
-			currPartile_Pos.y = emittPosY;
-			transform.position = currPartile_Pos;
+			currParticlePos.y = emittPosY;
+			transform.position = currParticlePos;
 		}
 		
 		//=================================================
