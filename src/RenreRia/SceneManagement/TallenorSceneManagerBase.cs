@@ -518,7 +518,7 @@ namespace RenreRia.SceneManagement
 			mActiveGestureTypes |= pGestureType;
 
 			// also cancel lower priority gestures;
-			CancelMappedInferiorityrGestures(pGestureType);
+			CancelMappedInferiorityGestures(pGestureType);
 			
 			return true;
 		}
@@ -541,7 +541,7 @@ namespace RenreRia.SceneManagement
 		}
 		
 		// for activating a new gesture;
-		private void CancelMappedInferiorityrGestures(TallenorGestureType pGestureType) {
+		private void CancelMappedInferiorityGestures(TallenorGestureType pGestureType) {
 			if (! mInferiorityGestureMaps.ContainsKey(pGestureType)) {
 				return;
 			}
@@ -553,7 +553,7 @@ namespace RenreRia.SceneManagement
 			foreach (TallenorGestureType eachInferiority in inferiorities) {
 				if ((mActiveGestureTypes & eachInferiority) == eachInferiority) {
 					mActiveGestureTypes &= ~eachInferiority;
-					CancelMappedInferiorityrGestures(eachInferiority);
+					CancelMappedInferiorityGestures(eachInferiority);
 				}
 			}
 		}
