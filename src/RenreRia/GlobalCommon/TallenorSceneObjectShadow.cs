@@ -61,7 +61,7 @@ namespace RenreRia.GlobalCommon
 		{
 			if (followingRootTrans != null)
 			{
-				Vector3 shadowPos = followingRootTrans.localPosition + mShadowOffsetPos;;
+				Vector3 shadowPos = followingRootTrans.localPosition + mShadowOffsetPos;
 				
 				if (shadowPos.y != transform.localPosition.y)
 				{
