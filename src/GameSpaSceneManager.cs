@@ -725,22 +725,22 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		
 		// Copies the colours captured in InitContent onto the doll. Each category is skipped if no
 		// dressed renderer of that category exists.
-		SkinnedMeshRenderer mHairSkinRenderer = FindCurDressedStyleMeshRenderer("hair");
-		if(mHairSkinRenderer != null)
+		SkinnedMeshRenderer tHairSkinRenderer = FindCurDressedStyleMeshRenderer("hair");
+		if(tHairSkinRenderer != null)
 		{
-			mHairSkinRenderer.material.SetColor("_Graycolor", mHairColor);
+			tHairSkinRenderer.material.SetColor("_Graycolor", mHairColor);
 		}
 		
-		SkinnedMeshRenderer mFaceSkinRenderer = FindCurDressedStyleMeshRenderer("face");
-		if(mFaceSkinRenderer != null)
+		SkinnedMeshRenderer tFaceSkinRenderer = FindCurDressedStyleMeshRenderer("face");
+		if(tFaceSkinRenderer != null)
 		{
-			mFaceSkinRenderer.material.color = mFaceColor;
+			tFaceSkinRenderer.material.color = mFaceColor;
 		}
 		
-		SkinnedMeshRenderer mBodySkinRenderer = FindCurDressedStyleMeshRenderer("body");
-		if(mBodySkinRenderer != null)
+		SkinnedMeshRenderer tBodySkinRenderer = FindCurDressedStyleMeshRenderer("body");
+		if(tBodySkinRenderer != null)
 		{
-			mBodySkinRenderer.material.color = mBodyColor;
+			tBodySkinRenderer.material.color = mBodyColor;
 		}
 	}
 
@@ -756,22 +756,22 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		mDressController.UpdateStyleItems (true, true, true);
 		mDressController.StopCharacterIdleAnimation(false);
 		
-		SkinnedMeshRenderer mHairSkinRenderer = FindCurDressedStyleMeshRenderer("hair");
-		if(mHairSkinRenderer != null)
+		SkinnedMeshRenderer tHairSkinRenderer = FindCurDressedStyleMeshRenderer("hair");
+		if(tHairSkinRenderer != null)
 		{
-			mHairColor = mHairSkinRenderer.material.GetColor("_Graycolor");
+			mHairColor = tHairSkinRenderer.material.GetColor("_Graycolor");
 		}
 		
-		SkinnedMeshRenderer mFaceSkinRenderer = FindCurDressedStyleMeshRenderer("face");
-		if(mFaceSkinRenderer != null)
+		SkinnedMeshRenderer tFaceSkinRenderer = FindCurDressedStyleMeshRenderer("face");
+		if(tFaceSkinRenderer != null)
 		{
-			mFaceColor = mFaceSkinRenderer.material.color;
+			mFaceColor = tFaceSkinRenderer.material.color;
 		}
 		
-		SkinnedMeshRenderer mBodySkinRenderer = FindCurDressedStyleMeshRenderer("body");
-		if(mBodySkinRenderer != null)
+		SkinnedMeshRenderer tBodySkinRenderer = FindCurDressedStyleMeshRenderer("body");
+		if(tBodySkinRenderer != null)
 		{
-			mBodyColor = mBodySkinRenderer.material.color;
+			mBodyColor = tBodySkinRenderer.material.color;
 		}
 		
 		mCharacterTrans.gameObject.SetActive(false);
@@ -1186,10 +1186,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			{
 				tParticle.Play();
 				resTarget.GetComponent<Animation>().Play("perfume_001");
-				AudioSource mAudio = tParticle.gameObject.GetComponent<AudioSource>();
+				AudioSource tAudio = tParticle.gameObject.GetComponent<AudioSource>();
 				if(mGameMainController.MusicIsOn)
 				{
-					mAudio.Play();
+					tAudio.Play();
 				}
 				// The smell animation and its audio start only if that clip is not already
 				// playing, so repeated sprays do not restart it.
@@ -1210,10 +1210,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			{
 				tParticle.Play();
 				resTarget.GetComponent<Animation>().Play("steam_fbx1");
-				AudioSource mAudio = tParticle.gameObject.GetComponent<AudioSource>();
+				AudioSource tAudio = tParticle.gameObject.GetComponent<AudioSource>();
 				if(mGameMainController.MusicIsOn)
 				{
-					mAudio.Play();
+					tAudio.Play();
 				}
 				// Closes the doll's eyes and stops the idle player. It stays stopped until the tap
 				// or drag end plays the open-eye clip through PalyOperationAnimation.
@@ -1249,8 +1249,8 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			if(tCollider.Raycast(tRay, out hit, Mathf.Infinity))
 			{
 				tParticle.Stop();
-				AudioSource mAudio = tParticle.gameObject.GetComponent<AudioSource>();
-				mAudio.Stop();
+				AudioSource tAudio = tParticle.gameObject.GetComponent<AudioSource>();
+				tAudio.Stop();
 				StartCoroutine(PalyOperationAnimation(mData.mCharacterOpenEyeAfterSteam.AnimName));
 				resTarget.GetComponent<Animation>().Play("steam_fbx0");
 			}
@@ -2337,10 +2337,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 				mMakeupKit.CurrentBrush = mWashBrush;
 				showerhead.OnShowerCollision += OnShowerCollision;
 				mNozzleParticle.Play();
-                AudioSource mAudio = mNozzleParticle.gameObject.GetComponent<AudioSource>();
+                AudioSource tAudio = mNozzleParticle.gameObject.GetComponent<AudioSource>();
                 if(mGameMainController.MusicIsOn)
                 {
-                    mAudio.Play();
+                    tAudio.Play();
                 }
 			}
 			else if(tTargetCollider.Raycast(tRay, out hit, Mathf.Infinity))
@@ -2365,16 +2365,16 @@ public class GameSpaSceneManager :GameSceneManagerBase
 				// prop's tip, not the finger, picks the UV.
 				Vector3 posPoint = resPoint.transform.position;
 				Vector2 mousePoint = mMainCamera.WorldToScreenPoint(posPoint);
-				MeshCollider mMeshCollider = makeupTarget.GetComponent<MeshCollider>();
+				MeshCollider tMeshCollider = makeupTarget.GetComponent<MeshCollider>();
 				Ray ray = Camera.main.ScreenPointToRay(mousePoint);
-				if (mMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) {
+				if (tMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) {
 					MakeupKit.Paint (hit.textureCoord);
 					// The prop's sound plays only while its tip is over the face and music is on,
 					// and stops when the tip leaves it.
-					AudioSource mAudio = resTarget.gameObject.GetComponent<AudioSource>();
-	                if(!mAudio.isPlaying && mGameMainController.MusicIsOn)
+					AudioSource tAudio = resTarget.gameObject.GetComponent<AudioSource>();
+	                if(!tAudio.isPlaying && mGameMainController.MusicIsOn)
 	                {
-	                    mAudio.Play();
+	                    tAudio.Play();
 	                }
 				}
 			}
@@ -2408,25 +2408,25 @@ public class GameSpaSceneManager :GameSceneManagerBase
 						
 				Vector3 posPoint = resPoint.transform.position;
 				Vector2 mousePoint = mMainCamera.WorldToScreenPoint(posPoint);
-				MeshCollider mMeshCollider = makeupTarget.GetComponent<MeshCollider>();
+				MeshCollider tMeshCollider = makeupTarget.GetComponent<MeshCollider>();
 				Ray ray = Camera.main.ScreenPointToRay(mousePoint);
 				RaycastHit hit;	
-				if(mMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) 
+				if(tMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) 
 				{
 					MakeupKit.Paint (hit.textureCoord);
-					AudioSource mAudio = resTarget.gameObject.GetComponent<AudioSource>();
-	                if(!mAudio.isPlaying && mGameMainController.MusicIsOn)
+					AudioSource tAudio = resTarget.gameObject.GetComponent<AudioSource>();
+	                if(!tAudio.isPlaying && mGameMainController.MusicIsOn)
 	                {
-	                    mAudio.Play();
+	                    tAudio.Play();
 	                }
 				}
 				else
 				{
 					MakeupKit.PaintEnd();
-					AudioSource mAudio = resTarget.gameObject.GetComponent<AudioSource>();
-	                if(mAudio.isPlaying)
+					AudioSource tAudio = resTarget.gameObject.GetComponent<AudioSource>();
+	                if(tAudio.isPlaying)
 	                {
-	                    mAudio.Stop();
+	                    tAudio.Stop();
 	                }
 				}
 			}
@@ -2438,8 +2438,8 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			{
 				mIsEaseing = false;
 				mNozzleParticle.Stop();
-				AudioSource mAudio = mNozzleParticle.gameObject.GetComponent<AudioSource>();	
-                mAudio.Stop();
+				AudioSource tAudio = mNozzleParticle.gameObject.GetComponent<AudioSource>();	
+                tAudio.Stop();
 				// The kit is put on the water layer in erase mode before drying starts. The nozzle
 				// jumps back to its root's origin.
 				mMakeupKit.SetCurrentCanvasLayer((int)SpaLayerId.LayerId_Warter);
@@ -2455,10 +2455,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 				{
 					MakeupKit.PaintEnd();
 				}
-				AudioSource mAudio = resTarget.gameObject.GetComponent<AudioSource>();
-                if (mAudio.isPlaying)
+				AudioSource tAudio = resTarget.gameObject.GetComponent<AudioSource>();
+                if (tAudio.isPlaying)
                 {
-                    mAudio.Stop();
+                    tAudio.Stop();
                 }
 				mIsMakeuping = false;
 				// The doll's eyes, closed when applying began, open again.
@@ -2527,10 +2527,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 				mMakeupKit.CurrentBrush = mWashBrush;
 				showerhead.OnShowerCollision += OnShowerCollision;
 				mNozzleParticle.Play();
-				AudioSource mAudio = mNozzleParticle.gameObject.GetComponent<AudioSource>();
+				AudioSource tAudio = mNozzleParticle.gameObject.GetComponent<AudioSource>();
                 if(mGameMainController.MusicIsOn)
                 {
-                    mAudio.Play();
+                    tAudio.Play();
                 }
 				// Cucumbers return to their rest spots at normal scale, and all four eye flags are
 				// cleared.
@@ -2566,13 +2566,13 @@ public class GameSpaSceneManager :GameSceneManagerBase
 				
 				Vector3 posPoint = resPoint.transform.position;
 				Vector2 mousePoint = mMainCamera.WorldToScreenPoint(posPoint);
-				MeshCollider mMeshCollider = makeupTarget.GetComponent<MeshCollider>();
+				MeshCollider tMeshCollider = makeupTarget.GetComponent<MeshCollider>();
 				Ray ray = Camera.main.ScreenPointToRay(mousePoint);
-				if (mMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) {
-					AudioSource mAudio = resTarget.gameObject.GetComponent<AudioSource>();
-	                if(!mAudio.isPlaying && mGameMainController.MusicIsOn)
+				if (tMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) {
+					AudioSource tAudio = resTarget.gameObject.GetComponent<AudioSource>();
+	                if(!tAudio.isPlaying && mGameMainController.MusicIsOn)
 	                {
-	                    mAudio.Play();
+	                    tAudio.Play();
 	                }
 					MakeupKit.Paint (hit.textureCoord);
 				}
@@ -2625,25 +2625,25 @@ public class GameSpaSceneManager :GameSceneManagerBase
 						
 				Vector3 posPoint = resPoint.transform.position;
 				Vector2 mousePoint = mMainCamera.WorldToScreenPoint(posPoint);
-				MeshCollider mMeshCollider = makeupTarget.GetComponent<MeshCollider>();
+				MeshCollider tMeshCollider = makeupTarget.GetComponent<MeshCollider>();
 				Ray ray = Camera.main.ScreenPointToRay(mousePoint);
 				RaycastHit hit;	
-				if(mMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) 
+				if(tMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) 
 				{
 					MakeupKit.Paint (hit.textureCoord);
-					AudioSource mAudio = resTarget.gameObject.GetComponent<AudioSource>();
-	                if(!mAudio.isPlaying && mGameMainController.MusicIsOn)
+					AudioSource tAudio = resTarget.gameObject.GetComponent<AudioSource>();
+	                if(!tAudio.isPlaying && mGameMainController.MusicIsOn)
 	                {
-	                    mAudio.Play();
+	                    tAudio.Play();
 	                }
 				}
 				else
 				{
 					MakeupKit.PaintEnd();
-					AudioSource mAudio = resTarget.gameObject.GetComponent<AudioSource>();
-	                if(mAudio.isPlaying)
+					AudioSource tAudio = resTarget.gameObject.GetComponent<AudioSource>();
+	                if(tAudio.isPlaying)
 	                {
-	                    mAudio.Stop();
+	                    tAudio.Stop();
 	                }
 				}
 			}
@@ -2655,8 +2655,8 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			{
 				mIsEaseing = false;
 				mNozzleParticle.Stop();
-				AudioSource mAudio = mNozzleParticle.gameObject.GetComponent<AudioSource>();
-                mAudio.Stop();
+				AudioSource tAudio = mNozzleParticle.gameObject.GetComponent<AudioSource>();
+                tAudio.Stop();
 				mMakeupKit.SetCurrentCanvasLayer((int)SpaLayerId.LayerId_Warter);
 				mMakeupKit.CurrentBrush.Size = mMakeupKit.CurrentPattern.MaskWidth;
 				mMakeupKit.IsEraseMode = true;
@@ -2692,10 +2692,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 									// Sets the cucumber at the anchor and then moves it 0.003
 									// along its own down axis, converted to world space.
 									mCukeTargetR.transform.position = mCukeTargetR.transform.TransformPoint(Vector3.down * 0.003f);
-									AudioSource mAudio = mCukeTargetR.GetComponent<AudioSource>();
+									AudioSource tAudio = mCukeTargetR.GetComponent<AudioSource>();
 	                                if(mGameMainController.MusicIsOn)
 	                                {
-	                                    mAudio.Play();
+	                                    tAudio.Play();
 	                                }
 									return;
 								}
@@ -2721,10 +2721,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 									mCukeTargetR.transform.localPosition = Vector3.zero;
 									mCukeTargetR.transform.localScale = new Vector3(1f , 1f, 1f);
 									mCukeTargetR.transform.position = mCukeTargetR.transform.TransformPoint(Vector3.down * 0.003f);
-									AudioSource mAudio = mCukeTargetR.GetComponent<AudioSource>();
+									AudioSource tAudio = mCukeTargetR.GetComponent<AudioSource>();
 	                                if(mGameMainController.MusicIsOn)
 	                                {
-	                                    mAudio.Play();
+	                                    tAudio.Play();
 	                                }
 									
 									return;
@@ -2757,10 +2757,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 									mCukeTargetL.transform.localScale = new Vector3(1f , 1f, 1f);
 									
 									mCukeTargetL.transform.position = mCukeTargetL.transform.TransformPoint(Vector3.down * 0.003f);
-									AudioSource mAudio = mCukeTargetL.GetComponent<AudioSource>();
+									AudioSource tAudio = mCukeTargetL.GetComponent<AudioSource>();
 	                                if(mGameMainController.MusicIsOn)
 	                                {
-	                                    mAudio.Play();
+	                                    tAudio.Play();
 	                                }
 									return;
 								}
@@ -2784,10 +2784,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 									mCukeTargetL.transform.localPosition = Vector3.zero;
 									mCukeTargetL.transform.localScale = new Vector3(1f , 1f, 1f);
 									mCukeTargetL.transform.position = mCukeTargetL.transform.TransformPoint(Vector3.down * 0.003f);
-									AudioSource mAudio = mCukeTargetL.GetComponent<AudioSource>();
+									AudioSource tAudio = mCukeTargetL.GetComponent<AudioSource>();
 	                                if(mGameMainController.MusicIsOn)
 	                                {
-	                                    mAudio.Play();
+	                                    tAudio.Play();
 	                                }
 									return;
 								}
@@ -2803,10 +2803,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 				{
 					MakeupKit.PaintEnd();
 				}
-				AudioSource mAudio = resTarget.gameObject.GetComponent<AudioSource>();
-                if (mAudio.isPlaying)
+				AudioSource tAudio = resTarget.gameObject.GetComponent<AudioSource>();
+                if (tAudio.isPlaying)
                 {
-                    mAudio.Stop();
+                    tAudio.Stop();
                 }
 				mIsMakeuping = false;
 				iTween.MoveTo(resTarget, iTween.Hash("position", Vector3.zero, "movetopath", false, "islocal", true, "time", 0.5f));
@@ -2865,9 +2865,9 @@ public class GameSpaSceneManager :GameSceneManagerBase
 				
 				Vector3 posPoint = resPoint.transform.position;
 				Vector2 mousePoint = mMainCamera.WorldToScreenPoint(posPoint);
-				MeshCollider mMeshCollider = makeupTarget.GetComponent<MeshCollider>();
+				MeshCollider tMeshCollider = makeupTarget.GetComponent<MeshCollider>();
 				Ray ray = Camera.main.ScreenPointToRay(mousePoint);
-				if (mMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) {
+				if (tMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) {
 					for(int i = 0; i < 6; i++)
 					{
 						if(!mData.mIsCanEaserPimple[i])
@@ -2887,10 +2887,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 											PlayAudio(mData.mCharacterPain.AnimAudioData);
 											mData.mIsCanEaserPimple[i] = true;
 											MakeupKit.Paint(new Vector2(mData.mRandPimplePos[i, 0], mData.mRandPimplePos[i, 1]));
-											AudioSource mAudio = resTarget.GetComponent<AudioSource>();
+											AudioSource tAudio = resTarget.GetComponent<AudioSource>();
 			                                if(mGameMainController.MusicIsOn)
 			                                {
-			                                    mAudio.Play();
+			                                    tAudio.Play();
 			                                }
 											// At drag start only the first matching pimple is
 											// taken. The Updated phase below checks all six.
@@ -2924,10 +2924,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 						
 				Vector3 posPoint = resPoint.transform.position;
 				Vector2 mousePoint = mMainCamera.WorldToScreenPoint(posPoint);
-				MeshCollider mMeshCollider = makeupTarget.GetComponent<MeshCollider>();
+				MeshCollider tMeshCollider = makeupTarget.GetComponent<MeshCollider>();
 				Ray ray = Camera.main.ScreenPointToRay(mousePoint);
 				RaycastHit hit;	
-				if(mMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) 
+				if(tMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) 
 				{
 					for(int i = 0; i < 6; i++)
 					{
@@ -2945,10 +2945,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 											PlayAudio(mData.mCharacterPain.AnimAudioData);
 											mData.mIsCanEaserPimple[i] = true;
 											MakeupKit.Paint(new Vector2(mData.mRandPimplePos[i, 0], mData.mRandPimplePos[i, 1]));	
-											AudioSource mAudio = resTarget.GetComponent<AudioSource>();
+											AudioSource tAudio = resTarget.GetComponent<AudioSource>();
 			                                if(mGameMainController.MusicIsOn)
 			                                {
-			                                    mAudio.Play();
+			                                    tAudio.Play();
 			                                }
 										}
 									}
@@ -3091,9 +3091,9 @@ public class GameSpaSceneManager :GameSceneManagerBase
 				
 				Vector3 posPoint = resPoint.transform.position;
 				Vector2 mousePoint = mMainCamera.WorldToScreenPoint(posPoint);
-				MeshCollider mMeshCollider = makeupTarget.GetComponent<MeshCollider>();
+				MeshCollider tMeshCollider = makeupTarget.GetComponent<MeshCollider>();
 				Ray ray = Camera.main.ScreenPointToRay(mousePoint);
-				if (mMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) {
+				if (tMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) {
 					for(int i = 0; i < 6; i++)
 					{
 						if(hit.textureCoord.x > mData.mRandPimplePos[i, 0] - 10f/1024f)
@@ -3107,10 +3107,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 										if(mData.mIsCanEaserPimple[i])
 										{
 											StartCoroutine(DryCottonbud(new Vector2(mData.mRandPimplePos[i, 0], mData.mRandPimplePos[i, 1])));
-											AudioSource mAudio = resTarget.GetComponent<AudioSource>();
+											AudioSource tAudio = resTarget.GetComponent<AudioSource>();
 			                                if(mGameMainController.MusicIsOn)
 			                                {
-			                                    mAudio.Play();
+			                                    tAudio.Play();
 			                                }
 										}
 									}
@@ -3141,10 +3141,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 						
 				Vector3 posPoint = resPoint.transform.position;
 				Vector2 mousePoint = mMainCamera.WorldToScreenPoint(posPoint);
-				MeshCollider mMeshCollider = makeupTarget.GetComponent<MeshCollider>();
+				MeshCollider tMeshCollider = makeupTarget.GetComponent<MeshCollider>();
 				Ray ray = Camera.main.ScreenPointToRay(mousePoint);
 				RaycastHit hit;	
-				if(mMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) 
+				if(tMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) 
 				{
 					for(int i = 0; i < 6; i++)
 					{
@@ -3159,10 +3159,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 										if(mData.mIsCanEaserPimple[i])
 										{
 											StartCoroutine(DryCottonbud(new Vector2(mData.mRandPimplePos[i, 0], mData.mRandPimplePos[i, 1])));
-											AudioSource mAudio = resTarget.GetComponent<AudioSource>();
+											AudioSource tAudio = resTarget.GetComponent<AudioSource>();
 			                                if(mGameMainController.MusicIsOn)
 			                                {
-			                                    mAudio.Play();
+			                                    tAudio.Play();
 			                                }
 										}
 									}
@@ -3238,8 +3238,8 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		case ContinuousGesturePhase.Started:
 		{
 			RaycastHit hit;	
-			Collider mCollider = resTarget.GetComponent<Collider>();
-			if(mCollider.Raycast(tRay, out hit, Mathf.Infinity))	
+			Collider tCollider = resTarget.GetComponent<Collider>();
+			if(tCollider.Raycast(tRay, out hit, Mathf.Infinity))	
 			{
                 mData.AddPopularValue(SceneId, mCurrItemDataName);
 				mIsMakeuping = true;
@@ -3293,10 +3293,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			if(mIsMakeuping)
 			 {
 			 	mIsMakeuping = false;
-			 	ParticleSystem hp = resTarget.GetComponentInChildren<ParticleSystem>();
-				hp.Stop();
-				AudioSource mAudio = hp.gameObject.GetComponent<AudioSource>();	
-                mAudio.Stop();
+			 	ParticleSystem tParticle = resTarget.GetComponentInChildren<ParticleSystem>();
+				tParticle.Stop();
+				AudioSource tAudio = tParticle.gameObject.GetComponent<AudioSource>();	
+                tAudio.Stop();
 				StartCoroutine(PalyOperationAnimation(mData.mCharacterOpenEyeAfterSteam.AnimName));
 				resTarget.GetComponent<Animation>().Play("steam_fbx0");
 			 }
@@ -3348,9 +3348,9 @@ public class GameSpaSceneManager :GameSceneManagerBase
 				
 				Vector3 posPoint = resPoint.transform.position;
 				Vector2 mousePoint = mMainCamera.WorldToScreenPoint(posPoint);
-				MeshCollider mMeshCollider = makeupTarget.GetComponent<MeshCollider>();
+				MeshCollider tMeshCollider = makeupTarget.GetComponent<MeshCollider>();
 				Ray ray = Camera.main.ScreenPointToRay(mousePoint);
-				if (mMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) {
+				if (tMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) {
 					MakeupKit.Paint (hit.textureCoord);
 				}
 			}
@@ -3375,10 +3375,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 						
 				Vector3 posPoint = resPoint.transform.position;
 				Vector2 mousePoint = mMainCamera.WorldToScreenPoint(posPoint);
-				MeshCollider mMeshCollider = makeupTarget.GetComponent<MeshCollider>();
+				MeshCollider tMeshCollider = makeupTarget.GetComponent<MeshCollider>();
 				Ray ray = Camera.main.ScreenPointToRay(mousePoint);
 				RaycastHit hit;	
-				if(mMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) 
+				if(tMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) 
 				{
 					MakeupKit.Paint (hit.textureCoord);
 				}
@@ -3465,9 +3465,9 @@ public class GameSpaSceneManager :GameSceneManagerBase
 				
 				Vector3 posPoint = resPoint.transform.position;
 				Vector2 mousePoint = mMainCamera.WorldToScreenPoint(posPoint);
-				MeshCollider mMeshCollider = makeupTarget.GetComponent<MeshCollider>();
+				MeshCollider tMeshCollider = makeupTarget.GetComponent<MeshCollider>();
 				Ray ray = Camera.main.ScreenPointToRay(mousePoint);
-				if (mMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) {
+				if (tMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) {
 					MakeupKit.Paint (hit.textureCoord);
 				}
 			}
@@ -3492,10 +3492,10 @@ public class GameSpaSceneManager :GameSceneManagerBase
 						
 				Vector3 posPoint = resPoint.transform.position;
 				Vector2 mousePoint = mMainCamera.WorldToScreenPoint(posPoint);
-				MeshCollider mMeshCollider = makeupTarget.GetComponent<MeshCollider>();
+				MeshCollider tMeshCollider = makeupTarget.GetComponent<MeshCollider>();
 				Ray ray = Camera.main.ScreenPointToRay(mousePoint);
 				RaycastHit hit;	
-				if(mMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) 
+				if(tMeshCollider.Raycast (ray, out hit, Mathf.Infinity) && mMakeUpMode) 
 				{
 					MakeupKit.Paint (hit.textureCoord);
 				}
@@ -3567,8 +3567,8 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		case ContinuousGesturePhase.Started:
 		{
 			RaycastHit hit;	
-			Collider mCollider = resTarget.GetComponent<Collider>();
-			if(mCollider.Raycast(tRay, out hit, Mathf.Infinity))	
+			Collider tCollider = resTarget.GetComponent<Collider>();
+			if(tCollider.Raycast(tRay, out hit, Mathf.Infinity))	
 			{
                 mData.AddPopularValue(SceneId, mCurrItemDataName);
 				mIsMakeuping = true;
