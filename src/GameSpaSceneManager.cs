@@ -504,7 +504,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 	public override ITallenorSceneManagerController MainController {
         set {
             base.MainController = value;
-			if ((mGameMainController != null)) 
+			if (mGameMainController != null) 
 			{
                 mCharacterRootTrans = mGameMainController.SceneCharacterRootTrans;
                 mCharacterTrans = mGameMainController.SceneCharacterTrans;
@@ -610,7 +610,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 	protected override void CleanBackground ()
 	{
 		if (mBackground != null) {
-			UnityEngine.Object.Destroy(mBackground.gameObject);
+			Destroy(mBackground.gameObject);
 			mBackground = null;
 		}
 		
@@ -776,7 +776,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		
 		mCharacterTrans.gameObject.SetActive(false);
 		
-		roleTemp = UnityEngine.Object.Instantiate(mDollPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+		roleTemp = Instantiate(mDollPrefab, Vector3.zero, Quaternion.identity) as GameObject;
 		roleTemp.name = "stooge";
 		// The doll gets its own idle animation player. The operation animations disable and
 		// re-enable it around their clips.
@@ -802,7 +802,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			mCharacterAnimationPlayer.enabled = true;
 			if(mBallPenAni != null)
 			{
-				UnityEngine.Object.Destroy(mBallPenAni);
+				Destroy(mBallPenAni);
 			}
 		}
 		else if(mCurrItemDataName == "concealer")
@@ -810,7 +810,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			mCharacterAnimationPlayer.enabled = true;
 			if(mConcealerAni != null)
 			{
-				UnityEngine.Object.Destroy(mConcealerAni);
+				Destroy(mConcealerAni);
 			}
 		}
 		else if(mCurrItemDataName == "cotton_bud")
@@ -818,7 +818,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			mCharacterAnimationPlayer.enabled = true;
 			if(mCottonbudAni != null)
 			{
-				UnityEngine.Object.Destroy(mCottonbudAni);
+				Destroy(mCottonbudAni);
 			}
 		}
 		else if(mCurrItemDataName == "picker")
@@ -826,7 +826,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			mCharacterAnimationPlayer.enabled = true;
 			if(mPickerAni != null)
 			{
-				UnityEngine.Object.Destroy(mPickerAni);
+				Destroy(mPickerAni);
 			}
 		}
 		
@@ -887,7 +887,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			BoxCollider[] boxColliders = mPropRootTrans.GetComponentsInChildren<BoxCollider> ();
 			for(int i = 0; i < boxColliders.Length; i++)
 			{
-				UnityEngine.Object.Destroy(boxColliders[i].gameObject);
+				Destroy(boxColliders[i].gameObject);
 			}
 			
 			if(resTarget != null)
@@ -908,7 +908,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			TallenorGlobalDefs.CleanUnusedAssets();
 		}
 		
-		UnityEngine.Object.Destroy(mNozzleRes);
+		Destroy(mNozzleRes);
 		mNozzleRes = null;
 		
 		mCurrItemDataName = string.Empty;
@@ -926,7 +926,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		// Destroys the doll before the root is reset and hidden.
 		if (mStoogeTrans != null)
 		{
-			UnityEngine.Object.Destroy(mStoogeTrans.gameObject);
+			Destroy(mStoogeTrans.gameObject);
 		}
 		
 		if (mCharacterRootTrans != null) 
@@ -939,15 +939,15 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		// The doll's animation player is removed and the doll is detached from the root before
 		// being destroyed, then the dress controller is told to forget its character.
 		TallenorRoleIdleAnimationPlayer tAnimationPlayer = roleTemp.GetComponent<TallenorRoleIdleAnimationPlayer>();
-		UnityEngine.Object.Destroy(tAnimationPlayer);
+		Destroy(tAnimationPlayer);
 		roleTemp.transform.parent = null;
-		UnityEngine.Object.Destroy(roleTemp);
+		Destroy(roleTemp);
 		roleTemp = null;
-		if ((TallenorDressController.SharedController != null)) 
+		if (TallenorDressController.SharedController != null) 
 		{
 			TallenorDressController.SharedController.CleanDressCharacter(mAnimRole.RoleObject.transform);
 		}
-		UnityEngine.Object.Destroy(mAnimRole.RoleObject);
+		Destroy(mAnimRole.RoleObject);
 		mDollPrefab = null;
 		
 		MakeupKit = null;
@@ -958,7 +958,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		// Clearing the shared mesh before destroying the collider drops its reference to the
 		// skinned mesh.
 		mMeshCollider.sharedMesh = null;
-		UnityEngine.Object.Destroy(mMeshCollider);
+		Destroy(mMeshCollider);
 		mMeshCollider = null;
 		
 		makeupTarget = null;
@@ -1065,7 +1065,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			GameUIDressCategoryFrameSpriteButton[] tCategoryButtons = tGrid.GetComponentsInChildren<GameUIDressCategoryFrameSpriteButton>();
 			foreach (GameUIDressCategoryFrameSpriteButton tCategoryButton in tCategoryButtons) {
 				tCategoryButton.gameObject.SetActive(false);
-				UnityEngine.Object.Destroy(tCategoryButton.gameObject);
+				Destroy(tCategoryButton.gameObject);
 			}
 			mUiDressCategoryPanel = null;
 		}
@@ -1551,7 +1551,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			// Destroy takes effect only at the end of the frame, so deactivating first hides the
 			// old buttons at once.
 			tChildUiDressCategoryFrameSpriteButton.gameObject.SetActive(false);
-            UnityEngine.Object.Destroy(tChildUiDressCategoryFrameSpriteButton.gameObject);
+            Destroy(tChildUiDressCategoryFrameSpriteButton.gameObject);
         }
 		bool isOn = mMainController.MusicIsOn;
 		// Category Buttons
@@ -1662,7 +1662,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		BoxCollider[] boxColliders = mPropRootTrans.GetComponentsInChildren<BoxCollider> ();
 		for(int i = 0; i < boxColliders.Length; i++)
 		{
-			UnityEngine.Object.Destroy(boxColliders[i].gameObject);
+			Destroy(boxColliders[i].gameObject);
 		}
 
 		if(resTarget != null)
@@ -1712,7 +1712,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			mCharacterAnimationPlayer.enabled = true;
 			if(mBallPenAni != null)
 			{
-				UnityEngine.Object.Destroy(mBallPenAni);
+				Destroy(mBallPenAni);
 			}
 		}
 		else if(mCurrItemDataName == "concealer")
@@ -1720,7 +1720,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			mCharacterAnimationPlayer.enabled = true;
 			if(mConcealerAni != null)
 			{
-				UnityEngine.Object.Destroy(mConcealerAni);
+				Destroy(mConcealerAni);
 			}
 		}
 		else if(mCurrItemDataName == "cotton_bud")
@@ -1728,7 +1728,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			mCharacterAnimationPlayer.enabled = true;
 			if(mCottonbudAni != null)
 			{
-				UnityEngine.Object.Destroy(mCottonbudAni);
+				Destroy(mCottonbudAni);
 			}
 		}
 		else if(mCurrItemDataName == "picker")
@@ -1736,7 +1736,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 			mCharacterAnimationPlayer.enabled = true;
 			if(mPickerAni != null)
 			{
-				UnityEngine.Object.Destroy(mPickerAni);
+				Destroy(mPickerAni);
 			}
 		}
 		
@@ -3031,7 +3031,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		BoxCollider[] boxColliders = mPropRootTrans.GetComponentsInChildren<BoxCollider> ();
 		for(int i = 0; i < boxColliders.Length; i++)
 		{
-			UnityEngine.Object.Destroy(boxColliders[i].gameObject);
+			Destroy(boxColliders[i].gameObject);
 			TallenorGlobalDefs.CleanUnusedAssets();
 		}
 		
