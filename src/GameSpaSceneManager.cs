@@ -443,7 +443,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 	/// <summary>
 	/// Instance of mDollPrefab, created in InitContent and destroyed in CleanContent.
 	/// </summary>
-	private GameObject roleTemp;
+	private GameObject mDollObject;
 	
 	public Texture2D mWashBrushMask;
 	
@@ -630,13 +630,13 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		
 		// Parents the doll to the character root, so the position and scale given to the root
 		// further down also apply to it.
-		roleTemp.transform.parent = mCharacterRootTrans;
-		roleTemp.tag = "Player";
-		mStoogeTrans = roleTemp.transform;
+		mDollObject.transform.parent = mCharacterRootTrans;
+		mDollObject.tag = "Player";
+		mStoogeTrans = mDollObject.transform;
 		mDressController.StopCharacterIdleAnimation(false);
 		mStoogeTrans.gameObject.SetActive(true);
 		mDressController.UpdateStyleItems(true, true, true);
-		mCharacterAnimationPlayer = roleTemp.GetComponent<TallenorRoleIdleAnimationPlayer>();
+		mCharacterAnimationPlayer = mDollObject.GetComponent<TallenorRoleIdleAnimationPlayer>();
     	MegaMorph tMegaMorph = mCharacterAnimationPlayer.GetComponentInChildren<MegaMorph>();
 		makeupTarget = tMegaMorph.gameObject;
 		// A MeshCollider is needed because RaycastHit.textureCoord carries a UV only for mesh
@@ -776,12 +776,12 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		
 		mCharacterTrans.gameObject.SetActive(false);
 		
-		roleTemp = Instantiate(mDollPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-		roleTemp.name = "stooge";
+		mDollObject = Instantiate(mDollPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+		mDollObject.name = "stooge";
 		// The doll gets its own idle animation player. The operation animations disable and
 		// re-enable it around their clips.
-		roleTemp.AddComponent<TallenorRoleIdleAnimationPlayer>();
-		mAnimRole = new TallenorAnimationFlowRole(roleTemp, "stooge");
+		mDollObject.AddComponent<TallenorRoleIdleAnimationPlayer>();
+		mAnimRole = new TallenorAnimationFlowRole(mDollObject, "stooge");
 		
 		// From here on, dress items are applied to the doll. PlayEnd points the controller back at
 		// the main character.
@@ -938,11 +938,11 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		
 		// The doll's animation player is removed and the doll is detached from the root before
 		// being destroyed, then the dress controller is told to forget its character.
-		TallenorRoleIdleAnimationPlayer tAnimationPlayer = roleTemp.GetComponent<TallenorRoleIdleAnimationPlayer>();
+		TallenorRoleIdleAnimationPlayer tAnimationPlayer = mDollObject.GetComponent<TallenorRoleIdleAnimationPlayer>();
 		Destroy(tAnimationPlayer);
-		roleTemp.transform.parent = null;
-		Destroy(roleTemp);
-		roleTemp = null;
+		mDollObject.transform.parent = null;
+		Destroy(mDollObject);
+		mDollObject = null;
 		if (TallenorDressController.SharedController != null) 
 		{
 			TallenorDressController.SharedController.CleanDressCharacter(mAnimRole.RoleObject.transform);
@@ -1770,7 +1770,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		if(mCurrItemDataName == "ball_pen" && !mBallPenCourse)
 		{
 			mBallPenCourse = true;
-			mBallPenAni = TallenorGlobalDefs.AddChild(roleTemp, Resources.Load("Prop/spa@yandai") as GameObject);
+			mBallPenAni = TallenorGlobalDefs.AddChild(mDollObject, Resources.Load("Prop/spa@yandai") as GameObject);
 			// The idle player stays off while the guide is shown. The tool's drag handler
 			// re-enables it when the first drag starts.
 			mCharacterAnimationPlayer.enabled = false;
@@ -1778,13 +1778,13 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		else if(mCurrItemDataName == "concealer" && !mConcealerCourse)
 		{
 			mConcealerCourse = true;
-			mConcealerAni = TallenorGlobalDefs.AddChild(roleTemp, Resources.Load("Prop/spa@queban") as GameObject);
+			mConcealerAni = TallenorGlobalDefs.AddChild(mDollObject, Resources.Load("Prop/spa@queban") as GameObject);
 			mCharacterAnimationPlayer.enabled = false;
 		}
 		else if(mCurrItemDataName == "picker" && !mPickerCourse)
 		{
 			mPickerCourse = true;
-			mPickerAni = TallenorGlobalDefs.AddChild(roleTemp, Resources.Load("Prop/spa@doudou") as GameObject);
+			mPickerAni = TallenorGlobalDefs.AddChild(mDollObject, Resources.Load("Prop/spa@doudou") as GameObject);
 			mCharacterAnimationPlayer.enabled = false;
 		}
 		
@@ -3038,7 +3038,7 @@ public class GameSpaSceneManager :GameSceneManagerBase
 		if(!mCottonbudCourse)
 		{
 			mCottonbudCourse = true;
-			mCottonbudAni = TallenorGlobalDefs.AddChild(roleTemp, Resources.Load("Prop/spa@doudou") as GameObject);
+			mCottonbudAni = TallenorGlobalDefs.AddChild(mDollObject, Resources.Load("Prop/spa@doudou") as GameObject);
 			mCharacterAnimationPlayer.enabled = false;
 		}
 		
