@@ -530,10 +530,10 @@ public class GameDressSceneManager : GameSceneManagerBase
         mContentRootTrans.localScale = tTempContentRootTransScale;
 
         CapsuleCollider tCharacterCollider = mCharacterRootTrans.gameObject.GetComponent<CapsuleCollider>();
-        bool tCharacterColliderTemporarilyDisabled = tCharacterCollider.enabled;
+        bool tCharacterColliderWasEnabled = tCharacterCollider.enabled;
         tCharacterCollider.enabled = false;
         GameObject tObj = TallenorGlobalDefs.PickObject(mMainCamera, pTapGesture.Position, mMainCamera.cullingMask);
-        tCharacterCollider.enabled = tCharacterColliderTemporarilyDisabled;
+        tCharacterCollider.enabled = tCharacterColliderWasEnabled;
         foreach (MeshCollider tCollider in tContentColliders)
         {
             GameObject.Destroy(tCollider);
@@ -1450,8 +1450,8 @@ public class GameDressSceneManager : GameSceneManagerBase
 
     private void MakeCharacterFaceToCamera()
     {
-        Vector3 pVec = mCharacterAutoYaw.uiCamera.WorldToViewportPoint(mCharacterRootTrans.position);
-        mCharacterRootTrans.localRotation = Quaternion.Euler(10.0f / mCharacterRootTrans.lossyScale.x, (pVec.x * 2.0f - 1.0f) * mCharacterAutoYaw.yawAmount, 0.0f);
+        Vector3 tViewportPos = mCharacterAutoYaw.uiCamera.WorldToViewportPoint(mCharacterRootTrans.position);
+        mCharacterRootTrans.localRotation = Quaternion.Euler(10.0f / mCharacterRootTrans.lossyScale.x, (tViewportPos.x * 2.0f - 1.0f) * mCharacterAutoYaw.yawAmount, 0.0f);
     }
 
     private void UpdatePopularValue()
@@ -1501,7 +1501,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 		Vector3 tCharacterEulerAngles = mCharacterTrans.localEulerAngles;
         tCharacterEulerAngles.y = TallenorGlobalDefs.WrapAngle(tCharacterEulerAngles.y);
         pCharacterAngle = TallenorGlobalDefs.WrapAngle(pCharacterAngle);
-        float ftureCharacterAngleLive = TallenorGlobalDefs.WrapAngle(pCharacterAngle - tCharacterEulerAngles.y);
+        float tAngleDelta = TallenorGlobalDefs.WrapAngle(pCharacterAngle - tCharacterEulerAngles.y);
 
         if (pDuration < 0.0f)
         {
@@ -1509,7 +1509,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 
 			pDuration += Vector3.Distance(pScale, mContentRootTrans.localScale);
 
-			pDuration += Mathf.Abs(ftureCharacterAngleLive) / 90.0f;
+			pDuration += Mathf.Abs(tAngleDelta) / 90.0f;
 			pDuration = Mathf.Clamp(pDuration, 1.0f, 2.0f);
         }
         float tTime = 0f;
