@@ -547,7 +547,7 @@ public class GameDressSceneManager : GameSceneManagerBase
                 TallenorDressStyleCategoryItemData tItemData = mDressController.GetDressStyleCategoryItemData(tObj);
                 if (tItemData != null)
                 {
-                    if ((object)mDressColorController.ItemData != tItemData)
+                    if (mDressColorController.ItemData != tItemData)
                     {
                         DisableDressColorSlider();
                         SelectDressIconCategoryItemIcon(tItemData);
@@ -778,7 +778,7 @@ public class GameDressSceneManager : GameSceneManagerBase
 
         if (tSelectedIconButton.ItemData is TallenorDressStyleCategoryItemData)
         {
-            TallenorDressStyleCategoryItemData tStyleItemData = ((TallenorDressStyleCategoryItemData)tSelectedIconButton.ItemData);
+            TallenorDressStyleCategoryItemData tStyleItemData = (TallenorDressStyleCategoryItemData)tSelectedIconButton.ItemData;
             string tStyleItemNodeName = tSelectedIconButton.name;
             if (tStyleItemNodeName.StartsWith("_"))
             {
@@ -791,7 +791,7 @@ public class GameDressSceneManager : GameSceneManagerBase
             else
             {
                 mDressAssetManager.DressStylePackCancelNewUnlockFlag((TallenorDressStylePackInfo)tStyleItemData.linkedIconPackBundleData.IconPackInfo, tStyleItemData.StyleItemInfo.id);
-                ((GameUIDressIconSpriteButton)pItem).IsNew = false;
+                tSelectedIconButton.IsNew = false;
                 mDressController.PrepareAddStyleItem(tStyleItemNodeName, tStyleItemData);
             }
             mDressColorController.ResetStyleItemColor(tStyleItemNodeName);
@@ -807,7 +807,7 @@ public class GameDressSceneManager : GameSceneManagerBase
         }
         else if (tSelectedIconButton.ItemData is TallenorDressSkinCategoryItemData)
         {
-            TallenorDressSkinCategoryItemData tSkinItemData = ((TallenorDressSkinCategoryItemData)tSelectedIconButton.ItemData);
+            TallenorDressSkinCategoryItemData tSkinItemData = (TallenorDressSkinCategoryItemData)tSelectedIconButton.ItemData;
             if (mDressController.StyleItemIsSkinned(tSkinItemData.SkinItemInfo.name))
             {
                 return;
@@ -1055,7 +1055,7 @@ public class GameDressSceneManager : GameSceneManagerBase
         {
             if (tCurrIconButton.ItemData != null && tCurrIconButton.ItemData.linkedIconPackBundleData != null)
             {
-                tIconPackBundleDatas.Add((TallenorAssetBundleRefData)tCurrIconButton.ItemData.linkedIconPackBundleData);
+                tIconPackBundleDatas.Add(tCurrIconButton.ItemData.linkedIconPackBundleData);
                 tCurrIconButton.ItemData = null;
             }
 
@@ -1102,7 +1102,7 @@ public class GameDressSceneManager : GameSceneManagerBase
                 if (tCurrIconItemData is TallenorDressStyleCategoryItemData)
                 {
                     TallenorDressStyleCategoryItemData tCurrStyleItemData = (TallenorDressStyleCategoryItemData)tCurrIconItemData;
-                    TallenorDressStyleItemInfo tCurrStyleItemInfo = ((TallenorDressStyleCategoryItemData)tCurrIconItemData).StyleItemInfo;
+                    TallenorDressStyleItemInfo tCurrStyleItemInfo = tCurrStyleItemData.StyleItemInfo;
 
                     currIconSpriteButton.Selected = mDressController.StyleItemIsDressed(tCurrIconItemData.itemInfo.name);
                     currIconSpriteButton.Locked = mDressAssetManager.DressModelPackIsLocked(tCurrStyleItemInfo.modelPack) && !mDressController.DressItemIsRewardUnlocked(tCurrStyleItemData.StyleItemInfo.modelItem);
