@@ -274,8 +274,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		mDressController.StopCharacterIdleAnimation (false);
 		mCharacterAnimationPlayer = mCharacterTrans.GetComponent<TallenorRoleIdleAnimationPlayer> ();
 
-		MegaMorph taregt = mCharacterAnimationPlayer.GetComponentInChildren<MegaMorph> ();
-		makeupTarget = taregt.gameObject;
+		MegaMorph morph = mCharacterAnimationPlayer.GetComponentInChildren<MegaMorph> ();
+		makeupTarget = morph.gameObject;
 
 		SkinnedMeshRenderer render = makeupTarget.GetComponent<SkinnedMeshRenderer> ();
 		// 保存原始带
@@ -289,9 +289,9 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 		mMeshCollider = makeupTarget.AddComponent<MeshCollider> ();
 
-		SkinnedMeshRenderer a = makeupTarget.GetComponent<SkinnedMeshRenderer> ();
-		MeshCollider b = makeupTarget.GetComponent<MeshCollider> ();
-		b.sharedMesh = a.sharedMesh;
+		SkinnedMeshRenderer targetRenderer = makeupTarget.GetComponent<SkinnedMeshRenderer> ();
+		MeshCollider targetCollider = makeupTarget.GetComponent<MeshCollider> ();
+		targetCollider.sharedMesh = targetRenderer.sharedMesh;
 
 		mMakeupKit = new TallenorMakeupPaintKit (makeupTarget);
 		MakeupKit = mMakeupKit;
@@ -581,8 +581,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		}
 
 		if (mData.DressUICategoryAllowOnceMakeup (mCurrUICategoryData.Name)) { 
-			Vector2 pHitTexturePos = new Vector2 { x = 0.4f, y = 0.3f };
-			MakeupKit.Paint (pHitTexturePos);
+			Vector2 hitTexturePos = new Vector2 { x = 0.4f, y = 0.3f };
+			MakeupKit.Paint (hitTexturePos);
 			MakeupKit.PaintEnd ();
 		}
 		mDressController.removePrepareAddStyleItem (mCurItemDataKey);
@@ -667,9 +667,9 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				return false;
 			}
 
-			Vector3 tScreenPos = resTarget.transform.position;
-			Vector3 hitPositionVk = TallenorGlobalDefs.GetWorldPos (mMainCamera, pTapGesture.Position, tScreenPos.z);
-			resTarget.transform.position = hitPositionVk;
+			Vector3 targetPos = resTarget.transform.position;
+			Vector3 hitPosition = TallenorGlobalDefs.GetWorldPos (mMainCamera, pTapGesture.Position, targetPos.z);
+			resTarget.transform.position = hitPosition;
 
 		}
 
@@ -715,16 +715,16 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				if (mMakeUpMode && objCollider.Raycast (ray, out hit, float.PositiveInfinity)) {
 					mIsMakeuping = true;
 					Vector3 beginPos = resTarget.transform.position;
-					Vector3 hitPositionVk = TallenorGlobalDefs.GetWorldPos (mMainCamera, pDragGesture.Position, beginPos.z);
-					mResTargetOffestX = hitPositionVk.x - beginPos.x;
-					mResTargetOffestY = hitPositionVk.y - beginPos.y;
-					resTarget.transform.position = new Vector3 (hitPositionVk.x - mResTargetOffestX, hitPositionVk.y - mResTargetOffestY, hitPositionVk.z);
+					Vector3 hitPosition = TallenorGlobalDefs.GetWorldPos (mMainCamera, pDragGesture.Position, beginPos.z);
+					mResTargetOffestX = hitPosition.x - beginPos.x;
+					mResTargetOffestY = hitPosition.y - beginPos.y;
+					resTarget.transform.position = new Vector3 (hitPosition.x - mResTargetOffestX, hitPosition.y - mResTargetOffestY, hitPosition.z);
 
 					Vector3 endPos = resPoint.transform.position;
-					Vector3 T = mMainCamera.WorldToScreenPoint (endPos);
+					Vector3 tipScreenPos = mMainCamera.WorldToScreenPoint (endPos);
 					MeshCollider playerCollider = makeupTarget.GetComponent<MeshCollider> ();
-					Ray ray2 = Camera.main.ScreenPointToRay (T);
-					if (playerCollider.Raycast (ray2, out hit, float.PositiveInfinity)) {
+					Ray tipRay = Camera.main.ScreenPointToRay (tipScreenPos);
+					if (playerCollider.Raycast (tipRay, out hit, float.PositiveInfinity)) {
 						MakeupKit.Paint (hit.textureCoord);
 					}
 				} else {
@@ -751,17 +751,17 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			 
 			if (mMakeUpMode && mIsMakeuping) {
 				Vector3 beginPos = resTarget.transform.position;
-				Vector3 hitPositionVk = TallenorGlobalDefs.GetWorldPos (mMainCamera, pDragGesture.Position, beginPos.z);
-				resTarget.transform.position = new Vector3 (hitPositionVk.x - mResTargetOffestX, hitPositionVk.y - mResTargetOffestY, hitPositionVk.z);
+				Vector3 hitPosition = TallenorGlobalDefs.GetWorldPos (mMainCamera, pDragGesture.Position, beginPos.z);
+				resTarget.transform.position = new Vector3 (hitPosition.x - mResTargetOffestX, hitPosition.y - mResTargetOffestY, hitPosition.z);
 
 
 				Vector3 endPos = resPoint.transform.position;
-				Vector3 T = mMainCamera.WorldToScreenPoint (endPos);
+				Vector3 tipScreenPos = mMainCamera.WorldToScreenPoint (endPos);
 
 				MeshCollider playerCollider = makeupTarget.GetComponent<MeshCollider> ();
-				Ray ray2 = Camera.main.ScreenPointToRay (T);
+				Ray tipRay = Camera.main.ScreenPointToRay (tipScreenPos);
 				RaycastHit hit;
-				if (playerCollider.Raycast (ray2, out hit, float.PositiveInfinity)) {
+				if (playerCollider.Raycast (tipRay, out hit, float.PositiveInfinity)) {
 					MakeupKit.Paint (hit.textureCoord);
 				} else {
 					MakeupKit.PaintEnd ();
@@ -1356,9 +1356,9 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				} else if (iconItemData is TallenorDressSkinCategoryItemData) {
 					uiDressIconItem.Selected = mDressController.StyleItemIsSkinned (iconItemData.itemInfo.name);
 				}
-				BoxCollider a = uiDressIconItem.gameObject.GetComponent<BoxCollider> ();
-				a.center = new Vector3 { x = 0.0f, y = 0.0f, z = 0.0f };
-				a.size = new Vector3 { x = 200.0f, y = 114.0f, z = 0.0f };
+				BoxCollider iconCollider = uiDressIconItem.gameObject.GetComponent<BoxCollider> ();
+				iconCollider.center = new Vector3 { x = 0.0f, y = 0.0f, z = 0.0f };
+				iconCollider.size = new Vector3 { x = 200.0f, y = 114.0f, z = 0.0f };
 
 				UIPlaySound uiPlaySound = uiDressIconItem.GetComponent<UIPlaySound> ();
 				if (uiPlaySound != null) {
