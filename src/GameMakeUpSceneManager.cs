@@ -974,7 +974,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				Debug.LogWarning ("Prop/textures/" + materialInfo.commonPropertyInfo.textures [0]);
 				Texture propIcon = (Texture)Resources.Load ("Prop/textures/" + materialInfo.commonPropertyInfo.textures [0]) as Texture2D;
 				if (propIcon != null) {    
-					resTarget.GetComponent<Renderer> ().material.mainTexture = (Texture)propIcon;
+					resTarget.GetComponent<Renderer> ().material.mainTexture = propIcon;
 				}
 
 				resTarget.transform.localPosition = new Vector3 { x = -0.2f, y = 0.0f, z = 0.0f };
@@ -1311,7 +1311,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				uiDressIconItem.name = (uiDressIconItem.Locked ? string.Empty : "_") + iconItemData.itemInfo.name;
 				if (iconItemData is TallenorDressStyleCategoryItemData) {
 					TallenorDressStyleCategoryItemData styleItemData = (TallenorDressStyleCategoryItemData)iconItemData;
-					TallenorDressStyleItemInfo styleItemInfo = ((TallenorDressStyleCategoryItemData)iconItemData).StyleItemInfo;
+					TallenorDressStyleItemInfo styleItemInfo = styleItemData.StyleItemInfo;
 					uiDressIconItem.Selected = mDressController.StyleItemIsDressed (iconItemData.itemInfo.name);
 					if (uiDressIconItem.Selected) {
 						mCurStyleItemData = styleItemData;
