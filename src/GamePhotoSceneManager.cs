@@ -862,7 +862,7 @@ public class GamePhotoSceneManager : GameSceneManagerBase
     {
         get
         {
-            if ((mBackgroundController.CurrBackgroundMode == default(GamePhotoSceneBgController.BackgroundMode)) || 
+            if ((mBackgroundController.CurrBackgroundMode == GamePhotoSceneBgController.BackgroundMode.Non) || 
                 (mBackgroundController.CurrBackgroundMode == GamePhotoSceneBgController.BackgroundMode.ModeSwitch))
             {
                 return false;
