@@ -464,7 +464,7 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         mModeSwitchButton.IsOn = false;
     }
 
-    private void UpdateMoveBackgroundTips(bool bInit, bool bActive = true)
+    private void UpdateMoveBackgroundTips(bool pInit, bool pActive = true)
     {
         if (mMoveBackgroundTips == null)
         {
@@ -476,7 +476,7 @@ public class GamePhotoSceneManager : GameSceneManagerBase
             return;
         }
 
-        if (bInit)
+        if (pInit)
         {
             mMoveBackgroundFlags = PlayerPrefs.GetInt("moveBackgroundTip");
             if (mMoveBackgroundFlags == 1)
@@ -486,10 +486,10 @@ public class GamePhotoSceneManager : GameSceneManagerBase
         }
         else
         {
-            PlayerPrefs.SetInt("moveBackgroundTip", (bActive ? 0 : 1));
+            PlayerPrefs.SetInt("moveBackgroundTip", (pActive ? 0 : 1));
             mData.SaveRecord();
 
-            mMoveBackgroundTips.SetActive(bActive);
+            mMoveBackgroundTips.SetActive(pActive);
         }
     }
 
@@ -693,7 +693,7 @@ public class GamePhotoSceneManager : GameSceneManagerBase
     // Overrides, for the buttons clicking events
     protected override bool ProcessButtonClick(IGameUIButtonIdentifier pButton)
     {
-        bool rtFlag = true;
+        bool processed = true;
 
         switch (pButton.ButtonId)
         {
@@ -769,13 +769,13 @@ public class GamePhotoSceneManager : GameSceneManagerBase
                 }
                 break;
             default:
-                rtFlag = false;
+                processed = false;
                 break;
         }
 
-        if (!rtFlag) rtFlag = base.ProcessButtonClick(pButton);
+        if (!processed) processed = base.ProcessButtonClick(pButton);
 
-        return rtFlag;
+        return processed;
     }
 
     private IEnumerator SnowEffectController()
@@ -798,17 +798,17 @@ public class GamePhotoSceneManager : GameSceneManagerBase
     {
         mBackgroundController.AlbumPictureIsProcessing = true;
 
-        Vector2 pButtonScreenPoint = Vector2.zero;
+        Vector2 buttonScreenPoint = Vector2.zero;
         if (mImageAlbumButton != null)
         {
             Camera cam = NGUITools.FindCameraForLayer(mImageAlbumButton.gameObject.layer);
             if (cam != null)
             {
-                pButtonScreenPoint = cam.WorldToScreenPoint(mImageAlbumButton.transform.position);
+                buttonScreenPoint = cam.WorldToScreenPoint(mImageAlbumButton.transform.position);
             }
         }
 
-        StartCoroutine(GamePluginManager.ShareManager.PhotoAlbumPickImage(pButtonScreenPoint, ImageBackgroundPickedFromPhotoAlbum));
+        StartCoroutine(GamePluginManager.ShareManager.PhotoAlbumPickImage(buttonScreenPoint, ImageBackgroundPickedFromPhotoAlbum));
     }
 
     private void ImageBackgroundPickedFromPhotoAlbum(TallenorTextureRefData pTextureData)
@@ -904,8 +904,8 @@ public class GamePhotoSceneManager : GameSceneManagerBase
 
         foreach (KeyValuePair<string, SkinnedMeshRenderer> sRenderer in mDressController.mDressedSytleItemLinkedRenderers)
         {
-            string pCategoryId = sRenderer.Key;
-            TallenorDressStyleCategoryItemData sItem = mDressController.CurrStyleItemData(pCategoryId);
+            string categoryId = sRenderer.Key;
+            TallenorDressStyleCategoryItemData sItem = mDressController.CurrStyleItemData(categoryId);
             if (sItem == null) continue;
 
             if( sItem.StyleItemInfo.category == sUISubCategoryInfoDict[GameDressSubCategory.Stick] )
@@ -925,8 +925,8 @@ public class GamePhotoSceneManager : GameSceneManagerBase
             Dictionary<GameDressSubCategory, string> sUISubCategoryInfoDict = mData.DressUISubCategoryInfos(GameDressMainCategory.Dressup);
             foreach (KeyValuePair<string, SkinnedMeshRenderer> sRenderer in mDressController.mDressedSytleItemLinkedRenderers)
             {
-                string pCategoryId = sRenderer.Key;
-                TallenorDressStyleCategoryItemData sItem = mDressController.CurrStyleItemData(pCategoryId);
+                string categoryId = sRenderer.Key;
+                TallenorDressStyleCategoryItemData sItem = mDressController.CurrStyleItemData(categoryId);
                 if (sItem == null) continue;
 
                 if( sItem.StyleItemInfo.category == sUISubCategoryInfoDict[GameDressSubCategory.Stick] )
