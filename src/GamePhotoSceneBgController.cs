@@ -44,7 +44,7 @@ internal class GamePhotoSceneBgController : MonoBehaviour
 
 
   // 当前背景模式
-  private GamePhotoSceneBgController.BackgroundMode mBackgroundMode;
+  private BackgroundMode mBackgroundMode;
 
 
   // 背景滑动相关参数
@@ -314,11 +314,11 @@ internal class GamePhotoSceneBgController : MonoBehaviour
     return uiTexture;
   }
 
-  public void SelectNextImage(bool bNext)
+  public void SelectNextImage(bool pNext)
   {
     mImageBackgroundScrollTotalTime = 2f;
     mImageBackgroundScrolledTime = 0f;
-    if (bNext)
+    if (pNext)
     {
       mImageBackgroundScrollTargetDistance -= mImageBackgroundSpacingX;
     }
@@ -626,7 +626,7 @@ internal class GamePhotoSceneBgController : MonoBehaviour
   }
 
   // 获取当前背景模式
-  public GamePhotoSceneBgController.BackgroundMode CurrBackgroundMode
+  public BackgroundMode CurrBackgroundMode
   {
     get { return mBackgroundMode; }
     set { mBackgroundMode = value; }
