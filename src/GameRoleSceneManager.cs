@@ -143,9 +143,9 @@ public class GameRoleSceneManager : GameSceneManagerBase
     {
         base.InitUI();
         mUiRootTrans.gameObject.name = "UI Root (2D) - Role";
-        bool mMusicIsOn = mMainController.MusicIsOn;
-        GameObject mSliderObj = GameObject.FindWithTag("UIPanel_Slider");
-        mUiSliders = mSliderObj.GetComponentsInChildren<UISlider>();
+        bool tMusicIsOn = mMainController.MusicIsOn;
+        GameObject tSliderObj = GameObject.FindWithTag("UIPanel_Slider");
+        mUiSliders = tSliderObj.GetComponentsInChildren<UISlider>();
         mSliderDrags = new GameSliderDrag[mUiSliders.Length];
         foreach (GameUISpriteIDButton tWidget in mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>())
         {
@@ -154,7 +154,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
             UIPlaySound tSound = tWidget.GetComponent<UIPlaySound>();
             if (tSound != null)
             {
-                tSound.enabled = mMusicIsOn;
+                tSound.enabled = tMusicIsOn;
             }
         }
 
@@ -168,10 +168,10 @@ public class GameRoleSceneManager : GameSceneManagerBase
         for (int i = 0; i < mUiSliders.Length; i++)
         {
             mSliderDrags[i] = mUiSliders[i].GetComponentInChildren<GameSliderDrag>();
-            float mX = 280 * mUiSliders[i].value + 12;
-            float mY = mSliderDrags[i].transform.localPosition.y;
-            mSliderDrags[i].mDragDisValue = mX;
-            mSliderDrags[i].transform.localPosition = new Vector3(mX, mY, 0);
+            float tX = 280 * mUiSliders[i].value + 12;
+            float tY = mSliderDrags[i].transform.localPosition.y;
+            mSliderDrags[i].mDragDisValue = tX;
+            mSliderDrags[i].transform.localPosition = new Vector3(tX, tY, 0);
         }
 
     }
@@ -303,8 +303,8 @@ public class GameRoleSceneManager : GameSceneManagerBase
     IEnumerator PalyOperationAnimation(string pAnimationName)
     {
         mCharacterTrans.GetComponent<Animation>().Play(pAnimationName);
-        AnimationClip mAnimationClip = mCharacterTrans.GetComponent<Animation>().GetClip(pAnimationName);
-        yield return new WaitForSeconds(mAnimationClip.length);
+        AnimationClip tAnimationClip = mCharacterTrans.GetComponent<Animation>().GetClip(pAnimationName);
+        yield return new WaitForSeconds(tAnimationClip.length);
         mCharacterAnimationPlayer.enabled = true;
         mCharacterAnimationPlayer.SwitchAnimation(true);
     }
@@ -357,10 +357,10 @@ public class GameRoleSceneManager : GameSceneManagerBase
         for (int i=0;i<mUiSliders.Length;i++)
         {
             mUiSliders[i].value = UnityEngine.Random.Range(0f, 1f );
-            float mX = 280 * mUiSliders[i].value + 12;
-            float mY = mSliderDrags[i].transform.localPosition.y;
-            mSliderDrags[i].mDragDisValue = mX;
-            mSliderDrags[i].transform.localPosition = new Vector3(mX, mY, 0);
+            float tX = 280 * mUiSliders[i].value + 12;
+            float tY = mSliderDrags[i].transform.localPosition.y;
+            mSliderDrags[i].mDragDisValue = tX;
+            mSliderDrags[i].transform.localPosition = new Vector3(tX, tY, 0);
         }
     }
     private IEnumerator FocusSceneContent(Vector3 pPosition, Vector3 pScale, float pCharacterAngle, float pDuration)
