@@ -63,7 +63,7 @@ public class GameMapSceneManager : GameSceneManagerBase
         mInvitationController.Init();
         mInvitationController.onInvitationFinished += OnInvitationFinished;
         //sprite buttons
-        bool connectInterNet = false;
+        bool sceneAllowEnter = false;
         GameUISpriteIDButton[] spriteIdButtons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
         foreach (GameUISpriteIDButton spriteButton in spriteIdButtons)
         {
@@ -76,12 +76,12 @@ public class GameMapSceneManager : GameSceneManagerBase
                     ShowLockFlag(spriteButton, false);
                     break;
                 case GameButtonId.Map_Photo:
-                    connectInterNet = GameData.SharedData.IsSceneAllowEnter(GameSceneId.Photo);
-                    ShowLockFlag(spriteButton, !connectInterNet);
+                    sceneAllowEnter = GameData.SharedData.IsSceneAllowEnter(GameSceneId.Photo);
+                    ShowLockFlag(spriteButton, !sceneAllowEnter);
                     break;
                 case GameButtonId.Map_SPA:
-                    connectInterNet = GameData.SharedData.IsSceneAllowEnter(GameSceneId.Spa);
-                    ShowLockFlag(spriteButton, !connectInterNet);
+                    sceneAllowEnter = GameData.SharedData.IsSceneAllowEnter(GameSceneId.Spa);
+                    ShowLockFlag(spriteButton, !sceneAllowEnter);
                     break;
                 case GameButtonId.Map_Prince:
                     ShowLockFlag(spriteButton, false);
@@ -104,11 +104,11 @@ public class GameMapSceneManager : GameSceneManagerBase
         if (GamePluginManager.ShareManager.IsParentalGateEnabled)
         {
             Vector3 pos = mMusicButton.transform.localPosition;
-            float offsetY = Mathf.Abs(pos.x) * 19 / 20;
+            float offsetX = Mathf.Abs(pos.x) * 19 / 20;
             if(pos.x > 0)
-                pos.x = offsetY;
+                pos.x = offsetX;
             else
-                pos.x = -offsetY;
+                pos.x = -offsetX;
             mMusicButton.transform.localPosition = pos;
         }
         mMusicButton.gameObject.SetActive(false);
@@ -194,12 +194,12 @@ public class GameMapSceneManager : GameSceneManagerBase
     //Gesture:
     void InitFingerGesture()
     {
-        UnityEngine.Camera cam1 = NGUITools.FindCameraForLayer(mFingerGestureTrans.gameObject.layer);
-        Bounds bounds1 = NGUIMath.CalculateAbsoluteWidgetBounds(mFingerGestureTrans);
-        Vector3 min = new Vector3(mFingerGestureTrans.position.x - bounds1.size.x / 2, mFingerGestureTrans.position.y - bounds1.size.y / 2, 0);
-        Vector3 minScreenPos = cam1.WorldToScreenPoint(min);
-        Vector3 max = new Vector3(mFingerGestureTrans.position.x + bounds1.size.x / 2, mFingerGestureTrans.position.y + bounds1.size.y / 2, 0);
-        Vector3 maxScreenPos = cam1.WorldToScreenPoint(max);
+        UnityEngine.Camera cam = NGUITools.FindCameraForLayer(mFingerGestureTrans.gameObject.layer);
+        Bounds bounds = NGUIMath.CalculateAbsoluteWidgetBounds(mFingerGestureTrans);
+        Vector3 min = new Vector3(mFingerGestureTrans.position.x - bounds.size.x / 2, mFingerGestureTrans.position.y - bounds.size.y / 2, 0);
+        Vector3 minScreenPos = cam.WorldToScreenPoint(min);
+        Vector3 max = new Vector3(mFingerGestureTrans.position.x + bounds.size.x / 2, mFingerGestureTrans.position.y + bounds.size.y / 2, 0);
+        Vector3 maxScreenPos = cam.WorldToScreenPoint(max);
         mLimitWidth = maxScreenPos.x - minScreenPos.x;
         mLimitHeight = maxScreenPos.y - minScreenPos.y;
 
