@@ -479,18 +479,15 @@ public class GameMapSceneManager : GameSceneManagerBase
     //Gesture functions
     void UpdateFingerGestureTransform(Vector3 pOffset, float pScale)
     {
-        Vector3 deltaPosition = pOffset;
         UnityEngine.Camera cam = NGUITools.FindCameraForLayer(mFingerGestureTrans.gameObject.layer);
-        float ClampScaleX = mClampScaleX;
-        float ClampScaleY = mClampScaleY;
-        float clampScale = Mathf.Max(pScale, ClampScaleX, ClampScaleY);
+        float clampScale = Mathf.Max(pScale, mClampScaleX, mClampScaleY);
         float limitWidth = mLimitWidth * clampScale;
         float limitHeight = mLimitHeight * clampScale;
         Vector3 clampMin = new Vector3((Screen.width / 2) - (limitWidth - Screen.width) / 2, (Screen.height / 2)
                                        - (limitHeight - Screen.height) / 2, 0);
         Vector3 clampMax = new Vector3((Screen.width / 2) + (limitWidth - Screen.width) / 2, (Screen.height / 2) +
                                        (limitHeight - Screen.height) / 2, 0);
-        Vector3 finalTargetPos = cam.WorldToScreenPoint(mFingerGestureTrans.position) + deltaPosition;
+        Vector3 finalTargetPos = cam.WorldToScreenPoint(mFingerGestureTrans.position) + pOffset;
         finalTargetPos.x = Mathf.Clamp(finalTargetPos.x, clampMin.x, clampMax.x);
         finalTargetPos.y = Mathf.Clamp(finalTargetPos.y, clampMin.y, clampMax.y);
         mFingerGestureTrans.localScale = Vector3.one * clampScale;
