@@ -663,9 +663,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
 				                                                           "oncomplete", "OnParticleFinished", 
 				                                                           "oncompletetarget", gameObject, 
 				                                                           "oncompleteparams", true));
-				foreach (ParticleSystem pParticle in mExplosionParticles)
+				foreach (ParticleSystem tParticle in mExplosionParticles)
 				{
-					pParticle.Play();
+					tParticle.Play();
 				}				
 			}
 			if (i == 6)
@@ -675,9 +675,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
 				                                                        "oncomplete", "OnParticleFinished", 
 				                                                        "oncompletetarget", gameObject, 
 				                                                        "oncompleteparams", false));
-				foreach (ParticleSystem pPartice in mHeartParticles)
+				foreach (ParticleSystem tParticle in mHeartParticles)
 				{
-					pPartice.Play();
+					tParticle.Play();
 				}
 			}
 			if(i == mPrincessAnis.Length - 3)
@@ -692,9 +692,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
 				                                                        "oncomplete", "OnSceneFinish", 
 				                                                        "oncompletetarget", gameObject, 
 				                                                        "oncompleteparams", false));
-				foreach (ParticleSystem pPartice in mHeartParticles)
+				foreach (ParticleSystem tParticle in mHeartParticles)
 				{
-					pPartice.Play();
+					tParticle.Play();
 				}
 			}
 			
@@ -780,16 +780,16 @@ public class GameDanceSceneManager : GameSceneManagerBase
 	{
 		if (pIsExplosion)
 		{
-			foreach (ParticleSystem pParticle in mExplosionParticles)
+			foreach (ParticleSystem tParticle in mExplosionParticles)
 			{
-				pParticle.Stop();
+				tParticle.Stop();
 			}
 		}
 		else
 		{
-			foreach (ParticleSystem pPartice in mHeartParticles)
+			foreach (ParticleSystem tParticle in mHeartParticles)
 			{
-				pPartice.Stop();
+				tParticle.Stop();
 			}
 
 		}
