@@ -253,7 +253,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 		mCameraFollow.followDistanceMax = 100f;
 		mCameraFollow.rotationElevationAngleMax = 85f;
 		mCameraFollow.rotationElevationAngleMin = 0f;
-		mCameraFollow.obstructionLayerMask = (LayerMask)(1 << 12);
+		mCameraFollow.obstructionLayerMask = 1 << 12;
 		mCameraFollow.enabled = false;
 		
 		mCamera1PosTrans = GameObject.FindWithTag("Camera1_Pos").transform;								// 镜头位置1
