@@ -432,7 +432,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 		mPlayStatus = PlayStatus.None;
 		base.PlayEnd();
 	}
-	private System.Collections.IEnumerator AniFinished()
+	private IEnumerator AniFinished()
 	{
 		while (mCharacterTrans.GetComponent<Animation>().isPlaying || mPrinceRoleObject.transform.GetComponent<Animation>().isPlaying)
 		{
@@ -440,7 +440,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 		}
 	}
 	
-	private System.Collections.IEnumerator StarAniFinished()
+	private IEnumerator StarAniFinished()
 	{
 		while (mDanceStarTrans.GetComponent<Animation>().isPlaying)
 		{
@@ -613,7 +613,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 	
 	#endregion
 	
-	private System.Collections.IEnumerator PlayingDanceStar()
+	private IEnumerator PlayingDanceStar()
 	{
 		int i = 0;
 		mDanceStarTrans = GameObject.FindWithTag("Dance_Star").transform;
@@ -628,7 +628,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 		}
 	}
 	
-	private System.Collections.IEnumerator CarmeraPosAni()
+	private IEnumerator CarmeraPosAni()
 	{
 		while (true)
 		{
@@ -638,7 +638,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 		}
 	}
 
-	private System.Collections.IEnumerator SwitchToWeddingFlowMode()
+	private IEnumerator SwitchToWeddingFlowMode()
 	{
 		mPlayStatus = PlayStatus.SwitchMode;
 		int i = 0;
@@ -725,12 +725,12 @@ public class GameDanceSceneManager : GameSceneManagerBase
 		mPlayStatus = PlayStatus.WeddingFlow;
 	}
 	
-	private System.Collections.IEnumerator playSound()
+	private IEnumerator playSound()
 	{
 		yield return new WaitForSeconds(1.0f);
 		PlayAnimFlowAudio("2.8", false);
 	}
-	private System.Collections.IEnumerator DanceFinishedEffects()
+	private IEnumerator DanceFinishedEffects()
 	{	
 		GameMainController.SharedController.PlayBgMusic(GameData.SharedData.BgMusicResourceName(GameBgMusicType.BallRoomBG_Ending), true);
 		mBackground2.SetActive(true);
