@@ -1492,9 +1492,9 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		pos.y = pos.y + tUIPanel.clipOffset.y;
 		SpringPanel tSpringPanel = SpringPanel.Begin (mUiDressIconTransition.gameObject, pos, 13f);
 		bool tIsFinished = false;
-		tSpringPanel.onFinished = new SpringPanel.OnFinished (delegate() {
+		tSpringPanel.onFinished = delegate() {
 			tIsFinished = true;
-		});
+		};
 		while (!tIsFinished) {
 			yield return new WaitForEndOfFrame ();
 		}
@@ -1513,9 +1513,9 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		pos.y = pos.y + (tUIPanel.clipOffset.y - tUIPanel.baseClipRegion.w);
 		SpringPanel tSpringPanel = SpringPanel.Begin (mUiDressIconTransition.gameObject, pos, 13f);
 		bool tIsFinished = false;
-		tSpringPanel.onFinished = new SpringPanel.OnFinished (delegate() {
+		tSpringPanel.onFinished = delegate() {
 			tIsFinished = true;
-		});
+		};
 		while (!tIsFinished) {
 			yield return new WaitForEndOfFrame ();
 		}
