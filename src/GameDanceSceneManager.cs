@@ -253,7 +253,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 		mCameraFollow.followDistanceMax = 100f;
 		mCameraFollow.rotationElevationAngleMax = 85f;
 		mCameraFollow.rotationElevationAngleMin = 0f;
-		mCameraFollow.obstructionLayerMask = (LayerMask)(1 << 12);
+		mCameraFollow.obstructionLayerMask = 1 << 12;
 		mCameraFollow.enabled = false;
 		
 		mCamera1PosTrans = GameObject.FindWithTag("Camera1_Pos").transform;								// 镜头位置1
@@ -432,7 +432,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 		mPlayStatus = PlayStatus.None;
 		base.PlayEnd();
 	}
-	private System.Collections.IEnumerator AniFinished()
+	private IEnumerator AniFinished()
 	{
 		while (mCharacterTrans.GetComponent<Animation>().isPlaying || mPrinceRoleObject.transform.GetComponent<Animation>().isPlaying)
 		{
@@ -440,7 +440,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 		}
 	}
 	
-	private System.Collections.IEnumerator StarAniFinished()
+	private IEnumerator StarAniFinished()
 	{
 		while (mDanceStarTrans.GetComponent<Animation>().isPlaying)
 		{
@@ -613,7 +613,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 	
 	#endregion
 	
-	private System.Collections.IEnumerator PlayingDanceStar()
+	private IEnumerator PlayingDanceStar()
 	{
 		int i = 0;
 		mDanceStarTrans = GameObject.FindWithTag("Dance_Star").transform;
@@ -628,7 +628,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 		}
 	}
 	
-	private System.Collections.IEnumerator CarmeraPosAni()
+	private IEnumerator CarmeraPosAni()
 	{
 		while (true)
 		{
@@ -638,7 +638,7 @@ public class GameDanceSceneManager : GameSceneManagerBase
 		}
 	}
 
-	private System.Collections.IEnumerator SwitchToWeddingFlowMode()
+	private IEnumerator SwitchToWeddingFlowMode()
 	{
 		mPlayStatus = PlayStatus.SwitchMode;
 		int i = 0;
@@ -663,9 +663,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
 				                                                           "oncomplete", "OnParticleFinished", 
 				                                                           "oncompletetarget", gameObject, 
 				                                                           "oncompleteparams", true));
-				foreach (ParticleSystem pParticle in mExplosionParticles)
+				foreach (ParticleSystem tParticle in mExplosionParticles)
 				{
-					pParticle.Play();
+					tParticle.Play();
 				}				
 			}
 			if (i == 6)
@@ -675,9 +675,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
 				                                                        "oncomplete", "OnParticleFinished", 
 				                                                        "oncompletetarget", gameObject, 
 				                                                        "oncompleteparams", false));
-				foreach (ParticleSystem pPartice in mHeartParticles)
+				foreach (ParticleSystem tParticle in mHeartParticles)
 				{
-					pPartice.Play();
+					tParticle.Play();
 				}
 			}
 			if(i == mPrincessAnis.Length - 3)
@@ -692,9 +692,9 @@ public class GameDanceSceneManager : GameSceneManagerBase
 				                                                        "oncomplete", "OnSceneFinish", 
 				                                                        "oncompletetarget", gameObject, 
 				                                                        "oncompleteparams", false));
-				foreach (ParticleSystem pPartice in mHeartParticles)
+				foreach (ParticleSystem tParticle in mHeartParticles)
 				{
-					pPartice.Play();
+					tParticle.Play();
 				}
 			}
 			
@@ -725,12 +725,12 @@ public class GameDanceSceneManager : GameSceneManagerBase
 		mPlayStatus = PlayStatus.WeddingFlow;
 	}
 	
-	private System.Collections.IEnumerator playSound()
+	private IEnumerator playSound()
 	{
 		yield return new WaitForSeconds(1.0f);
 		PlayAnimFlowAudio("2.8", false);
 	}
-	private System.Collections.IEnumerator DanceFinishedEffects()
+	private IEnumerator DanceFinishedEffects()
 	{	
 		GameMainController.SharedController.PlayBgMusic(GameData.SharedData.BgMusicResourceName(GameBgMusicType.BallRoomBG_Ending), true);
 		mBackground2.SetActive(true);
@@ -780,16 +780,16 @@ public class GameDanceSceneManager : GameSceneManagerBase
 	{
 		if (pIsExplosion)
 		{
-			foreach (ParticleSystem pParticle in mExplosionParticles)
+			foreach (ParticleSystem tParticle in mExplosionParticles)
 			{
-				pParticle.Stop();
+				tParticle.Stop();
 			}
 		}
 		else
 		{
-			foreach (ParticleSystem pPartice in mHeartParticles)
+			foreach (ParticleSystem tParticle in mHeartParticles)
 			{
-				pPartice.Stop();
+				tParticle.Stop();
 			}
 
 		}
