@@ -42,8 +42,8 @@ public class AgeGate : MonoBehaviour
         // minus 80.
         PSDKMgr.Instance.GetAudience().SetBirthYear(DateTime.Now.Year - CurrentAge);
         PlayerPrefs.SetInt("AgeGateAgeSet", 1);
-        var age = DateTime.Now.Year - CurrentAge;
-        Debug.LogError("Sent Birth Year to PSDK= " + age.ToString());
+        var birthYear = DateTime.Now.Year - CurrentAge;
+        Debug.LogError("Sent Birth Year to PSDK= " + birthYear.ToString());
     }
 
     void HandlePickerValueUpdate()
