@@ -93,22 +93,21 @@ public class GameChangeFace:MonoBehaviour
 
 				// The callback is added to this object's own bar, and ValueChange reads the
 				// changing bar through UIProgressBar.current.
-				UIProgressBar changevalue = GetComponent<UIProgressBar>();
-		EventDelegate.Add(changevalue.onChange, new EventDelegate.Callback(ValueChange));
+				UIProgressBar lProgressBar = GetComponent<UIProgressBar>();
+		EventDelegate.Add(lProgressBar.onChange, new EventDelegate.Callback(ValueChange));
 	
 		mData = GameData.SharedData;
-		GameObject FaceSlider = GameObject.FindWithTag ("FaceSliderColor");//处理颜色棒的更改
-		if (FaceSlider != null) {
-			mFaceSliderSprite = FaceSlider.GetComponent<UISprite>();
+		GameObject lFaceSlider = GameObject.FindWithTag ("FaceSliderColor");//处理颜色棒的更改
+		if (lFaceSlider != null) {
+			mFaceSliderSprite = lFaceSlider.GetComponent<UISprite>();
 			}
-		GameObject HairSlider = GameObject.FindWithTag ("HairSliderColor");//处理颜色棒的更改
-		if (HairSlider != null) {
-			mHairSliderSprite = HairSlider.GetComponent<UISprite>();
+		GameObject lHairSlider = GameObject.FindWithTag ("HairSliderColor");//处理颜色棒的更改
+		if (lHairSlider != null) {
+			mHairSliderSprite = lHairSlider.GetComponent<UISprite>();
 		}
 
 		if (index == 10 || index == 11) {//10 为头发颜色   11为肤色
-			GameObject lRGameObject = transform.gameObject;
-			UISprite lUISprite = lRGameObject.GetComponent<UISprite> ();
+			UISprite lUISprite = GetComponent<UISprite> ();
 			mTexture = (Texture2D)lUISprite.atlas.texture;
 			mUiSpriteData = lUISprite.GetAtlasSprite ();
 		}
@@ -238,20 +237,20 @@ public class GameChangeFace:MonoBehaviour
 				break;
 		case 10://修改头发颜色
 				{
-			float d = UIProgressBar.current.value;//获取value
+			float lValue = UIProgressBar.current.value;//获取value
 			// The raw position is also handed to the main controller as the hair colour value.
-			mGameMainController.RoleHairColorValue = d;
-			// The slider position d picks a column across the palette sprite, and the row is the
+			mGameMainController.RoleHairColorValue = lValue;
+			// The slider position lValue picks a column across the palette sprite, and the row is the
 			// sprite's vertical middle. Y is flipped because the atlas sprite's y is measured from
 			// the top, while GetPixel counts from the bottom. For a sprite at x=100 with width
-			// 201, d=0.25 reads column 150 and d=1 its last column, 300.
-			int textureX = (int)(mUiSpriteData.x + (mUiSpriteData.width - 1) * d);
+			// 201, lValue=0.25 reads column 150 and lValue=1 its last column, 300.
+			int textureX = (int)(mUiSpriteData.x + (mUiSpriteData.width - 1) * lValue);
 			int textureY = (int)(mTexture.height - (mUiSpriteData.y + mUiSpriteData.height * 0.5));
-			Color c = mTexture.GetPixel (textureX, textureY);
+			Color lColor = mTexture.GetPixel (textureX, textureY);
 			
-			mHairColor.r = c.r;
-			mHairColor.g = c.g;
-			mHairColor.b = c.b;
+			mHairColor.r = lColor.r;
+			mHairColor.g = lColor.g;
+			mHairColor.b = lColor.b;
 			// Hair is tinted through the shader's _Graycolor property instead of material.color,
 			// and the hair slider sprite takes the same colour.
 			mHairSkinRenderer.material.SetColor("_Graycolor",mHairColor);
@@ -295,13 +294,13 @@ public class GameChangeFace:MonoBehaviour
 		}
 
 	/// <summary>
-	/// Returns the first worn renderer whose item category equals categoryName, ignoring case. It
+	/// Returns the first worn renderer whose item category equals pCategoryName, ignoring case. It
 	/// returns null for an empty name or when nothing of that category is worn. With several
 	/// matches, the dictionary's enumeration order decides.
 	/// </summary>
-	private SkinnedMeshRenderer FindCurDressedStyleMeshRenderer(string categoryName)
+	private SkinnedMeshRenderer FindCurDressedStyleMeshRenderer(string pCategoryName)
 	{	
-		if(string.IsNullOrEmpty(categoryName))
+		if(string.IsNullOrEmpty(pCategoryName))
 		{
 			return null;
 		}
@@ -312,7 +311,7 @@ public class GameChangeFace:MonoBehaviour
 			if(lSkinnedMeshRenderer != null)
 			{
 				RenreRia.DressOrganization.TallenorDressStyleCategoryItemData lItemData = mDressController.GetDressStyleCategoryItemData(lSkinnedMeshRenderer.gameObject);
-				if(lItemData != null && lItemData.StyleItemInfo.category.Equals(categoryName,System.StringComparison.OrdinalIgnoreCase))
+				if(lItemData != null && lItemData.StyleItemInfo.category.Equals(pCategoryName,System.StringComparison.OrdinalIgnoreCase))
 				{
 					return lSkinnedMeshRenderer;
 				}
