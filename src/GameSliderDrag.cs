@@ -18,17 +18,16 @@ public class GameSliderDrag : MonoBehaviour {
     }
 	
     void OnDragThumb (GameObject pObj, Vector2 pPos) {
-        float mTempY = Mathf.Abs(pPos.y);
-        float mTempX = Mathf.Abs(pPos.x);
-        if (mTempY >= mTempX) {
+        float lAbsY = Mathf.Abs(pPos.y);
+        float lAbsX = Mathf.Abs(pPos.x);
+        if (lAbsY >= lAbsX) {
             mScrollValue = pPos.y / 300f;
             mScrollView.Scroll(mScrollValue);
         }
         else {
             mDragDisValue += Time.deltaTime * pPos.x * mSliderDragFactorValue;
             mDragDisValue = Mathf.Clamp(mDragDisValue, 12f, 292f);
-            float mTempProc = (mDragDisValue - 12f) / 280f;
-            mSlider.value = mTempProc;
+            mSlider.value = (mDragDisValue - 12f) / 280f;
             transform.localPosition = new Vector3(mDragDisValue, transform.localPosition.y, transform.localPosition.z);
         }
     }
