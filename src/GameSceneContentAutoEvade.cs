@@ -60,7 +60,7 @@ public class GameSceneContentAutoEvade : MonoBehaviour
 
         
         var viewportPos = mEvadedRootOriginViewportPoint + (Vector3)evadedOffset;
-        var worldPos = TallenorGlobalDefs.GetWorldPosFromViewport(mEvadedRootInCamera, (Vector2)viewportPos, mEvadedRootOriginPos.z);
+        var worldPos = TallenorGlobalDefs.GetWorldPosFromViewport(mEvadedRootInCamera, viewportPos, mEvadedRootOriginPos.z);
 
         if (evadedHorizontally)
         {
