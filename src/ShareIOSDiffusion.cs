@@ -32,8 +32,6 @@ public class ShareIOSDiffusion : MonoBehaviour, IShare
        
         yield return new WaitForEndOfFrame();
         
-        string path = imagePath;
-        
         GameObject diffusionGo = GameObject.Find("Diffusion");
         if (diffusionGo == null)
         {
@@ -42,7 +40,7 @@ public class ShareIOSDiffusion : MonoBehaviour, IShare
             diffusionGo = Instantiate(diffusionGo) as GameObject;
         }
         
-        diffusionGo.GetComponent<Diffusion>().Share(text, appUrl, path);
+        diffusionGo.GetComponent<Diffusion>().Share(text, appUrl, imagePath);
     }
     
     
