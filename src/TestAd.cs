@@ -27,8 +27,8 @@ public class TestAd : MonoBehaviour
 		RaycastHit hit;
 		if (Physics.Raycast(ray, out hit))
 		{
-			TallenorAdFadeDisplay obj = hit.transform.GetComponent<TallenorAdFadeDisplay>();
-			if(obj != null)
+			TallenorAdFadeDisplay adDisplay = hit.transform.GetComponent<TallenorAdFadeDisplay>();
+			if(adDisplay != null)
 			{
 				TallenorAdController.TouchAd();
 			}
