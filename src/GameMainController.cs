@@ -27,7 +27,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 
 		#region private vars
 
-		private GameMainController.GameStatus mGameStatus;
+		private GameStatus mGameStatus;
 		private GameData mData = null;
 		private GamePluginManager mPluginManager = null;
 		private TallenorDressController mDressController;
