@@ -1102,7 +1102,7 @@ public class GameDressSceneManager : GameSceneManagerBase
                 if (tCurrIconItemData is TallenorDressStyleCategoryItemData)
                 {
                     TallenorDressStyleCategoryItemData tCurrStyleItemData = (TallenorDressStyleCategoryItemData)tCurrIconItemData;
-                    TallenorDressStyleItemInfo tCurrStyleItemInfo = tCurrStyleItemData.StyleItemInfo;
+                    TallenorDressStyleItemInfo tCurrStyleItemInfo = ((TallenorDressStyleCategoryItemData)tCurrIconItemData).StyleItemInfo;
 
                     currIconSpriteButton.Selected = mDressController.StyleItemIsDressed(tCurrIconItemData.itemInfo.name);
                     currIconSpriteButton.Locked = mDressAssetManager.DressModelPackIsLocked(tCurrStyleItemInfo.modelPack) && !mDressController.DressItemIsRewardUnlocked(tCurrStyleItemData.StyleItemInfo.modelItem);

@@ -1311,7 +1311,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				uiDressIconItem.name = (uiDressIconItem.Locked ? string.Empty : "_") + iconItemData.itemInfo.name;
 				if (iconItemData is TallenorDressStyleCategoryItemData) {
 					TallenorDressStyleCategoryItemData styleItemData = (TallenorDressStyleCategoryItemData)iconItemData;
-					TallenorDressStyleItemInfo styleItemInfo = styleItemData.StyleItemInfo;
+					TallenorDressStyleItemInfo styleItemInfo = ((TallenorDressStyleCategoryItemData)iconItemData).StyleItemInfo;
 					uiDressIconItem.Selected = mDressController.StyleItemIsDressed (iconItemData.itemInfo.name);
 					if (uiDressIconItem.Selected) {
 						mCurStyleItemData = styleItemData;
